@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GameTextSwitchEmpty : MonoBehaviour
+{
+	private void SwitchText()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GameobjectsToDestroy
+{
+	public GameObject ObjectstoDestroy;
+
+	public float timeLeft;
+}

@@ -1,0 +1,22 @@
+using NewtonVR;
+using System.Linq;
+using Jalvafen.Contrepoids;
+using UnityEngine;
+
+namespace Jalvafen
+{
+    public class NVRCalibrator : Calibrator
+    {
+        protected override Transform ChildToAlign
+        {
+            get
+            {
+                NVRPlayer player = (NVRPlayer.Instances.FirstOrDefault() as NVRPlayer);
+                if(player != null)
+                    return player.Head.transform;
+
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Jalvafen
+{
+    public class SubMenu : MonoBehaviour
+    {
+        internal Button[] buttons;
+
+
+        internal MenusMaster manager;
+        internal Menu menu;
+
+        protected string[] argTab;
+
+        protected bool[] oldButtonState;
+
+        public virtual void Initialize(MenusMaster _manager, Menu _menu)
+        {
+            manager = _manager;
+            menu = _menu;
+            buttons = GetComponentsInChildren<Button>(true);
+            oldButtonState = new bool[buttons.Length];
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                oldButtonState[i] = buttons[i].interactable;
+            }
+        }
+
+        public virtual void SetActive(bool active)
+        {
+            gameObject.SetActive(active);
+        }
+
+        public virtual void SetInteraction(bool wantInteraction)
+        {
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                bool tmp = buttons[i].interactable;
+                buttons[i].interactable = wantInteraction ? oldButtonState[i] : false;
+                oldButtonState[i] = tmp;
+            }
+        }
+
+        public virtual void Execute(string args)
+        {
+            argTab = args.Split('-');
+            if (argTab[0] == "Refresh")
+            {
+                SetInteraction(true);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OculusEntitlementWarning : MonoBehaviour
+{
+	void Start ()
+	{
+		gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class RandomTextureSprite : SpawnableObject
+{
+	public void setSprite()
+	{
+		this._renderer = base.transform.Find("Sprite").GetComponent<Renderer>();
+		Ressource component = base.transform.parent.GetComponent<Ressource>();
+		this._renderer.materials[1].mainTexture = this.mats[(int)(component.seed % (uint)this.mats.Length)];
+	}
+
+	public override void Reset()
+	{
+	}
+
+	public override void ShutDown()
+	{
+	}
+
+	public Texture[] mats;
+
+	private Renderer _renderer;
+}

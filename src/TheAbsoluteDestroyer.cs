@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class TheAbsoluteDestroyer : MonoBehaviour
+{
+	private void OnTriggerEnter(Collider col)
+	{
+		Ressource component = col.GetComponent<Ressource>();
+		if (component != null)
+		{
+			this.gameObjectsToDestroyList.Add(new GameobjectsToDestroy
+			{
+				ObjectstoDestroy = col.gameObject,
+				timeLeft = this.destroyTime
+			});
+		}
+	}
+
+	private void OnTriggerExit(Collider col)
+	{
+		Ressource component = col.GetComponent<Ressource>();
+		if (component != null)
+		{
+			for (int i = this.gameObjectsToDestroyList.Count - 1; i > -1; i--)
+			{
+				if (this.gameObjectsToDestroyList[i].ObjectstoDestroy == col.gameObject)
+				{
+					this.gameObjectsToDestroyList.RemoveAt(i);
+				}
+			}
+		}
+	}
+
+	private void Update()
+	{
+		for (int i = this.gameObjectsToDestroyList.Count - 1; i > -1; i--)
+		{
+			this.gameObjectsToDestroyList[i].timeLeft -= Time.deltaTime;
+			if (this.gameObjectsToDestroyList[i].timeLeft <= 0f)
+			{
+				PoolingManager.Create(GameSystemScript.Instance.MainParticule[3], this.gameObjectsToDestroyList[i].ObjectstoDestroy.transform.position, Quaternion.identity, Clusters.Particle, false);
+				PoolingManager.Delete(this.gameObjectsToDestroyList[i].ObjectstoDestroy, Clusters.Object);
+				this.gameObjectsToDestroyList.RemoveAt(i);
+			}
+		}
+	}
+
+	public float destroyTime;
+
+	private List<GameobjectsToDestroy> gameObjectsToDestroyList = new List<GameobjectsToDestroy>();
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class TutorialTextInfos
+{
+	public string name;
+	public int steps;
+	public int introLines;
+	public int firstID;
+	public string[] texts;
+}

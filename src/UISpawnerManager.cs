@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class UISpawnerManager : MonoBehaviour
+{
+    public static UISpawnerManager Instance;
+
+    public void Initialize()
+    {
+        if (Instance != null && Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        Instance = this;
+    }
+
+    public GameObject Spawn(GameObject element, Vector3 position, Quaternion rotation)
+    {
+        GameObject go = PoolingManager.Create(element, position, rotation, Clusters.UIElements);
+        return go;
+    }
+
+    public GameObject Spawn(GameObject element, Vector3 position)
+    {
+        GameObject go = PoolingManager.Create(element, position, Quaternion.identity, Clusters.UIElements);
+        return go;
+    }
+
+    public GameObject Spawn(GameObject element)
+    {
+        GameObject go = PoolingManager.Create(element, transform.position, Quaternion.identity, Clusters.UIElements);
+        return go;
+    }
+
+    public void Despawn(GameObject element)
+    {
+        PoolingManager.Delete(element, Clusters.UIElements);
+    }
+
+    public void WarmUI(int buyButtonsCount, int objWrapperCount, int repWrapperCount)
+    {
+        
+    }
+}

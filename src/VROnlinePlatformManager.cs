@@ -1,0 +1,12 @@
+public class VROnlinePlatformManager : PlatformManager
+{
+    public override void Init()
+    {
+        return;
+    }
+
+    public override string GetDefaultLangagueString()
+    {
+        return "chinese";
+    }
+}
