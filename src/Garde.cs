@@ -101,7 +101,7 @@ public class Garde : NPC
 
     IEnumerator BadBehaviourIsReprehensible()
     {
-        chanim.SetAnimState(Status.angry, false, 3f, persist: false, transition: Status.idle);
+        chanim.SetAnimState(Status.angry, false, 3f, backToCurrent: false, nextState: Status.idle);
         pathfinding.ForceStop();
         yield return pathfinding.LookAtPlayer(2f);
         pathfinding.Resume();
@@ -156,7 +156,7 @@ public class Garde : NPC
 
     void PlayerDetected()
     {
-        chanim.SetAnimState(Status.angry, false, 3f, persist: false, transition: Status.idle);
+        chanim.SetAnimState(Status.angry, false, 3f, backToCurrent: false, nextState: Status.idle);
         PonctualAction(TalkStatus.Mad, 5f);
         GameSystemScript.Instance.TrashObject(false);
 

@@ -69,7 +69,7 @@ public class LoadSaveFromAnywhere
         var currentInfo = loader.GetInfosActive().FirstOrDefault();
         if (currentInfo.name != "_MainMenu")
         {
-            yield return loadingmanager.FadeNLoad("_MainMenu", fade: true);
+            yield return loadingmanager.FadeNLoad("_MainMenu", stayFaded: true);
         }
 
         var id = saveId;

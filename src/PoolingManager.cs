@@ -32,7 +32,7 @@ public class PoolingManager : MonoBehaviour
         }
     }
 
-    public static GameObject Create(GameObject obj, Vector3 position, Quaternion rotation, Clusters cluster, bool Loading = false)
+    public static GameObject Create(GameObject obj, Vector3 position, Quaternion rotation, Clusters cluster = Clusters.Particle, bool Loading = false)
     {
         SpawnableObject pooledObject = _pool.GetPooledObject(obj.GetComponent<SpawnableObject>().ID, cluster);
         if (pooledObject != null)

@@ -12,7 +12,7 @@ public class StandingSensitiveAsset : MonoBehaviour
     {
         if(gameObject.activeInHierarchy)
         {
-            gameObject.SetActive(StandingManager.Instance.level != StandingLevel.Standing && GuidanceManager.Instance.confortChanged);
+            gameObject.SetActive(StandingManager.Instance.level != StandingSystemLevel.Standing && GuidanceManager.Instance.confortChanged);
             GuidanceManager.Instance.confortChanged = false;
         }
         player = NVRPlayer.Instance;

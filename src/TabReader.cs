@@ -12,6 +12,8 @@ public class TabReader : MonoBehaviour
 {
     public static TabReader Instance;
 
+    public static class Property { public const int textId = (int)ObjectDatabaseColumn.ID_Obj; }
+
     public TextAsset[] OldRawTab;
 
     public TextAsset[] RawTab;

@@ -9,7 +9,7 @@ public class Tools
 		List<T> result = null;
 		using (MemoryStream memoryStream = new MemoryStream())
 		{
-			DataContractSerializer serializer = new DataContractSerializer(typeof(List<T>), null, int.MaxValue, false, true, null);
+			DataContractSerializer serializer = new DataContractSerializer(typeof(List<T>), new DataContractSerializerSettings { MaxItemsInObjectGraph = int.MaxValue, PreserveObjectReferences = true });
 			serializer.WriteObject(memoryStream, list);
 			memoryStream.Position = 0L;
 			result = (List<T>)serializer.ReadObject(memoryStream);

@@ -209,7 +209,7 @@ namespace Jalvafen
             transform.parent.DOScale(0, 1.5f).SetEase(Ease.OutBounce);
             tradeScript.dealerNPC.talking = false;
             CrowdManager.Instance.traderPassed = true;
-            CrowdManager.Instance.OnTraderPassed();
+            CrowdManager.Instance.OnTraderPassed.Invoke();
 
             // Example: goods offered worth 50 against a basket worth 40 give valuediff 10, and the
             // purchase goes through.

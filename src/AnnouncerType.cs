@@ -1,0 +1,7 @@
+public enum AnnouncerType
+{
+    Basic,
+    GameStart,
+    PostFouille,
+    FirstFouille
+}

@@ -1,0 +1,6 @@
+public enum Arrowfeedback
+{
+    nothing,
+    Clock,
+    Bobby
+}

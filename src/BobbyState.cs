@@ -1,0 +1,7 @@
+public enum BobbyState
+{
+    Idle,
+    Talk,
+    Fear,
+    Happy
+}

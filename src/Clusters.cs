@@ -1,0 +1,10 @@
+public enum Clusters
+{
+    Object,
+    Meuble,
+    NPCs,
+    NPCModels,
+    ObjectModels,
+    Particle,
+    UIElements
+}

@@ -1,0 +1,9 @@
+public enum ColorFor
+{
+    RootWindow,
+    RessourcesWindow,
+    ToolsWindow,
+    FurnitureWindow,
+    SpecialWindow,
+    JobsWindow
+}

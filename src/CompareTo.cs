@@ -1,0 +1,5 @@
+public enum CompareTo
+{
+    Tiers,
+    TutorialDone
+}

@@ -1,0 +1,9 @@
+public enum CurrentMenu
+{
+    None,
+    Root,
+    Materials,
+    Tools,
+    Furniture,
+    Jobs
+}

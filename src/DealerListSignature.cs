@@ -1,0 +1,5 @@
+public enum DealerListSignature
+{
+    tools,
+    furniture
+}

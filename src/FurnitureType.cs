@@ -1,0 +1,6 @@
+public enum FurnitureType
+{
+    None,
+    Basic,
+    Robinet
+}

@@ -1,0 +1,7 @@
+// CharacterRandomizer tests gender == 0 for the male textures; NPC says Man where Dude and Garde say Male.
+public enum Gender
+{
+    Male,
+    Female,
+    Man = Male
+}

@@ -1,0 +1,70 @@
+using System.Collections;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+// A tier reward gift floating at the dealer's window. A hand opens it: it shows what the player got, drops,
+// counts itself done with the job script (which closes the window after the last gift) and goes back to the pool.
+public class GiftBehavior : SpawnableObject
+{
+    public DealerJobScript jobScript;
+    public BuyingData data;
+    public Sprite img;
+    public bool newItem;
+    public string text;
+    public string unlockName;
+
+    bool opened;
+
+    private void OnEnable()
+    {
+        opened = false;
+        Rigidbody rb = GetComponent<Rigidbody>();
+        if (rb != null)
+            rb.isKinematic = true;
+    }
+
+    private void OnTriggerEnter(Collider col)
+    {
+        if (col.gameObject.CompareTag("Hand"))
+            Open();
+    }
+
+    private void OnCollisionEnter(Collision col)
+    {
+        if (col.gameObject.CompareTag("Hand"))
+            Open();
+    }
+
+    void Open()
+    {
+        if (opened)
+            return;
+        opened = true;
+
+        Image icon = GetComponentInChildren<Image>(true);
+        if (icon != null)
+            icon.sprite = img;
+        TextMeshProUGUI label = GetComponentInChildren<TextMeshProUGUI>(true);
+        if (label != null)
+            label.text = text;
+        Transform badge = transform.Find("New");
+        if (badge != null)
+            badge.gameObject.SetActive(newItem);
+
+        Rigidbody rb = GetComponent<Rigidbody>();
+        if (rb != null)
+            rb.isKinematic = false;
+
+        Debug.Log("[gift] opened " + (data != null ? data.name : unlockName));
+        if (jobScript != null)
+            jobScript.CheckGiftCount();
+        StartCoroutine(BackToPool());
+    }
+
+    IEnumerator BackToPool()
+    {
+        yield return new WaitForSeconds(3f);
+        PoolingManager.Delete(this, Clusters.Particle);
+    }
+}

@@ -1,0 +1,9 @@
+public enum HintAnim
+{
+    Nothing,
+    Fist,
+    Grab,
+    GrabNThumb,
+    Thumb,
+    Warning
+}

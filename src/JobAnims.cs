@@ -1,0 +1,7 @@
+public enum JobAnims
+{
+    Enter,
+    CanBeCompleted,
+    CannotBeCompleted,
+    Exit
+}

@@ -1,0 +1,7 @@
+public enum ObjectType
+{
+    Craftable,
+    Object,
+    Meuble,
+    Other
+}

@@ -1,0 +1,5 @@
+// Index into GameSystemScript.MainParticule.
+public enum SpawnMainParticuleType
+{
+    ButtonActive = 9
+}

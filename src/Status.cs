@@ -1,0 +1,9 @@
+public enum Status
+{
+    idle,
+    walking,
+    angry,
+    surprised,
+    happy,
+    surprise = surprised
+}

@@ -1,0 +1,10 @@
+public enum TalkStatus
+{
+    Mad,
+    Mumbling,
+    Surprise,
+    Welcome,
+    Buying,
+    Coughing,
+    Whistling
+}

@@ -1,0 +1,6 @@
+public enum actionType
+{
+    button,
+    shake,
+    twist
+}

@@ -1,0 +1,60 @@
+// Stand-in for the game's customised NewtonVR grabbable item: while attached it follows its hand rigidly
+// (the pose it had relative to the hand at grab time); adds the fork's hint, Secondary and OnHovering members.
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace NewtonVR
+{
+    public class NVRInteractableItem : NVRInteractable
+    {
+        public string HintTxt;
+        public HintAnim anim;
+        public bool Secondary;
+        public UnityEvent OnHovering = new UnityEvent();
+        public string TutorialLoaderHint;
+
+        Vector3 offsetInHand;
+        Quaternion rotationInHand = Quaternion.identity;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            if (OnHovering == null)
+                OnHovering = new UnityEvent();
+        }
+
+        public override void HoveringUpdate(NVRHand hand, float forTime)
+        {
+            base.HoveringUpdate(hand, forTime);
+            OnHovering?.Invoke();
+        }
+
+        public override void BeginInteraction(NVRHand hand)
+        {
+            base.BeginInteraction(hand);
+            Quaternion inverse = Quaternion.Inverse(hand.transform.rotation);
+            offsetInHand = inverse * (transform.position - hand.transform.position);
+            rotationInHand = inverse * transform.rotation;
+        }
+
+        // Called by the holding hand at the start of each frame.
+        internal void FollowHand(NVRHand hand)
+        {
+            if (!CanAttach)
+                return;
+            Transform h = hand.transform;
+            transform.position = h.position + h.rotation * offsetInHand;
+            transform.rotation = h.rotation * rotationInHand;
+            if (Rigidbody != null && !Rigidbody.isKinematic)
+            {
+                Rigidbody.velocity = Vector3.zero;
+                Rigidbody.angularVelocity = Vector3.zero;
+            }
+        }
+
+        public void setTutorialLoaderHint(string tutorial)
+        {
+            TutorialLoaderHint = tutorial;
+        }
+    }
+}

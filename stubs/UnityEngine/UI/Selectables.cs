@@ -1,0 +1,121 @@
+// Stand-in for UnityEngine.UI controls (no Unity here): Button/Slider/Scrollbar/ScrollRect with real values and events.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [Serializable]
+    public struct ColorBlock
+    {
+        public Color normalColor { get; set; }
+        public Color highlightedColor { get; set; }
+        public Color pressedColor { get; set; }
+        public Color disabledColor { get; set; }
+
+        public static ColorBlock defaultColorBlock => new ColorBlock
+        {
+            normalColor = new Color(1f, 1f, 1f, 1f),
+            highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
+            pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
+            disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
+        };
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable { get; set; } = true;
+        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+        public Graphic targetGraphic { get; set; }
+
+        public virtual bool IsInteractable() => interactable;
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        // Host hook: a user click; only an active, enabled, interactable button reacts.
+        public void Press()
+        {
+            if (IsActive() && IsInteractable()) onClick.Invoke();
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        private float m_Value;
+
+        public float minValue { get; set; } = 0f;
+        public float maxValue { get; set; } = 1f;
+        public bool wholeNumbers { get; set; }
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+        public float value
+        {
+            get => m_Value;
+            set
+            {
+                float v = Math.Clamp(value, Math.Min(minValue, maxValue), Math.Max(minValue, maxValue));
+                if (wholeNumbers) v = (float)Math.Round(v);
+                if (v == m_Value) return;
+                m_Value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        [Serializable]
+        public class ScrollEvent : UnityEvent<float> { }
+
+        private float m_Value;
+        private float m_Size = 0.2f;
+
+        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
+
+        public float size
+        {
+            get => m_Size;
+            set => m_Size = Math.Clamp(value, 0f, 1f);
+        }
+
+        public float value
+        {
+            get => m_Value;
+            set
+            {
+                float v = Math.Clamp(value, 0f, 1f);
+                if (v == m_Value) return;
+                m_Value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        private float m_VerticalPosition = 1f;
+
+        public RectTransform content { get; set; }
+        public RectTransform viewport { get; set; }
+        public Scrollbar verticalScrollbar { get; set; }
+
+        public float verticalNormalizedPosition
+        {
+            get => verticalScrollbar != null ? verticalScrollbar.value : m_VerticalPosition;
+            set
+            {
+                m_VerticalPosition = Math.Clamp(value, 0f, 1f);
+                if (verticalScrollbar != null) verticalScrollbar.value = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,67 @@
+// Stand-in for UnityEngine's Random (no Unity here): one seedable System.Random behind Unity's API.
+using System;
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static System.Random rng = new System.Random(12345);
+
+        public static void InitState(int seed) { rng = new System.Random(seed); }
+
+        public static float value => (float)rng.NextDouble();
+
+        public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
+
+        public static float Range(float min, float max) => min + (max - min) * (float)(rng.Next(0, 16777217) / 16777216.0);
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                while (true)
+                {
+                    var p = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
+                    if (p.sqrMagnitude <= 1f) return p;
+                }
+            }
+        }
+
+        public static Vector3 insideUnitSphere
+        {
+            get
+            {
+                while (true)
+                {
+                    var p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+                    if (p.sqrMagnitude <= 1f) return p;
+                }
+            }
+        }
+
+        public static Vector3 onUnitSphere
+        {
+            get
+            {
+                while (true)
+                {
+                    Vector3 p = insideUnitSphere;
+                    if (p.sqrMagnitude > 1e-4f) return p.normalized;
+                }
+            }
+        }
+
+        public static Quaternion rotation
+        {
+            get
+            {
+                while (true)
+                {
+                    var q = new Quaternion(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+                    float n = Quaternion.Dot(q, q);
+                    if (n > 1e-4f && n <= 1f) return Quaternion.Normalize(q);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using Host;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    // A fresh game in its own folder, driven by the player's typed actions; what it printed is kept.
+    public sealed class Play : IDisposable
+    {
+        public readonly StringWriter Output = new StringWriter();
+        public readonly string Root;
+        public readonly Session Session;
+
+        public Play(Action<string> prepare = null)
+        {
+            Root = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Root);
+            prepare?.Invoke(Root);
+            Session = new Session(Root, Output);
+            Session.Start();
+        }
+
+        public string Do(params string[] lines)
+        {
+            int from = Output.GetStringBuilder().Length;
+            foreach (var l in lines) Session.Execute(l);
+            return Output.ToString().Substring(from);
+        }
+
+        public string File(string relative) => Path.Combine(Root, relative);
+
+        public void Dispose()
+        {
+            try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+    }
+}
