@@ -1,4 +1,4 @@
-using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
 
 /// <summary>
 /// Pack Two Info into a Output type
@@ -8,42 +8,32 @@ using System.Runtime.InteropServices;
 /// <typeparam name="Output"></typeparam>
 public class BitPacker<First, Second, Output>
 {
-    [StructLayout(LayoutKind.Explicit)]
+    // Reinterprets the 4 bytes of each type as a uint (.NET refuses explicit layout on a generic struct).
     private struct BitUnion
     {
-        [FieldOffset(0)]
-        public First first;
-        [FieldOffset(0)]
-        public Second second;
-        [FieldOffset(0)]
-        public Output output;
-
-        [FieldOffset(0)]
-        public uint value;
-
         public static uint From(First first)
         {
-            return new BitUnion() {first = first}.value;
+            return Unsafe.As<First, uint>(ref first);
         }
         public static uint From(Second second)
         {
-            return new BitUnion() {second = second}.value;
+            return Unsafe.As<Second, uint>(ref second);
         }
         public static uint From(Output output)
         {
-            return new BitUnion() {output= output}.value;
+            return Unsafe.As<Output, uint>(ref output);
         }
         public static Output ToO(uint value)
         {
-            return new BitUnion() { value = value }.output;
+            return Unsafe.As<uint, Output>(ref value);
         }
         public static First ToF(uint value)
         {
-            return new BitUnion() { value = value }.first;
+            return Unsafe.As<uint, First>(ref value);
         }
         public static Second ToS(uint value)
         {
-            return new BitUnion() { value = value }.second;
+            return Unsafe.As<uint, Second>(ref value);
         }
 
     }
