@@ -63,6 +63,7 @@ namespace Host
                     case "move": Move(words); break;
                     case "shake": Shake(words[1], Float(words[2])); break;
                     case "click": Click(string.Join(" ", words.Skip(1))); break;
+                    case "headset": if (words[1] == "off") OVRManager.SimulateUnmount(); else OVRManager.SimulateMount(); Frames(1); output.WriteLine("time scale " + Time.timeScale); break;
                     case "quit": Ended = true; output.WriteLine("[quit] bye"); break;
                     default: output.WriteLine("unknown command: " + words[0]); break;
                 }

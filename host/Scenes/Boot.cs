@@ -68,6 +68,8 @@ namespace Host
             texts.LanguageSizes = new LanguageSize[texts.LanguageTabs.Length];
             for (int i = 0; i < texts.LanguageSizes.Length; i++) texts.LanguageSizes[i] = new LanguageSize();
             Obj("MenuMusic").AddComponent<MenuMusicPlayer>();
+            Obj("PauseManager").AddComponent<PauseManager>();
+            Obj("TaMereManager").AddComponent<TaMereManager>();
 
             var logos = Obj("Logos", new Vector3(0, 1.7f, 2)).AddComponent<LogoManager>();
             logos.sprites = new[] { Logo("Logo studio", logos.transform), Logo("Logo publisher", logos.transform) };

@@ -1,0 +1,79 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // Platforms chosen at boot (platformInfo.truc), their achievements, the Oculus pause, old files moved.
+    public class PlatformTests
+    {
+        static System.Action<string> Platform(string line) => root =>
+        {
+            Directory.CreateDirectory(Path.Combine(root, "Game"));
+            File.WriteAllText(Path.Combine(root, "Game", "platformInfo.truc"), line);
+        };
+
+        [Fact]
+        public void OculusHeadsetOffPausesAndOnResumes()
+        {
+            using var play = new Play(Platform("oculus,auto,1,1"));
+            play.Do("wait 1");
+            Assert.Contains("time scale 0", play.Do("headset off"));
+            Assert.True(PauseManager.Instance.isPaused);
+            Assert.Contains("time scale 1", play.Do("headset on"));
+            Assert.False(PauseManager.Instance.isPaused);
+        }
+
+        [Fact]
+        public void OldSaveAndSettingsFilesMoveOnce()
+        {
+            using var play = new Play(root =>
+            {
+                Directory.CreateDirectory(Path.Combine(root, "old", "Saves"));
+                Directory.CreateDirectory(Path.Combine(root, "old", "Config"));
+                File.WriteAllText(Path.Combine(root, "old", "Saves", "save2.tamere"), "two");
+                File.WriteAllText(Path.Combine(root, "old", "Config", "global.tamere"), "global");
+            });
+            Assert.Equal("two", File.ReadAllText(play.File("saves/save2.pbvr")));
+            Assert.Equal("global", File.ReadAllText(play.File("config/global.pbvr")));
+            Assert.False(Directory.Exists(play.File("old/Saves")));
+        }
+
+        [Fact]
+        public void OldFilesStayWhenTheNewSettingsExist()
+        {
+            using var play = new Play(root =>
+            {
+                Directory.CreateDirectory(Path.Combine(root, "old", "Saves"));
+                Directory.CreateDirectory(Path.Combine(root, "config"));
+                File.WriteAllText(Path.Combine(root, "config", "global.pbvr"), "new");
+                File.WriteAllText(Path.Combine(root, "old", "Saves", "save1.tamere"), "old");
+            });
+            Assert.True(File.Exists(play.File("old/Saves/save1.pbvr")));
+            Assert.False(File.Exists(play.File("saves/save1.pbvr")));
+            Assert.Equal("new", File.ReadAllText(play.File("config/global.pbvr")));
+        }
+
+        [Fact]
+        public void SteamWithoutItsDateFileWarnsAndQuits()
+        {
+            using var play = new Play(Platform("steam,auto,1,1"));
+            Assert.IsType<SteamAchievementsManager>(AchievementsManager.Instance);
+            Assert.Contains("[quit]", play.Do("wait 11"));
+            Assert.True(play.Session.Ended);
+            Assert.False(File.Exists(play.File("config/date.pbvr")));
+        }
+
+        [Fact]
+        public void SteamWithAnExpiredDateFileQuitsToo()
+        {
+            using var play = new Play(root =>
+            {
+                Platform("steam,auto,1,1")(root);
+                Directory.CreateDirectory(Path.Combine(root, "config"));
+                File.WriteAllText(Path.Combine(root, "config", "date.pbvr"), (20200101L * 20200101L).ToString());
+            });
+            Assert.Contains("[quit]", play.Do("wait 11"));
+        }
+    }
+}
