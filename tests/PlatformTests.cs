@@ -25,6 +25,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheHeadsetInUseShowsItsOwnControllers()
+        {
+            UnityEngine.XR.XRDevice.model = "Oculus Rift S";
+            try
+            {
+                using var play = new Play();
+                string hand = play.Do("wait 1", "look RightHand");
+                Assert.Contains("Oculus Touch", hand);
+                Assert.DoesNotContain("Vive", hand);
+            }
+            finally { UnityEngine.XR.XRDevice.model = ""; }
+        }
+
+        [Fact]
         public void OldSaveAndSettingsFilesMoveOnce()
         {
             using var play = new Play(root =>

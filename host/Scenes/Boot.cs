@@ -25,6 +25,7 @@ namespace Host
             nvr.LeftHand = Hand(player.transform, "LeftHand", true);
             nvr.RightHand = Hand(player.transform, "RightHand", false);
             nvr.Hands = new[] { nvr.LeftHand, nvr.RightHand };
+            PlayerExtras(nvr);
             return nvr;
         }
 
