@@ -23,6 +23,10 @@ public class Hint : MonoBehaviour {
         Init(SceneManager.GetActiveScene(), LoadSceneMode.Single);
     }
 
+    void OnDestroy() {
+        SceneManager.sceneLoaded -= Init;
+    }
+
     void Init(Scene scene, LoadSceneMode mode)
     {
         anim = GetComponentInChildren<Animator>();
