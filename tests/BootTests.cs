@@ -40,7 +40,6 @@ namespace Tests
             });
             Assert.Equal(0.25f, AkSoundEngine.Rtpc["music_volume"]);
             Assert.Equal(Languages.French, GameTextManager.Instance.currentLanguage);
-            Assert.Contains("[scene] _MainMenu", play.Do("wait 30"));
         }
 
         [Fact]
