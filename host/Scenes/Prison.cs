@@ -36,11 +36,11 @@ namespace Host
         static partial void PrisonArcade(PrisonContext ctx);
         static partial void PrisonTutorial(PrisonContext ctx);
 
-        // The items of the tables: (key, bank). Banks: r ressource, c completed, t tool, m meuble.
+        // The items of the tables (data/tables/Resources<N>.txt): (key, bank). Banks: r ressource, c completed, t tool, m meuble.
         static readonly (string name, char bank)[] Items =
         {
-            ("Money", 'c'), ("Skillpoint", 'c'), ("Cigarette", 'r'), ("Bottle", 'r'), ("Sugar", 'r'),
-            ("Alcohol", 'c'), ("Hammer", 't'), ("Shelf Drawer", 'm'),
+            ("Tobacco", 'r'), ("Paper", 'r'), ("Sugar", 'r'), ("Lighter", 't'), ("Spoon", 't'), ("Cigarette", 'c'), ("Moonshine", 'c'),
+            ("Plant", 'm'), ("Money", 'c'), ("Skillpoint", 'c'), ("Golden Bobby", 'c'), ("BigHammer", 'c'),
         };
 
         // MenuManager.BaseLevel[id] as the menu's inspector would hold it: a new campaign game in prison id.
@@ -48,8 +48,8 @@ namespace Host
         {
             version = "1.5.11.0", newSave = true, SaveName = "", Date = "", saveID = "0", PrisonID = id.ToString(),
             GameMode = "New," + id + ",skipTutorial,0", FirstDay = true, ressourcesOffreDemande = new List<string[]>(),
-            Meubles = new[] { "Shelf Drawer,Meuble,0.15,0,0.9,0,0,0,1,7" },
-            Craft = new[] { "Cigarette,Cigarette,0.3,0.1,0.3,0,0,0,0", "Bottle,Bottle,0.6,0.1,0.3,0,0,0,0", "Hammer,Hammer,0.5,0.1,0.6,0,0,0,0" },
+            Meubles = new[] { "Plant,Meuble,0.15,0,0.9,0,0,0,1,7" },
+            Craft = new[] { "Tobacco,Tobacco,0.3,0.1,0.3,0,0,0,0", "Paper,Paper,0.6,0.1,0.3,0,0,0,0", "Lighter,Lighter,0.5,0.1,0.6,0,0,0,0" },
             Containers = new string[0], actualJobsID = new int[0], jobsID = new int[0],
         };
 
@@ -212,19 +212,19 @@ namespace Host
             ctx.Jobs.RawTab = new TextAsset[5];
             for (int i = 0; i < 5; i++)
             {
-                ctx.Tabs.RawTab[i] = Data("tables/ressources" + i + ".txt");
-                ctx.Jobs.RawTab[i] = Data("tables/jobs" + i + ".txt");
+                ctx.Tabs.RawTab[i] = Data("tables/Resources" + i + ".txt");
+                ctx.Jobs.RawTab[i] = Data("tables/Jobs" + i + ".txt");
             }
             ctx.Tabs.OldRawTab = ctx.Tabs.RawTab;
             ctx.Jobs.OldRawTab = ctx.Jobs.RawTab;
             ctx.Tabs.StarterPacks = new StarterPack[5];
             for (int i = 0; i < 5; i++)
-                ctx.Tabs.StarterPacks[i] = new StarterPack { Name = "Prison" + i, objs = new[] { ctx.Prefab("Cigarette"), ctx.Prefab("Cigarette"), ctx.Prefab("Sugar"), ctx.Prefab("Money") } };
+                ctx.Tabs.StarterPacks[i] = new StarterPack { Name = "Prison" + i, objs = new[] { ctx.Prefab("Tobacco"), ctx.Prefab("Tobacco"), ctx.Prefab("Paper"), ctx.Prefab("Paper"), ctx.Prefab("Lighter"), ctx.Prefab("Money") } };
             ctx.Tabs.SandboxStarterPack = new[]
             {
-                new StarterPack { Name = "Cigarette", objs = new[] { ctx.Prefab("Cigarette") } },
-                new StarterPack { Name = "Bottle", objs = new[] { ctx.Prefab("Bottle") } },
-                new StarterPack { Name = "Hammer", objs = new[] { ctx.Prefab("Hammer") } },
+                new StarterPack { Name = "Cigarette", objs = new[] { ctx.Prefab("Tobacco"), ctx.Prefab("Paper"), ctx.Prefab("Lighter") } },
+                new StarterPack { Name = "Erotic Letter", objs = new[] { ctx.Prefab("Paper"), ctx.Prefab("Paper"), ctx.Prefab("Money") } },
+                new StarterPack { Name = "Rope", objs = new[] { ctx.Prefab("Sugar"), ctx.Prefab("Spoon") } },
             };
 
             var game = ctx.Game = go.AddComponent<GameSystemScript>();
@@ -360,8 +360,7 @@ namespace Host
         static T Container<T>(string name, Transform parent, GameObject tag) where T : ObjectTagContainer
         {
             var c = Obj(name, parent).AddComponent<T>();
-            c.content = Obj("Content", c.transform).transform;
-            c.content.gameObject.AddComponent<VerticalLayoutGroup>();
+            c.content = Obj("Content", c.transform).AddComponent<VerticalLayoutGroup>().transform;
             if (typeof(T) == typeof(MarcketContainer))
                 foreach (var n in Enum.GetNames(typeof(MarcketType))) Obj("Grid", Obj(n, c.content).transform);
             c.objectTag = tag;
@@ -554,7 +553,7 @@ namespace Host
             clock.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.3f, 0.3f);
             Obj("GrandeAiguille", clock.transform);
             Obj("PetiteAiguille", clock.transform);
-            Label("ClockText", clock.transform).gameObject.AddComponent<GameTextLink>();
+            Label("ClockText", clock.transform).gameObject.AddComponent<GameTextLink>().plateformTexts[0].Type = "Clock";
             clock.AddComponent<ClockScript>();
 
             var stand = Obj("BobbyStand", new Vector3(-1.2f, 1f, 1.2f), ctx.Cell);
