@@ -83,6 +83,7 @@ namespace Host
 
             ctx.Cell = Obj("Cell").transform;
             Obj("JailWall", ctx.Cell).AddComponent<JailWallManager>();
+            Obj("JailWaypoint", new Vector3(0, 0.7f, 0), ctx.Cell).AddComponent<JailWaypoint>();   // where the morning search looks from
             Particles(ctx);
             ItemPrefabs(ctx);
             GameSystem(ctx);
@@ -229,7 +230,7 @@ namespace Host
 
             var game = ctx.Game = go.AddComponent<GameSystemScript>();
             Obj("MusicPlayer", go.transform);
-            game.tempsDeLaNuit = 300f;
+            game.tempsDeLaNuit = 180f;
             game.delaiJoursAvantGardes = 1;
             game.timeBonusPerObject = 5f;
             game.StaticShaderValues = new BaseShaderValue { Saturation = 1f, background = Color.black };
