@@ -62,6 +62,8 @@ namespace Host
                     case "release": Hand(HandArg(words, 2)).SetButton(Button(words[1]), false); Frames(2); break;
                     case "move": Move(words); break;
                     case "shake": Shake(words[1], Float(words[2])); break;
+                    case "turn": Turn(words); break;
+                    case "swipe": Swipe(words[1] == "left" ? -1f : 1f, HandArg(words, 2)); break;
                     case "click": Click(string.Join(" ", words.Skip(1))); break;
                     case "headset": if (words[1] == "off") OVRManager.SimulateUnmount(); else OVRManager.SimulateMount(); Frames(1); output.WriteLine("time scale " + Time.timeScale); break;
                     case "quit": Ended = true; output.WriteLine("[quit] bye"); break;
@@ -165,6 +167,25 @@ namespace Host
             }
             moved.position = start;
             Frames(1);
+        }
+
+        // Turns an object, or the hand that holds it, to the Euler angles given (degrees).
+        void Turn(string[] words)
+        {
+            var go = Find(words[1]);
+            var item = go.GetComponentInParent<NVRInteractable>();
+            var t = item != null && item.IsAttached ? item.AttachedHand.transform : go.transform;
+            t.rotation = Quaternion.Euler(Float(words[2]), Float(words[3]), Float(words[4]));
+            Frames(2);
+        }
+
+        // A thumb stroke across the touchpad (x from one edge to the other), then the thumb is lifted.
+        void Swipe(float direction, string hand)
+        {
+            var h = Hand(hand);
+            for (int i = 0; i <= 6; i++) { h.SetAxis(NVRButtons.Touchpad, new Vector2(direction * (i / 3f - 1f), 0f)); Frames(1); }
+            h.SetAxis(NVRButtons.Touchpad, Vector2.zero);
+            Frames(2);
         }
 
         void Click(string name)

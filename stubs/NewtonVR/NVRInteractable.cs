@@ -81,6 +81,7 @@ namespace NewtonVR
             NVRHand from = AttachedHand;
             AttachedHand = null;
             from.ForgetInteraction(this);
+            if (Rigidbody != null) Rigidbody.held = false;
             if (CanAttach && Rigidbody != null)
             {
                 if (EnableKinematicOnDetach)

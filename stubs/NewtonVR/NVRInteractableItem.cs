@@ -1,5 +1,5 @@
 // Stand-in for the game's customised NewtonVR grabbable item: while attached it follows its hand rigidly
-// (the pose it had relative to the hand at grab time); adds the fork's hint, Secondary and OnHovering members.
+// (the pose it had relative to the hand at grab time); its velocity is the hand's; adds the fork's hint, Secondary and OnHovering members and NewtonVR's OnBeginInteraction.
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -11,6 +11,7 @@ namespace NewtonVR
         public HintAnim anim;
         public bool Secondary;
         public UnityEvent OnHovering = new UnityEvent();
+        public UnityEvent OnBeginInteraction = new UnityEvent();
         public string TutorialLoaderHint;
 
         Vector3 offsetInHand;
@@ -35,6 +36,7 @@ namespace NewtonVR
             Quaternion inverse = Quaternion.Inverse(hand.transform.rotation);
             offsetInHand = inverse * (transform.position - hand.transform.position);
             rotationInHand = inverse * transform.rotation;
+            OnBeginInteraction?.Invoke();
         }
 
         // Called by the holding hand at the start of each frame.
@@ -47,8 +49,9 @@ namespace NewtonVR
             transform.rotation = h.rotation * rotationInHand;
             if (Rigidbody != null && !Rigidbody.isKinematic)
             {
-                Rigidbody.velocity = Vector3.zero;
+                Rigidbody.velocity = hand.Velocity;   // the hand's motion, as NewtonVR drives a held body; the physics step leaves it in place
                 Rigidbody.angularVelocity = Vector3.zero;
+                Rigidbody.held = true;
             }
         }
 

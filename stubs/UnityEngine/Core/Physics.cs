@@ -203,6 +203,7 @@ namespace UnityEngine
         public float angularDrag { get; set; } = 0.05f;
         public float maxAngularVelocity { get; set; } = 7f;
         public Vector3 centerOfMass { get; set; }
+        internal bool held;   // carried by a VR hand: it moves with the hand, not by its velocity
         public bool detectCollisions { get; set; } = true;
         public CollisionDetectionMode collisionDetectionMode { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
@@ -297,7 +298,7 @@ namespace UnityEngine
         {
             foreach (var rb in EngineLoop.bodies.ToArray())
             {
-                if (rb.destroyed || rb.isKinematic || !rb.go.activeInHierarchy) continue;
+                if (rb.destroyed || rb.isKinematic || rb.held || !rb.go.activeInHierarchy) continue;
                 float k = 1f / (1f + (rb.drag + baseDamping) * dt);
                 var v = rb.velocity * k;
                 if (v.sqrMagnitude < 1e-6f) v = Vector3.zero;
