@@ -183,7 +183,7 @@ namespace Host
         void Swipe(float direction, string hand)
         {
             var h = Hand(hand);
-            for (int i = 0; i <= 6; i++) { h.SetAxis(NVRButtons.Touchpad, new Vector2(direction * (i / 3f - 1f), 0f)); Frames(1); }
+            for (int i = 0; i <= 6; i++) { h.SetAxis(NVRButtons.Touchpad, new Vector2(direction * (i * 0.32f - 1f), 0f)); Frames(1); }
             h.SetAxis(NVRButtons.Touchpad, Vector2.zero);
             Frames(2);
         }
