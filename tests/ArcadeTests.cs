@@ -1,0 +1,130 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // Arcade mode (issue 10): a round started from the menu, selling for score against the clock, its end.
+    public class ArcadeTests
+    {
+        static GameSystemScript Game => GameSystemScript.Instance;
+
+        // global.pbvr as a player who has done these tutorials leaves it.
+        static void Progress(string root, string tutorials, int highScore = 0)
+        {
+            Directory.CreateDirectory(Path.Combine(root, "config"));
+            using var f = File.Create(Path.Combine(root, "config", "global.pbvr"));
+            new BinaryFormatter().Serialize(f, new GlobalProgressionDataV2 { version = "1.5.11.0", lastPrisonUnlockedID = 1, tutorialsDone = tutorials, arcadeHighScore = highScore });
+        }
+
+        static GlobalProgressionDataV2 Kept(Play play)
+        {
+            using var f = File.OpenRead(play.File("config/global.pbvr"));
+            return (GlobalProgressionDataV2)new BinaryFormatter().Deserialize(f);
+        }
+
+        // An arcade round entered, its tips read up to the start button.
+        static Play Round(string tutorials = "Cigarette,Moonshine", int highScore = 0)
+        {
+            Random.InitState(10);
+            var play = new Play(r => Progress(r, tutorials, highScore));
+            play.Do("wait 12");
+            Scenes.EnterArcade(tutorials);
+            play.Do("wait 5", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer");
+            return play;
+        }
+
+        // The restock lever's handle pulled toward the player (dir 1) or pushed back (dir -1).
+        static string Lever(Play play, int dir)
+        {
+            var p = play.Session.Find("RestockLever").transform.position + new Vector3(0, 0.2f, 0.2f * dir);
+            return string.Format(CultureInfo.InvariantCulture, "move Handle {0} {1} {2}", p.x, p.y, p.z);
+        }
+
+        static int Items => Object.FindObjectsOfType<Ressource>().Count(r => r.name.EndsWith("(Clone)") && r.Type != "Plant");
+
+        [Fact]
+        public void TheStartButtonStartsTheNightAndTheFirstItems()
+        {
+            using var play = Round();
+            Assert.True(Game.ArcadeMode);
+            Assert.Equal(new[] { "Tobacco", "Paper", "Cigarette", "Sugar", "Moonshine" }, Game.arcadeBank.bank.Select(b => b.name));
+            var start = play.Do("click startButton", "wait 10", "look");
+            Assert.Contains("[fade] Clock -> 0", start);
+            Assert.True(Game.nightTime && Game.arcadeBank.hasStarted);
+            Assert.Equal(5, Items);
+            Assert.Matches("Time: \"02:5\\d\"", start);
+            Assert.Contains("Score: \"0\"", start);
+            Assert.False(File.Exists(play.File("saves/save0.pbvr")));
+        }
+
+        [Fact]
+        public void SellingScoresAndAddsTimeAnUnboughtItemBouncesTheLeverRestocks()
+        {
+            using var play = Round();
+            play.Do("click startButton", "wait 10");
+            var sold = Object.FindObjectsOfType<Ressource>().Where(r => r.Type == "Cigarette" || r.Type == "Moonshine").Select(r => r.Type).Distinct().ToArray();
+            Assert.Equal(2, sold.Length);
+            float night = Game.tempsDeLaNuit;
+            foreach (var type in sold)
+                play.Do("grab " + type + "(Clone)", "move " + type + "(Clone) ArcadeSellingBox", "drop");
+            Assert.Equal(320, Game.arcadeScore);                   // (12 + 20) × 10
+            Assert.Equal(night + 2 * Game.timeBonusPerObject, Game.tempsDeLaNuit);
+            var look = play.Do("look");
+            Assert.Contains("Score: \"320\"", look);
+            Assert.Contains("FloatingScore", look);
+            Assert.Contains("Text: \"200\"", look);
+
+            int before = Items;
+            play.Do("grab Handle", Lever(play, 1), "wait 3", "drop");
+            Assert.Contains("Lever_Pull", AkSoundEngine.LastEvent);
+            Assert.Equal(before + 5, Items);
+
+            var tobacco = play.Session.Find("Tobacco(Clone)");
+            var at = tobacco.transform.position;
+            play.Do("move Tobacco(Clone) ArcadeSellingBox", "wait 0.5");
+            Assert.True(tobacco.activeSelf);
+            Assert.True(tobacco.transform.position.y > at.y + 1f);  // pushed back out, not bought
+            Assert.Equal(320, Game.arcadeScore);
+        }
+
+        [Fact]
+        public void TheLeverIsIgnoredByDayAndWhileItemsStillCome()
+        {
+            using var play = Round();
+            play.Do("grab Handle", Lever(play, 1), "wait 2");
+            Assert.Equal(0, Items);                               // by day, before the round
+            play.Do(Lever(play, -1), "click startButton", "wait 10", Lever(play, 1), "wait 0.5", Lever(play, -1), Lever(play, 1), "wait 4");
+            Assert.Equal(10, Items);                              // the second pull came while items were coming
+        }
+
+        [Fact]
+        public void WhenTimeRunsOutTheAnnouncerGivesTheScoreAndQuitGoesToTheMenu()
+        {
+            using var play = Round(highScore: 150);
+            play.Do("click startButton", "wait 10", "grab Moonshine(Clone)", "move Moonshine(Clone) ArcadeSellingBox", "drop");
+            Game.valeurActuelleNuit = Game.tempsDeLaNuit - 1f;    // the round's last second
+            var end = play.Do("wait 8", "look GameStartAnnouncer(Clone)");
+            Assert.False(Game.nightTime);
+            Assert.Contains("Score to beat: 200", end);
+            Assert.Contains("quitButton", end);
+            Assert.Contains("[scene] _MainMenu", play.Do("click quitButton", "wait 3"));
+            Assert.Equal(200, Kept(play).arcadeHighScore);
+            Assert.False(Directory.Exists(play.File("saves")) && Directory.GetFiles(play.File("saves")).Length > 0);
+        }
+
+        [Fact]
+        public void ALowerScoreKeepsTheHighScore()
+        {
+            using var play = Round(highScore: 5000);
+            play.Do("click startButton", "wait 10");
+            Game.valeurActuelleNuit = Game.tempsDeLaNuit - 1f;
+            play.Do("wait 8", "click quitButton", "wait 3");
+            Assert.Equal(5000, Kept(play).arcadeHighScore);
+        }
+    }
+}
