@@ -206,6 +206,8 @@ namespace Host
                 var p = go.transform.position;
                 sb.Append(string.Format(CultureInfo.InvariantCulture, " at ({0:0.##} {1:0.##} {2:0.##})", p.x, p.y, p.z));
                 sb.Append(" [").Append(string.Join(", ", go.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name))).Append("]");
+                var anim = go.GetComponent<Animator>();
+                if (anim != null && anim.LastTrigger != null) sb.Append(" animation: ").Append(anim.LastTrigger);
             }
             string text = OwnText(go);
             if (text != null) sb.Append(": \"").Append(text.Replace("\n", " / ").Replace("\r", "")).Append('"');

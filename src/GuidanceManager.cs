@@ -24,7 +24,7 @@ public class GuidanceManager : MonoBehaviour
 
     private void Init()
     {
-        string path = UnityToolbag.StandardPaths.configDirectory + "\\global.pbvr";
+        string path = UnityToolbag.StandardPaths.configDirectory + "/global.pbvr";
         if (File.Exists(path))
         {
             BinaryFormatter bf = new BinaryFormatter();

@@ -53,7 +53,7 @@ public class MenuManager : MonoBehaviour
 
     public void LoadGlobalProgression()
     {
-        string path = UnityToolbag.StandardPaths.configDirectory + "\\global.pbvr";
+        string path = UnityToolbag.StandardPaths.configDirectory + "/global.pbvr";
         if (File.Exists(path))
         {
             BinaryFormatter bf = new BinaryFormatter();

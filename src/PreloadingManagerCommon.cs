@@ -193,6 +193,7 @@ public class GlobalScoreData
 		if(OldStats!=null && OldStats.BestPlayerGoal!=null)
 		{
 			BestPlayerGoal = OldStats.BestPlayerGoal;
+			sandboxHighscore = OldStats.sandboxHighscore;
 		}
 		else
 			BestPlayerGoal = new SerializableDictionnary<string, int[]>();

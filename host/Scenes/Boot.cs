@@ -62,6 +62,7 @@ namespace Host
             Rig(Vector3.zero);
             var platform = Obj("_PlatformManager").AddComponent<PlatformInitializer>();
             Obj("LoadingManager").AddComponent<LoadingManager>();
+            var pool = Obj("PoolingManager"); pool.AddComponent<Pool>(); pool.AddComponent<PoolingManager>();
             Obj("GuidanceManager").AddComponent<GuidanceManager>();
             var texts = Obj("GameTextManager").AddComponent<GameTextManager>();
             texts.LanguageTabs = LanguageTables();

@@ -34,7 +34,7 @@ namespace Jalvafen
         {
             int howMuchGoal = GlobalScoreData.Instance.HowManyGoalAchieved(prisonName);
             gameObject.SetActive(!(howMuchGoal == 0));
-            GetComponentInChildren<Renderer>().sharedMaterial = medalMats[Mathf.Clamp(howMuchGoal - 1, 0, medalMats.Length - 1)];
+            GetComponentInChildren<Renderer>(true).sharedMaterial = medalMats[Mathf.Clamp(howMuchGoal - 1, 0, medalMats.Length - 1)];
         }
     }
 }
