@@ -208,6 +208,10 @@ namespace Host
                 sb.Append(" [").Append(string.Join(", ", go.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name))).Append("]");
                 var anim = go.GetComponent<Animator>();
                 if (anim != null && anim.LastTrigger != null) sb.Append(" animation: ").Append(anim.LastTrigger);
+                var slider = go.GetComponent<UnityEngine.UI.Slider>();
+                if (slider != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " value: {0:0.##}", slider.value));
+                var image = go.GetComponent<UnityEngine.UI.Image>();
+                if (image != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " fill: {0:0.##}", image.fillAmount)).Append(image.enabled ? "" : " (hidden)");
             }
             string text = OwnText(go);
             if (text != null) sb.Append(": \"").Append(text.Replace("\n", " / ").Replace("\r", "")).Append('"');

@@ -29,7 +29,7 @@ namespace UnityEngine
         static readonly List<PendingLoad> pendingLoads = new List<PendingLoad>();
         static readonly Dictionary<int, SceneEntry> registry = new Dictionary<int, SceneEntry>();
         internal static readonly List<SceneData> scenes = new List<SceneData>();
-        internal static SceneData activeScene, ddolScene, buildTarget;
+        internal static SceneData activeScene, ddolScene, buildTarget, unloading;
         internal static float levelLoadTime;
         static int deferDepth, sceneHandles, loadingDepth;
         static bool inStep, inEndOfFrame, dirty;
@@ -677,15 +677,14 @@ namespace UnityEngine
             try
             {
                 var prevActive = activeScene;
+                var prevScenes = scenes.ToArray();
                 if (pl.mode == LoadSceneMode.Single)
                 {
-                    var old = scenes.ToArray();
+                    var old = prevScenes;
                     foreach (var s in old)
                         foreach (var g in objects.ToArray())
                             if (!g.destroyed && g.tr.parentTr == null && g.sceneData == s) DestroyNow(g);
                     foreach (var s in old) { s.loaded = false; scenes.Remove(s); }
-                    foreach (var s in old)
-                        try { SceneManager.RaiseUnloaded(new Scene(s.handle)); } catch (Exception e) { Debug.LogException(e); }
                 }
                 var sd = new SceneData { handle = ++sceneHandles, name = pl.entry.name, buildIndex = pl.entry.index, loaded = true };
                 scenes.Add(sd);
@@ -700,6 +699,10 @@ namespace UnityEngine
                 if (deferDepth == 0)
                     foreach (var g in objects.ToArray())
                         if (!g.destroyed && g.tr.parentTr == null && !g.assetFlag) SyncTree(g);
+                // As in Unity, the old scenes' unload is told once the new scene's objects are awake.
+                if (pl.mode == LoadSceneMode.Single)
+                    foreach (var s in prevScenes)
+                        try { unloading = s; SceneManager.RaiseUnloaded(new Scene(s.handle)); } catch (Exception e) { Debug.LogException(e); } finally { unloading = null; }
                 try { SceneManager.RaiseLoaded(new Scene(sd.handle), pl.mode); } catch (Exception e) { Debug.LogException(e); }
                 if (pl.mode == LoadSceneMode.Single)
                     try { SceneManager.RaiseActiveChanged(new Scene(prevActive.handle), new Scene(sd.handle)); } catch (Exception e) { Debug.LogException(e); }
@@ -723,6 +726,7 @@ namespace UnityEngine
         internal static SceneData SceneByHandle(int handle)
         {
             if (ddolScene != null && ddolScene.handle == handle) return ddolScene;
+            if (unloading != null && unloading.handle == handle) return unloading;
             foreach (var s in scenes) if (s.handle == handle) return s;
             return null;
         }
