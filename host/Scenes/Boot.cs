@@ -25,6 +25,7 @@ namespace Host
             nvr.LeftHand = Hand(player.transform, "LeftHand", true);
             nvr.RightHand = Hand(player.transform, "RightHand", false);
             nvr.Hands = new[] { nvr.LeftHand, nvr.RightHand };
+            PlayerExtras(nvr);
             return nvr;
         }
 
@@ -62,13 +63,17 @@ namespace Host
             Rig(Vector3.zero);
             var platform = Obj("_PlatformManager").AddComponent<PlatformInitializer>();
             Obj("LoadingManager").AddComponent<LoadingManager>();
-            var pool = Obj("PoolingManager"); pool.AddComponent<Pool>(); pool.AddComponent<PoolingManager>();
+            var pool = Obj("Pool");
+            pool.AddComponent<Pool>();
+            pool.AddComponent<PoolingManager>();
             Obj("GuidanceManager").AddComponent<GuidanceManager>();
             var texts = Obj("GameTextManager").AddComponent<GameTextManager>();
             texts.LanguageTabs = LanguageTables();
             texts.LanguageSizes = new LanguageSize[texts.LanguageTabs.Length];
             for (int i = 0; i < texts.LanguageSizes.Length; i++) texts.LanguageSizes[i] = new LanguageSize();
             Obj("MenuMusic").AddComponent<MenuMusicPlayer>();
+            Obj("PauseManager").AddComponent<PauseManager>();
+            Obj("TaMereManager").AddComponent<TaMereManager>();
 
             var logos = Obj("Logos", new Vector3(0, 1.7f, 2)).AddComponent<LogoManager>();
             logos.sprites = new[] { Logo("Logo studio", logos.transform), Logo("Logo publisher", logos.transform) };

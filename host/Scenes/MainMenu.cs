@@ -57,7 +57,7 @@ namespace Host
             var saves = Obj("PreloadingManager").AddComponent<PreloadingManager>();
             saves.basicDesk = Obj("Desk", new Vector3(-1, 0, 1));
             saves.physicalFilePrefab = Prefab("PhysicalFile");
-            saves.GlobalScoreGoal = Data("GlobalScoreGoal.txt");
+            saves.GlobalScoreGoal = Data("tables/GlobalScoreGoal.txt");
             var arcade = Obj("AdaptativeArcadeCarier").AddComponent<AdaptativeArcadeCarier>();
             arcade.subBanks = new[]
             {
