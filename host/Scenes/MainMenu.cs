@@ -9,25 +9,18 @@ namespace Host
     public static partial class Scenes
     {
         // The menu's MenuManager with what its inspector holds: the new-game couriers' data (BaseLevel[0] a random
-        // prison, 1..4 the prisons, 5 the arcade base) and the courier prefab.
+        // prison, 1..4 the prisons, 5 the arcade base: AdaptativeArcadeCarier adds its furniture after two) and the courier prefab.
         static MenuManager Menu()
         {
             Obj("JailWallManager").AddComponent<JailWallManager>();
             Obj("FogManager").AddComponent<FogManager>();
-            var courier = Prefab("LoadingDataCourier");
-            courier.AddComponent<LoadingDataCourier>();
             var menu = Obj("MenuManager").AddComponent<MenuManager>();
-            menu.LoadingDataPrefab = courier;
+            menu.LoadingDataPrefab = CourierPrefab();
             menu.StaticShaderValues = new BaseShaderValue { Saturation = 1f, background = Color.black };
             menu.BaseLevel = new DataToLoad[6];
-            for (int i = 0; i < 6; i++)
-                menu.BaseLevel[i] = new DataToLoad
-                {
-                    version = "1.5.11.0", newSave = true, FirstDay = true, dayMax = 0,
-                    GameMode = i == 5 ? "Arcade,0,SkipTutorial,0" : i == 0 ? "New,0,SkipTutorial,0" : "New," + i + ",Tutorial," + i,
-                    Meubles = new[] { "Shelf Drawer,Meuble,0.6,0.2,1,0,180,0,1", "Bed,Meuble,0.2,0,0.5,0,90,0,2" },
-                    Craft = new string[0], Containers = new string[0], Statistique = new StatistiqueData(),
-                };
+            for (int i = 0; i < 6; i++) menu.BaseLevel[i] = BaseLevel(i);
+            menu.BaseLevel[5].GameMode = "Arcade,0,skipTutorial,0";
+            menu.BaseLevel[5].Meubles = new[] { menu.BaseLevel[5].Meubles[0], "Plant,Meuble,0.85,0,0.9,0,0,0,2,7" };
             return menu;
         }
 

@@ -43,7 +43,7 @@ namespace Host
             var tablet = Obj("Tablet", new Vector3(0, 1.2f, 0.5f));
             var options = tablet.AddComponent<OptionManager>();
             var title = Obj("Title", tablet.transform);
-            title.AddComponent<GameTextLink>().plateformTexts[0] = new GameTextLink.PlateformText { Type = "Menu", ID = 0 };
+            title.AddComponent<GameTextLink>().plateformTexts[0] = new GameTextLink.PlateformText { Type = "Menu", ID = 2 };
             Label("Text", title.transform);
             options.musicSlider = VRSlider("MusicVolume", new Vector3(0, 0.1f, 0), tablet.transform, options.ChangeMusicVolume);
             options.sfxSlider = VRSlider("SFXVolume", new Vector3(0, -0.1f, 0), tablet.transform, options.ChangeSFXVolume);
