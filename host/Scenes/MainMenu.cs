@@ -42,6 +42,27 @@ namespace Host
             Label("Text", go.transform, text);
         }
 
+        // A saved game's folder on the desk: its labels, prison picture and tier stars.
+        static GameObject SaveFile()
+        {
+            var file = Prefab("PhysicalFile");
+            var p = file.AddComponent<PhysicalSaveLoader>();
+            p.dateTimeData = Label("Date", file.transform); p.convictNameData = Label("Name", file.transform);
+            p.daysPassedData = Label("Days", file.transform); p.cashData = Label("Cash", file.transform);
+            p.GameType = Label("Mode", file.transform);
+            p.PrisonImage = Obj("Picture", file.transform).AddComponent<UnityEngine.UI.Image>();
+            p.prisonSprites = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+            p.superTierTracker = Label("SuperTier", Obj("Super", file.transform).transform);
+            var tiers = Obj("Tiers", file.transform);
+            p.tierTrackers = new TierTrackerWrapper[6];
+            for (int i = 0; i < 6; i++)
+            {
+                p.tierTrackers[i] = Obj("Tier" + i, tiers.transform).AddComponent<TierTrackerWrapper>();
+                p.tierTrackers[i].filled = Obj("Filled", p.tierTrackers[i].transform).AddComponent<UnityEngine.UI.Image>();
+            }
+            return file;
+        }
+
         static partial void BuildMainMenu(ref bool built)
         {
             built = true;
@@ -49,7 +70,11 @@ namespace Host
             var menu = Menu();
             var saves = Obj("PreloadingManager").AddComponent<PreloadingManager>();
             saves.basicDesk = Obj("Desk", new Vector3(-1, 0, 1));
-            saves.physicalFilePrefab = Prefab("PhysicalFile");
+            saves.physicalFilePrefab = SaveFile();
+            var jobs = saves.gameObject.AddComponent<JobReader>();
+            jobs.RawTab = new TextAsset[5];
+            for (int i = 0; i < 5; i++) jobs.RawTab[i] = Data("tables/Jobs" + i + ".txt");
+            jobs.OldRawTab = jobs.RawTab;
             saves.GlobalScoreGoal = Data("tables/GlobalScoreGoal.txt");
             var arcade = Obj("AdaptativeArcadeCarier").AddComponent<AdaptativeArcadeCarier>();
             arcade.subBanks = new[]
