@@ -13,12 +13,19 @@ namespace Tests
     {
         static GameSystemScript Game => GameSystemScript.Instance;
 
-        // global.pbvr as a player who has done these tutorials leaves it.
-        static void Progress(string root, string tutorials, int highScore = 0)
+        // A returning player in the main menu: settings, and global.pbvr with these tutorials done and this high score.
+        static Play Menu(string tutorials, int highScore = 0)
         {
-            Directory.CreateDirectory(Path.Combine(root, "config"));
-            using var f = File.Create(Path.Combine(root, "config", "global.pbvr"));
-            new BinaryFormatter().Serialize(f, new GlobalProgressionDataV2 { version = "1.5.11.0", lastPrisonUnlockedID = 1, tutorialsDone = tutorials, arcadeHighScore = highScore });
+            Random.InitState(10);
+            var play = new Play(root =>
+            {
+                Directory.CreateDirectory(Path.Combine(root, "config"));
+                File.WriteAllText(Path.Combine(root, "config/settings.truc"), "auto,1,1,True,False,0,0,0,0,0,0,1,auto");
+                using var f = File.Create(Path.Combine(root, "config/global.pbvr"));
+                new BinaryFormatter().Serialize(f, new GlobalProgressionDataV2 { version = "1.5.11.0", lastPrisonUnlockedID = 1, tutorialsDone = tutorials, arcadeHighScore = highScore });
+            });
+            Assert.Contains("[scene] _MainMenu", play.Do("wait 12"));
+            return play;
         }
 
         static GlobalProgressionDataV2 Kept(Play play)
@@ -27,14 +34,12 @@ namespace Tests
             return (GlobalProgressionDataV2)new BinaryFormatter().Deserialize(f);
         }
 
-        // An arcade round entered, its tips read up to the start button.
+        // An arcade round started from the menu's arcade pad, its tips read up to the start button.
         static Play Round(string tutorials = "Cigarette,Moonshine", int highScore = 0)
         {
-            Random.InitState(10);
-            var play = new Play(r => Progress(r, tutorials, highScore));
-            play.Do("wait 12");
-            Scenes.EnterArcade(tutorials);
-            play.Do("wait 5", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer");
+            var play = Menu(tutorials, highScore);
+            Assert.Matches("\\[scene\\] prison\\d", play.Do("grab Bobby", "move Bobby Arcade", "wait 1.5", "drop", "wait 6"));
+            play.Do("click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer");
             return play;
         }
 
@@ -48,18 +53,40 @@ namespace Tests
         static int Items => Object.FindObjectsOfType<Ressource>().Count(r => r.name.EndsWith("(Clone)") && r.Type != "Plant");
 
         [Fact]
+        public void TheArcadePadStartsARoundWithTheItemsOfTheTutorialsDone()
+        {
+            using var play = Menu("Cigarette");
+            Assert.False(play.Session.Find("ArcadeLock").activeInHierarchy);
+            string shown = play.Do("grab Bobby", "move Bobby Arcade", "wait 1.5", "drop", "wait 6", "look");
+            Assert.Matches("\\[scene\\] prison\\d", shown);
+            Assert.DoesNotContain("[exception]", shown);
+            Assert.True(Game.ArcadeMode);
+            Assert.Equal(new[] { "Tobacco", "Paper", "Cigarette" }, Game.arcadeBank.bank.Select(b => b.name));
+            Assert.Contains("ArcadeStation", shown);
+            Assert.Contains("Welcome to arcade mode!", play.Do("wait 3", "look GameStartAnnouncer(Clone)"));
+            Assert.False(Directory.Exists(play.File("saves")) && Directory.GetFiles(play.File("saves")).Length > 0);
+        }
+
+        [Fact]
+        public void WithNoTutorialDoneThePadRefusesAndTheLockStays()
+        {
+            using var play = Menu("");
+            Assert.DoesNotContain("[scene]", play.Do("grab Bobby", "move Bobby Arcade", "wait 3"));
+            Assert.True(play.Session.Find("ArcadeLock").activeInHierarchy);
+            Assert.Null(AdaptativeArcadeCarier.Instance.arcadeBank.FirstOrDefault());
+        }
+
+        [Fact]
         public void TheStartButtonStartsTheNightAndTheFirstItems()
         {
             using var play = Round();
             Assert.True(Game.ArcadeMode);
-            Assert.Equal(new[] { "Tobacco", "Paper", "Cigarette", "Sugar", "Moonshine" }, Game.arcadeBank.bank.Select(b => b.name));
             var start = play.Do("click startButton", "wait 10", "look");
             Assert.Contains("[fade] Clock -> 0", start);
             Assert.True(Game.nightTime && Game.arcadeBank.hasStarted);
             Assert.Equal(5, Items);
             Assert.Matches("Time: \"02:5\\d\"", start);
             Assert.Contains("Score: \"0\"", start);
-            Assert.False(File.Exists(play.File("saves/save0.pbvr")));
         }
 
         [Fact]
@@ -114,6 +141,7 @@ namespace Tests
             Assert.Contains("quitButton", end);
             Assert.Contains("[scene] _MainMenu", play.Do("click quitButton", "wait 3"));
             Assert.Equal(200, Kept(play).arcadeHighScore);
+            Assert.EndsWith("200", play.Session.Find("Cabinet/Score").GetComponent<TMPro.TMP_Text>().text);
             Assert.False(Directory.Exists(play.File("saves")) && Directory.GetFiles(play.File("saves")).Length > 0);
         }
 
@@ -125,6 +153,7 @@ namespace Tests
             Game.valeurActuelleNuit = Game.tempsDeLaNuit - 1f;
             play.Do("wait 8", "click quitButton", "wait 3");
             Assert.Equal(5000, Kept(play).arcadeHighScore);
+            Assert.EndsWith("5000", play.Session.Find("Cabinet/Score").GetComponent<TMPro.TMP_Text>().text);
         }
     }
 }

@@ -84,6 +84,7 @@ namespace Host
                 new ArcadeSubBank { Name = "Cake", Tool = new ToolNeeded { oven = true, bowl = true }, SubBank = new GameObject[0] },
                 new ArcadeSubBank { Name = "Knife", Tool = new ToolNeeded { hammer = true }, SubBank = new GameObject[0] },
             };
+            MenuArcade(arcade);
 
             // The pads: the menu Bobby (tagged Pion) held on one for a second starts its mode.
             var table = Obj("Table", new Vector3(0, 1, 0.5f));

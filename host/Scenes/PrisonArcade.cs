@@ -59,32 +59,17 @@ namespace Host
             Label("Text", floating.transform);
         }
 
-        // The items the arcade hatch hands out for each tutorial done (AdaptativeArcadeCarier's sub-banks): its
-        // ingredients and its product.
-        public static ArcadeSubBank[] ArcadeSubBanks()
+        // The menu's AdaptativeArcadeCarier: the items the arcade hatch hands out for each tutorial done (its sub-banks),
+        // the tutorial's ingredients and product, no extra tools.
+        static void MenuArcade(AdaptativeArcadeCarier carier)
         {
             var items = new PrisonContext();
             GameObject[] Bank(params string[] names) => System.Array.ConvertAll(names, n => Item(items, n));
-            return new[]
+            carier.subBanks = new[]
             {
                 new ArcadeSubBank { Name = "Cigarette", Tool = new ToolNeeded(), SubBank = Bank("Tobacco", "Paper", "Cigarette") },
                 new ArcadeSubBank { Name = "Moonshine", Tool = new ToolNeeded(), SubBank = Bank("Sugar", "Moonshine") },
             };
-        }
-
-        // Until the menu lands: what MenuManager.LoadArcade does with AdaptativeArcadeCarier's data (no menu to Init it).
-        public static void EnterArcade(string tutorialsDone)
-        {
-            var carier = Obj("AdaptativeArcadeCarier").AddComponent<AdaptativeArcadeCarier>();
-            carier.enabled = false;
-            foreach (var sub in ArcadeSubBanks())
-                if (("," + tutorialsDone + ",").Contains("," + sub.Name + ","))
-                    carier.arcadeBank = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(carier.arcadeBank, sub.SubBank));
-            var courier = Object.Instantiate(CourierPrefab()).GetComponent<LoadingDataCourier>();
-            courier.data = BaseLevel(1);
-            courier.data.GameMode = "Arcade,0,SkipTutorial,0";
-            courier.data.Craft = new string[0];
-            LoadingManager.Instance.ChangeScene("prison1");
         }
     }
 }
