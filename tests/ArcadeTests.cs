@@ -108,7 +108,7 @@ namespace Tests
 
             int before = Items;
             play.Do("grab Handle", Lever(play, 1), "wait 3", "drop");
-            Assert.Contains("Lever_Pull", AkSoundEngine.LastEvent);
+            Assert.Contains("Play_SFX_Lever_Pull", AkSoundEngine.Events);
             Assert.Equal(before + 5, Items);
 
             var tobacco = play.Session.Find("Tobacco(Clone)");
