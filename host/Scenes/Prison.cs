@@ -40,7 +40,7 @@ namespace Host
         static readonly (string name, char bank)[] Items =
         {
             ("Tobacco", 'r'), ("Paper", 'r'), ("Sugar", 'r'), ("Lighter", 't'), ("Spoon", 't'), ("Cigarette", 'c'), ("Moonshine", 'c'),
-            ("Plant", 'm'), ("Money", 'c'), ("Skillpoint", 'c'), ("Golden Bobby", 'c'), ("BigHammer", 'c'),
+            ("Plant", 'm'), ("Shelf Drawer", 'm'), ("Money", 'c'), ("Skillpoint", 'c'), ("Golden Bobby", 'c'), ("BigHammer", 'c'),
         };
 
         // MenuManager.BaseLevel[id] as the menu's inspector would hold it: a new campaign game in prison id.
@@ -265,7 +265,7 @@ namespace Host
             var go = Obj("TutorialManager", new Vector3(0, 40, 0));
             var tm = go.AddComponent<TutorialManager>();
             go.AddComponent<TutorialBank>().TutorialDatabase = new Tutorial[0];
-            tm.Tutorials = new string[0];
+            tm.Tutorials = new[] { "", "", "", "", "" };   // one comma list per prison (LoadTutorial(id)); slot 0 takes the replayed ones
             var screen = Obj("TutorialScreen", go.transform);
             Obj("Anim", screen.transform).AddComponent<Animator>();
             Obj("Projecteur", Obj("Graph", Obj("Projection", go.transform).transform).transform);

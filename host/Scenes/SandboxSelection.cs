@@ -14,11 +14,13 @@ namespace Host
             Obj("FogManager").AddComponent<FogManager>();
             Obj("JailWall").AddComponent<JailWallManager>();
             var tabs = MenuTabs();
+            var items = new PrisonContext();
+            foreach (var (name, bank) in Items) if (bank != 'm') Item(items, name);
             tabs.SandboxStarterPack = new[]
             {
-                new StarterPack { Name = "Cigarette", objs = new[] { MenuItemPrefab("Tobacco"), MenuItemPrefab("Paper"), MenuItemPrefab("Lighter") } },
-                new StarterPack { Name = "Erotic Letter", objs = new[] { MenuItemPrefab("Paper"), MenuItemPrefab("Money") } },
-                new StarterPack { Name = "Rope", objs = new[] { MenuItemPrefab("Sugar"), MenuItemPrefab("Spoon") } },
+                new StarterPack { Name = "Cigarette", objs = new[] { items.Prefab("Tobacco"), items.Prefab("Paper"), items.Prefab("Lighter") } },
+                new StarterPack { Name = "Erotic Letter", objs = new[] { items.Prefab("Paper"), items.Prefab("Paper"), items.Prefab("Money") } },
+                new StarterPack { Name = "Rope", objs = new[] { items.Prefab("Sugar"), items.Prefab("Spoon") } },
             };
             Obj("SelectionManager").AddComponent<TutorialSelectionManager>();
             var saves = Obj("PreloadingManager").AddComponent<PreloadingManager>();
@@ -31,7 +33,7 @@ namespace Host
             box.GetComponent<BoxCollider>().size = new Vector3(0.4f, 0.3f, 0.4f);
             var cardboard = box.AddComponent<SandboxCardboardBox>();
             cardboard.particle = SelectParticle();
-            cardboard.LoadingDataPrefab = MenuCourierPrefab();
+            cardboard.LoadingDataPrefab = CourierPrefab();
             cardboard.pool = Obj("InTheBox", new Vector3(0, -5, 0), box.transform).transform;
             var board = Obj("Board", new Vector3(0, 1.5f, 1), null).transform;
             cardboard.positions = new[]
@@ -84,17 +86,6 @@ namespace Host
             return go;
         }
 
-        static GameObject MenuItemPrefab(string name)
-        {
-            var p = Prefab(name);
-            var body = p.AddComponent<Rigidbody>();
-            p.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
-            var res = p.AddComponent<Ressource>();
-            res.ID = res.Type = name;
-            p.AddComponent<NVRInteractableItem>().Rigidbody = body;
-            return p;
-        }
-
         // The pooled puff (with its floating text) shown when a choice is taken.
         static GameObject SelectParticle()
         {
@@ -107,15 +98,6 @@ namespace Host
             text.AddComponent<CameraLookAt>().Speed = new AnimationCurve();
             Label("Value", text.transform);
             return p;
-        }
-
-        static GameObject menuCourier;
-        static GameObject MenuCourierPrefab()
-        {
-            if (menuCourier != null) return menuCourier;
-            menuCourier = Prefab("LoadingData");
-            menuCourier.AddComponent<LoadingDataCourier>();
-            return menuCourier;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Host
@@ -37,12 +36,8 @@ namespace Host
             var carier = Obj("TutorialCarier").AddComponent<TutorialSelectionCarier>();
             carier.tutorials = "";
             carier.dataCourier = Obj("LoadingData", carier.transform);
-            carier.dataCourier.AddComponent<LoadingDataCourier>().data = new DataToLoad
-            {
-                version = "1.5.11.0", newSave = true, SaveName = "", Date = "", saveID = "0", PrisonID = "1",
-                GameMode = "New,1,Tutorial,0", ressourcesOffreDemande = new List<string[]>(),
-                Meubles = new string[0], Craft = new string[0], Containers = new string[0], actualJobsID = new int[0], jobsID = new int[0],
-            };
+            var data = carier.dataCourier.AddComponent<LoadingDataCourier>().data = BaseLevel(1);
+            data.GameMode = "New,1,Tutorial,0";
             built = true;
         }
     }
