@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -31,7 +32,10 @@ namespace Tests
             Assert.Contains("Days: \"20\"", shown);
             Assert.Contains("Starting sandbox mode in prison 3 with starting items Rope and duration 20.", shown);
             Assert.Contains("[scene] prison3", shown);
-            Assert.DoesNotContain("[exception]", shown);
+            var game = GameSystemScript.Instance;
+            Assert.True(game.SandboxMode);
+            Assert.Equal(20, game.dayMax);
+            Assert.Equal(new[] { "Sugar", "Spoon" }, System.Array.ConvertAll(game.starterPack, o => o.name));
         }
 
         [Fact]
@@ -56,7 +60,10 @@ namespace Tests
             Assert.Equal("Cigarette", TutorialSelectionCarier.Instance.tutorials);
             shown = play.Do("grab Moonshine", "move Moonshine TutorialBox", "wait 5");
             Assert.Contains("[scene] prison1", shown);
-            Assert.DoesNotContain("[exception]", shown);
+            var tutorials = Object.FindObjectOfType<TutorialManager>();
+            Assert.Equal("Cigarette,Moonshine", tutorials.Tutorials[0]);
+            Assert.True(tutorials.OneShot);
+            Assert.True(TutorialSelectionCarier.Instance == null);          // spread, then gone
         }
 
         [Fact]
