@@ -30,7 +30,9 @@ namespace Host
             var stamp = Obj("Stamp", new Vector3(-0.3f, 1f, -0.2f), desk, "Loader");
             var stampBody = stamp.AddComponent<Rigidbody>();
             stampBody.useGravity = false;
-            stamp.AddComponent<BoxCollider>().size = Vector3.one * 0.06f;
+            var face = stamp.AddComponent<BoxCollider>();
+            face.size = Vector3.one * 0.06f;
+            face.isTrigger = true;
             stamp.AddComponent<NVRInteractableItem>().Rigidbody = stampBody;
 
             var shredder = Obj("Shredder", new Vector3(0.9f, 0.8f, -0.3f), desk);
@@ -49,7 +51,7 @@ namespace Host
             // The shredder's button: pressed by a hand, its part moves in and OnPress fires.
             var button = Obj("ShredderButton", new Vector3(0.3f, 0.1f, 0), shredder.transform);
             var part = Obj("Push", button.transform);
-            part.AddComponent<Rigidbody>().isKinematic = true;
+            part.AddComponent<Rigidbody>().useGravity = false;
             part.AddComponent<BoxCollider>().size = Vector3.one * 0.05f;
             var press = button.AddComponent<PhysicalButton>();
             press.MaxDistance = 0.02f;
