@@ -1,4 +1,7 @@
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -10,16 +13,81 @@ namespace Tests
         // A game past the first run, in the given menu scene (reached as the main menu's pads ask for it).
         static Play InScene(string scene, string tutorialsDone = "")
         {
-            var play = new Play(root =>
-            {
-                Directory.CreateDirectory(Path.Combine(root, "config"));
-                File.WriteAllText(Path.Combine(root, "config/settings.truc"), "English,1,1,False,True,0,0,0,0,0,0,1,None");
-            });
-            play.Do("wait 6");
+            var play = new Play();
+            play.Do("wait 30");
             GuidanceManager.Instance.TutorialsDone = tutorialsDone;
             LoadingManager.Instance.ChangeScene(scene);
             play.Do("wait 5");
             return play;
+        }
+
+        // Saves made by playing: prison 1 entered from the first menu's courier (save 0), then once more per extra
+        // save from the menu's pad; each time back to the menu by shaking Bobby.
+        static Play WithSaves(int count)
+        {
+            var play = new Play();
+            play.Do("wait 30");
+            Scenes.EnterPrison(1);
+            play.Do("wait 5", "grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3");
+            for (int i = 1; i < count; i++)
+                play.Do("grab Bobby", "move Bobby Prison1", "wait 2", "drop", "wait 5", "grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3");
+            return play;
+        }
+
+        static SaveDataV2 Read(string file)
+        {
+            using var s = File.OpenRead(file);
+            return (SaveDataV2)new BinaryFormatter().Deserialize(s);
+        }
+
+        [Fact]
+        public void EachSaveFileIsAFolderOnTheDeskAndAnEmptyFileIsSkipped()
+        {
+            using var play = WithSaves(1);
+            play.Do("grab Bobby", "move Bobby Prison1", "wait 2", "drop", "wait 5");
+            File.WriteAllText(play.File("saves/save7.pbvr"), "");
+            string shown = play.Do("grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3", "look");
+            Assert.Equal(2, Regex.Matches(shown, "Prison: \"Prison 1\"").Count);
+            foreach (var n in new[] { 0, 1 })
+            {
+                var save = Read(play.File("saves/save" + n + ".pbvr"));
+                Assert.Contains("Convict: \"" + save.metaData.name + "\"", shown);
+                Assert.Contains("Date: \"" + save.metaData.saveDateTime.ToShortDateString(), shown);
+            }
+            Assert.Contains("Days: \"0 days\"", shown);
+            Assert.Contains("Cash: \"0$\"", shown);
+            Assert.DoesNotContain("[exception]", shown);
+        }
+
+        [Fact]
+        public void StampingAFolderLoadsItsPrisonAsSavedAndOnlyOnce()
+        {
+            using var play = WithSaves(1);
+            var save = Read(play.File("saves/save0.pbvr"));
+            string shown = play.Do("grab Stamp", "move Stamp SaveFolder(Clone)", "move Stamp Desk", "move Stamp SaveFolder(Clone)", "wait 6", "look");
+            Assert.Single(Regex.Matches(shown, "\\[scene\\] prison1"));
+            var game = GameSystemScript.Instance;
+            Assert.Equal(save.gameSystemData.DaysPassed, game.daysPassed);
+            GameSystemData.laDate_stat2_Packer.Unpack(save.gameSystemData.laDate, out int date, out int _);
+            Assert.Equal(date, game.laDate);
+            Assert.Equal(save.progressionData.actualTier, DealerDatabase.Instance.actualTier);
+            foreach (var item in new[] { "Plant(Clone)", "Tobacco(Clone)", "Paper(Clone)", "Lighter(Clone)" }) Assert.Contains(item, shown);
+            Assert.Equal("0", save.metaData.saveID.ToString());
+            Assert.Equal(0, SaveManagerCommon.Instance.saveIDToSave);
+            Assert.DoesNotContain("[exception]", shown);
+        }
+
+        [Fact]
+        public void ShreddingDeletesTheSaveButGrabbingTheShredderFirstHandsTheFolderBack()
+        {
+            using var play = WithSaves(1);
+            string early = play.Do("grab SaveFolder(Clone)", "move SaveFolder(Clone) Shredder", "grab ShredderButton left", "wait 2", "grab Shredder", "look SaveFolder(Clone)", "wait 6");
+            Assert.DoesNotContain("(inactive)", early);
+            Assert.True(File.Exists(play.File("saves/save0.pbvr")));
+            string shown = play.Do("move SaveFolder(Clone) Shredder", "grab ShredderButton left", "wait 6", "look Desk");
+            Assert.False(File.Exists(play.File("saves/save0.pbvr")));
+            Assert.Throws<System.ArgumentException>(() => play.Session.Find("SaveFolder(Clone)"));
+            Assert.DoesNotContain("[exception]", shown);
         }
 
         [Fact]

@@ -51,6 +51,7 @@ namespace Host
             saves.basicDesk = Obj("Desk", new Vector3(-1, 0, 1));
             saves.physicalFilePrefab = Prefab("PhysicalFile");
             saves.GlobalScoreGoal = Data("tables/GlobalScoreGoal.txt");
+            MainMenuSaves(saves);
             var arcade = Obj("AdaptativeArcadeCarier").AddComponent<AdaptativeArcadeCarier>();
             arcade.subBanks = new[]
             {
