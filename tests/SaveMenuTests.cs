@@ -47,11 +47,11 @@ namespace Tests
             play.Do("grab Bobby", "move Bobby Prison1", "wait 2", "drop", "wait 5");
             File.WriteAllText(play.File("saves/save7.pbvr"), "");
             string shown = play.Do("grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3", "look");
-            Assert.Equal(2, Regex.Matches(shown, "Prison: \"Prison 1\"").Count);
+            Assert.Equal(2, Regex.Matches(shown, "Mode: \"Prison 1\"").Count);
             foreach (var n in new[] { 0, 1 })
             {
                 var save = Read(play.File("saves/save" + n + ".pbvr"));
-                Assert.Contains("Convict: \"" + save.metaData.name + "\"", shown);
+                Assert.Contains("Name: \"" + save.metaData.name + "\"", shown);
                 Assert.Contains("Date: \"" + save.metaData.saveDateTime.ToShortDateString(), shown);
             }
             Assert.Contains("Days: \"0 days\"", shown);
@@ -64,7 +64,7 @@ namespace Tests
         {
             using var play = WithSaves(1);
             var save = Read(play.File("saves/save0.pbvr"));
-            string shown = play.Do("grab Stamp", "move Stamp SaveFolder(Clone)", "move Stamp Desk", "move Stamp SaveFolder(Clone)", "wait 6", "look");
+            string shown = play.Do("grab Stamp", "move Stamp PhysicalFile(Clone)", "move Stamp Desk", "move Stamp PhysicalFile(Clone)", "wait 6", "look");
             Assert.Single(Regex.Matches(shown, "\\[scene\\] prison1"));
             var game = GameSystemScript.Instance;
             Assert.Equal(save.gameSystemData.DaysPassed, game.daysPassed);
@@ -81,12 +81,12 @@ namespace Tests
         public void ShreddingDeletesTheSaveButGrabbingTheShredderFirstHandsTheFolderBack()
         {
             using var play = WithSaves(1);
-            string early = play.Do("grab SaveFolder(Clone)", "move SaveFolder(Clone) Shredder", "grab ShredderButton left", "wait 2", "grab Shredder", "look SaveFolder(Clone)", "wait 6");
+            string early = play.Do("grab PhysicalFile(Clone)", "move PhysicalFile(Clone) Shredder", "grab ShredderButton left", "wait 2", "grab Shredder", "look PhysicalFile(Clone)", "wait 6");
             Assert.DoesNotContain("(inactive)", early);
             Assert.True(File.Exists(play.File("saves/save0.pbvr")));
-            string shown = play.Do("move SaveFolder(Clone) Shredder", "grab ShredderButton left", "wait 6", "look Desk");
+            string shown = play.Do("move PhysicalFile(Clone) Shredder", "grab ShredderButton left", "wait 6", "look Desk");
             Assert.False(File.Exists(play.File("saves/save0.pbvr")));
-            Assert.Throws<System.ArgumentException>(() => play.Session.Find("SaveFolder(Clone)"));
+            Assert.Throws<System.ArgumentException>(() => play.Session.Find("PhysicalFile(Clone)"));
             Assert.DoesNotContain("[exception]", shown);
         }
 
