@@ -63,6 +63,7 @@ namespace Host
                     case "move": Move(words); break;
                     case "shake": Shake(words[1], Float(words[2])); break;
                     case "click": Click(string.Join(" ", words.Skip(1))); break;
+                    case "point": Point(words[1], HandArg(words, 2)); break;
                     case "headset": if (words[1] == "off") OVRManager.SimulateUnmount(); else OVRManager.SimulateMount(); Frames(1); output.WriteLine("time scale " + Time.timeScale); break;
                     case "quit": Ended = true; output.WriteLine("[quit] bye"); break;
                     default: output.WriteLine("unknown command: " + words[0]); break;
@@ -97,15 +98,18 @@ namespace Host
             return name.StartsWith("l", StringComparison.OrdinalIgnoreCase) ? player.LeftHand : player.RightHand;
         }
 
-        // Objects are named by their name, or by a path "parent/child"; active ones first.
+        // Objects are named by their name, or by a path "parent/child"; active ones first; "name#2" is the second of that name.
         public GameObject Find(string spec)
         {
             if (spec == "left" || spec == "right") return Hand(spec).gameObject;
+            int hash = spec.LastIndexOf('#'), nth = 1;
+            if (hash > 0 && int.TryParse(spec.Substring(hash + 1), out nth)) spec = spec.Substring(0, hash);
+            else nth = 1;
             var all = EngineLoop.RootObjects().SelectMany(Tree).ToList();
             var parts = spec.Split('/');
             Func<GameObject, bool> match = go => string.Equals(go.name, parts[parts.Length - 1], StringComparison.OrdinalIgnoreCase)
                 && PathMatches(go.transform.parent, parts, parts.Length - 2);
-            var found = all.Where(g => g.activeInHierarchy).FirstOrDefault(match) ?? all.FirstOrDefault(match);
+            var found = all.Where(g => g.activeInHierarchy).Where(match).Skip(nth - 1).FirstOrDefault() ?? all.Where(match).Skip(nth - 1).FirstOrDefault();
             if (found == null) throw new ArgumentException("no object named " + spec);
             return found;
         }
@@ -185,6 +189,18 @@ namespace Host
             Frames(2);
         }
 
+        // Points a hand's laser at a UI object (pointer enter; the object it pointed at before gets pointer exit).
+        readonly Dictionary<string, GameObject> pointed = new Dictionary<string, GameObject>();
+        void Point(string name, string hand)
+        {
+            var data = new PointerEventData(EventSystem.current) { pointerId = hand.StartsWith("l") ? 1 : 0 };
+            if (pointed.TryGetValue(hand, out var old) && old != null)
+                foreach (var h in old.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
+            var go = pointed[hand] = Find(name);
+            foreach (var h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
+            Frames(1);
+        }
+
         public void Look(string name)
         {
             var sb = new StringBuilder();
@@ -210,6 +226,8 @@ namespace Host
             }
             string text = OwnText(go);
             if (text != null) sb.Append(": \"").Append(text.Replace("\n", " / ").Replace("\r", "")).Append('"');
+            var icon = go.GetComponent<UnityEngine.UI.Image>();
+            if (icon != null && icon.sprite != null) sb.Append(" <").Append(icon.sprite.name).Append('>');
             sb.AppendLine();
             if (depth <= 0)
             {
