@@ -56,7 +56,7 @@ public class GiftBehavior : SpawnableObject
         if (rb != null)
             rb.isKinematic = false;
 
-        Debug.Log("[gift] opened " + (data != null ? data.name : unlockName));
+        Debug.Log("[gift] opened " + (string.IsNullOrEmpty(unlockName) ? data.name : unlockName));
         if (jobScript != null)
             jobScript.CheckGiftCount();
         StartCoroutine(BackToPool());
