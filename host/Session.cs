@@ -223,6 +223,12 @@ namespace Host
                 var p = go.transform.position;
                 sb.Append(string.Format(CultureInfo.InvariantCulture, " at ({0:0.##} {1:0.##} {2:0.##})", p.x, p.y, p.z));
                 sb.Append(" [").Append(string.Join(", ", go.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name))).Append("]");
+                var anim = go.GetComponent<Animator>();
+                if (anim != null && anim.LastTrigger != null) sb.Append(" animation: ").Append(anim.LastTrigger);
+                var slider = go.GetComponent<UnityEngine.UI.Slider>();
+                if (slider != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " value: {0:0.##}", slider.value));
+                var image = go.GetComponent<UnityEngine.UI.Image>();
+                if (image != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " fill: {0:0.##}", image.fillAmount)).Append(image.enabled ? "" : " (hidden)");
             }
             string text = OwnText(go);
             if (text != null) sb.Append(": \"").Append(text.Replace("\n", " / ").Replace("\r", "")).Append('"');
