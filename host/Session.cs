@@ -63,6 +63,7 @@ namespace Host
                     case "move": Move(words); break;
                     case "shake": Shake(words[1], Float(words[2])); break;
                     case "click": Click(string.Join(" ", words.Skip(1))); break;
+                    case "point": Point(words[1], HandArg(words, 2)); break;
                     case "headset": if (words[1] == "off") OVRManager.SimulateUnmount(); else OVRManager.SimulateMount(); Frames(1); output.WriteLine("time scale " + Time.timeScale); break;
                     case "quit": Ended = true; output.WriteLine("[quit] bye"); break;
                     default: output.WriteLine("unknown command: " + words[0]); break;
@@ -185,6 +186,18 @@ namespace Host
             Frames(2);
         }
 
+        // Points a hand's laser at a UI object (pointer enter; the object it pointed at before gets pointer exit).
+        readonly Dictionary<string, GameObject> pointed = new Dictionary<string, GameObject>();
+        void Point(string name, string hand)
+        {
+            var data = new PointerEventData(EventSystem.current) { pointerId = hand.StartsWith("l") ? 1 : 0 };
+            if (pointed.TryGetValue(hand, out var old) && old != null)
+                foreach (var h in old.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
+            var go = pointed[hand] = Find(name);
+            foreach (var h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
+            Frames(1);
+        }
+
         public void Look(string name)
         {
             var sb = new StringBuilder();
@@ -213,6 +226,7 @@ namespace Host
                 if (slider != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " value: {0:0.##}", slider.value));
                 var image = go.GetComponent<UnityEngine.UI.Image>();
                 if (image != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " fill: {0:0.##}", image.fillAmount)).Append(image.enabled ? "" : " (hidden)");
+                if (go.transform.localScale != Vector3.one) sb.Append(string.Format(CultureInfo.InvariantCulture, " scale: {0:0.##}", go.transform.localScale.x));
             }
             string text = OwnText(go);
             if (text != null) sb.Append(": \"").Append(text.Replace("\n", " / ").Replace("\r", "")).Append('"');

@@ -13,6 +13,35 @@ namespace Tests
             File.WriteAllText(Path.Combine(root, "Game", "platformInfo.truc"), line);
         };
 
+        // A new game in prison 1 on the given platform: the first day ended with Bobby, a night skipped with the clock.
+        static string FirstDayAndNight(string platform)
+        {
+            using var play = new Play(Platform(platform + ",auto,1,1"));
+            play.Do("wait 30");
+            Host.Scenes.EnterPrison(1);
+            return play.Do("wait 13", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer",
+                "grab Bobby", "move Bobby BobbySellingBox", "drop", "wait 3", "click startButton", "grab Clock", "wait 6", "grab Clock", "wait 6");
+        }
+
+        [Fact]
+        public void PlayLogsAchievementsAndStatsOnTheNonePlatform()
+        {
+            string shown = FirstDayAndNight("none");
+            Assert.Contains("Achievement: FIRST_DAY_IN_JAIL", shown);
+            Assert.Contains("Added one to: DAYS_PASSED", shown);
+        }
+
+        [Fact]
+        public void OculusAchievementsGoToItsPlatformWhichNeverAnswers()
+        {
+            string shown = FirstDayAndNight("oculus");
+            Assert.IsType<OculusAchievementsManager>(AchievementsManager.Instance);
+            Assert.Contains("Unlocking FIRST_DAY_IN_JAIL", shown);
+            Assert.Contains("AddCount to DAYS_PASSED", shown);
+            Assert.DoesNotContain("Achievement:", shown);
+            Assert.DoesNotContain("[exception]", shown);
+        }
+
         [Fact]
         public void OculusHeadsetOffPausesAndOnResumes()
         {
@@ -73,6 +102,8 @@ namespace Tests
         {
             using var play = new Play(Platform("steam,auto,1,1"));
             Assert.IsType<SteamAchievementsManager>(AchievementsManager.Instance);
+            AchievementsManager.Instance.TriggerAchievement("FIRST_DAY_IN_JAIL");   // no valid Steam client: nothing goes out
+            Assert.DoesNotContain("FIRST_DAY_IN_JAIL", play.Output.ToString());
             Assert.Contains("[quit]", play.Do("wait 11"));
             Assert.True(play.Session.Ended);
             Assert.False(File.Exists(play.File("config/date.pbvr")));

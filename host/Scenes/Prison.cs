@@ -34,6 +34,7 @@ namespace Host
         static partial void PrisonGuards(PrisonContext ctx);
         static partial void PrisonDealer(PrisonContext ctx);
         static partial void PrisonArcade(PrisonContext ctx);
+        static partial void PrisonHints(PrisonContext ctx);
         static partial void PrisonTutorial(PrisonContext ctx);
 
         // The items of the tables (data/tables/Resources<N>.txt): (key, bank). Banks: r ressource, c completed, t tool, m meuble.
@@ -78,7 +79,6 @@ namespace Host
             var head = ctx.Rig.Head.gameObject;
             head.AddComponent<ColorSuite>();
             head.AddComponent<DrawingShader>();
-            PlayerHints(ctx.Rig);
             Obj("FogManager").AddComponent<FogManager>();
 
             ctx.Cell = Obj("Cell").transform;
@@ -105,26 +105,9 @@ namespace Host
             PrisonGuards(ctx);
             PrisonDealer(ctx);
             PrisonArcade(ctx);
+            PrisonHints(ctx);
             PrisonTutorial(ctx);
             built = true;
-        }
-
-        static void PlayerHints(NVRPlayer player)
-        {
-            var hints = player.gameObject.AddComponent<HintManager>();
-            hints.LeftHint = Hint("LeftHint", player.LeftHand.transform);
-            hints.RightHint = Hint("RightHint", player.RightHand.transform);
-        }
-
-        static Hint Hint(string name, Transform hand)
-        {
-            var go = Obj(name, hand);
-            var hint = go.AddComponent<Hint>();
-            var parent = Obj("Parent", go.transform);
-            parent.AddComponent<Animator>();
-            Label("TextSolo", parent.transform);
-            Label("TextImg", parent.transform);
-            return hint;
         }
 
         // MainParticule: 0 spawn, 1 refused, 2.., 3 poof, 4 detected, 8 Bobby's poof; all pooled particles.
