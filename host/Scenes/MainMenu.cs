@@ -76,6 +76,7 @@ namespace Host
             for (int i = 0; i < 5; i++) jobs.RawTab[i] = Data("tables/Jobs" + i + ".txt");
             jobs.OldRawTab = jobs.RawTab;
             saves.GlobalScoreGoal = Data("tables/GlobalScoreGoal.txt");
+            MainMenuSaves(saves);
             var arcade = Obj("AdaptativeArcadeCarier").AddComponent<AdaptativeArcadeCarier>();
             arcade.subBanks = new[]
             {
