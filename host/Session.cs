@@ -229,6 +229,7 @@ namespace Host
                 if (slider != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " value: {0:0.##}", slider.value));
                 var image = go.GetComponent<UnityEngine.UI.Image>();
                 if (image != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " fill: {0:0.##}", image.fillAmount)).Append(image.enabled ? "" : " (hidden)");
+                if (go.transform.localScale != Vector3.one) sb.Append(string.Format(CultureInfo.InvariantCulture, " scale: {0:0.##}", go.transform.localScale.x));
             }
             string text = OwnText(go);
             if (text != null) sb.Append(": \"").Append(text.Replace("\n", " / ").Replace("\r", "")).Append('"');
