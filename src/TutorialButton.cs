@@ -49,7 +49,7 @@ public class TutorialButton : MonoBehaviour
             col.enabled = false;
             AT.tutorialIndex++;
             pressing = false;
-            AT.SetTutorial(false);
+            AT.StartCoroutine(AT.SetTutorial(false));
             StartCoroutine(delayUnactive());
         }
         hovering = false;

@@ -49,7 +49,7 @@ namespace Host
             version = "1.5.11.0", newSave = true, SaveName = "", Date = "", saveID = "0", PrisonID = id.ToString(),
             GameMode = "New," + id + ",skipTutorial,0", FirstDay = true, ressourcesOffreDemande = new List<string[]>(),
             Meubles = new[] { "Plant,Meuble,0.15,0,0.9,0,0,0,1,7" },
-            Craft = new[] { "Tobacco,Tobacco,0.3,0.1,0.3,0,0,0,0", "Paper,Paper,0.6,0.1,0.3,0,0,0,0", "Lighter,Lighter,0.5,0.1,0.6,0,0,0,0" },
+            Craft = new[] { "Tobacco,Tobacco,0.3,0.1,0.3,0,0,0,0,1,0", "Paper,Paper,0.6,0.1,0.3,0,0,0,0,1,0", "Lighter,Lighter,0.5,0.1,0.6,0,0,0,0,1,0" },
             Containers = new string[0], actualJobsID = new int[0], jobsID = new int[0],
         };
 
@@ -86,10 +86,10 @@ namespace Host
             Obj("JailWaypoint", new Vector3(0, 0.7f, 0), ctx.Cell).AddComponent<JailWaypoint>();   // where the morning search looks from
             Particles(ctx);
             ItemPrefabs(ctx);
+            Tutorials(ctx);     // awake before GameSystemScript, whose courier may load a tutorial at once
             GameSystem(ctx);
             Obj("SaveManager").AddComponent<SaveManager>();
             SaveNotice(ctx);
-            Tutorials(ctx);
             Obj("UISpawner").AddComponent<UISpawnerManager>();
             Obj("DealerDatabase").AddComponent<DealerDatabase>();
             Tablet(ctx);
