@@ -94,7 +94,7 @@ namespace Tests
             play.Do("press secondary", "shake Bobby 2.2");
             var courier = Object.FindObjectOfType<LoadingDataCourier>();
             Assert.Equal("0", courier.data.saveID);
-            Assert.Equal(Scenes.BaseLevel(1).GameMode, courier.data.GameMode);
+            Assert.Equal("New,1,Tutorial,1", courier.data.GameMode);
             Assert.Contains("[scene] prison1", play.Do("wait 3"));
             Assert.DoesNotContain("[scene]", early);
         }

@@ -1,50 +1,151 @@
 using System.IO;
 using System.Linq;
+using System.Text;
 using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
+    // Tutorials (issue 11): the first prison's lessons, a gift box in the cell, the replayed tutorials; Reset, Skip, Next.
     public class TutorialTests
     {
+        // A new campaign game of prison 1 entered through a courier, as MenuManager.LoadLevel makes it; craft lines added.
         static Play Enter(string mode, params string[] craft)
         {
             var play = new Play();
             play.Do("wait 30");
-            var courier = UnityEngine.Object.Instantiate(Scenes.CourierPrefab());
-            var data = courier.GetComponent<LoadingDataCourier>().data = Scenes.BaseLevel(1);
+            var data = Object.Instantiate(Scenes.CourierPrefab()).GetComponent<LoadingDataCourier>().data = Scenes.BaseLevel(1);
             data.GameMode = mode;
             data.Craft = data.Craft.Concat(craft).ToArray();
             LoadingManager.Instance.ChangeScene("prison1");
             return play;
         }
 
-        static string Where() => string.Join("\n", UnityEngine.Object.FindObjectsOfType<Ressource>().Select(r => r.name + " " + r.Type + " " + r.transform.position + " tuto=" + r.tutorialResource))
-            + "\nplayer " + GameSystemScript.Player.transform.position + " trig " + UnityEngine.Object.FindObjectOfType<TutorialManager>().transform.Find("TutorialScreen/Anim").GetComponent<UnityEngine.Animator>().LastTrigger
-            + " text[" + UnityEngine.Object.FindObjectOfType<TutorialManager>().transform.Find("TutorialScreen/Steps/Text0").GetComponent<TMPro.TextMeshProUGUI>().text + "]\n";
+        // The lessons' items lie on a row in front of the lifted player: left, middle, right.
+        const string Left = "-0.2 41 1.2", Middle = "0 41 1.2", Right = "0.2 41 1.2";
+        static string Take(Play play) => play.Do("move right " + Left, "press grip", "move left " + Middle, "press grip left", "move right 0 41 1.25", "wait 1");
+        static string Cigarette(Play play) => Take(play) + play.Do("release grip left", "move left 0 40.5 0", "move right " + Right, "wait 1", "release grip", "move right 0 41 0.3");
+        static string Moonshine(Play play) => Take(play) + play.Do("move right 0 41 1.6", "wait 0.5", "move right 0 41 1.25", "wait 1", "release grip", "release grip left", "move right 0 41 0.3", "move left 0 41 0.3");
+        static string Screen(Play play) => Object.FindObjectOfType<TutorialManager>().transform.Find("TutorialScreen/Steps/Text0").GetComponent<TMPro.TextMeshProUGUI>().text;
+        static float PlayerHeight => GameSystemScript.Player.transform.position.y;
+        static string Global(Play play) => Encoding.UTF8.GetString(File.ReadAllBytes(play.File("config/global.pbvr")));
 
         [Fact]
-        public void Dev()
+        public void ANewGameOfPrisonOneRunsItsLessonsThenRecordsThemAndReturnsToTheCell()
+        {
+            using var play = Enter("New,1,Tutorial,1");
+            play.Do("wait 10");
+            Assert.Equal(40f, PlayerHeight);
+            Assert.Equal("Put it on the paper.", Screen(play));
+            Assert.False(play.Session.Find("ButtonSkip").activeSelf);     // nothing was done before
+            Take(play);
+            Assert.Equal("Roll it up.", Screen(play));
+            play.Do("release grip left", "move left 0 40.5 0", "move right " + Right, "wait 1", "release grip", "move right 0 41 0.3");
+            Assert.StartsWith("Done!", Screen(play));
+            play.Do("wait 8");
+            Assert.Equal("Put it in the bottle.", Screen(play));
+            Moonshine(play);
+            play.Do("wait 6");
+            Assert.Equal(0f, PlayerHeight);
+            Assert.False(GameSystemScript.Instance.isTutorial);
+            Assert.Equal("Cigarette,Moonshine", GuidanceManager.Instance.TutorialsDone);
+            Assert.Contains("Cigarette,Moonshine", Global(play));
+        }
+
+        [Fact]
+        public void AGiftOpenedByDayRunsItsLessonAndBringsThePlayerBack()
+        {
+            using var play = Enter("New,1,skipTutorial,0", "TutorialLoader,Moonshine,0.5,0.3,0.3,0,0,0,0");
+            play.Do("wait 3");
+            var gift = play.Session.Find("TutorialLoader(Clone)");
+            play.Do("grab TutorialLoader(Clone)", "press secondary", "wait 1");
+            Assert.True(gift.activeSelf);                                  // still shaking
+            play.Do("wait 2", "release secondary", "drop", "wait 3");
+            Assert.False(gift.activeSelf);
+            Assert.Equal(40f, PlayerHeight);
+            Assert.Equal("Put it in the bottle.", Screen(play));
+            Moonshine(play);
+            play.Do("wait 6");
+            Assert.Equal(0f, PlayerHeight);
+            Assert.Equal("Moonshine", GuidanceManager.Instance.TutorialsDone);
+            Assert.Contains("Moonshine", Global(play));
+        }
+
+        [Fact]
+        public void ChosenTutorialsRunOneAfterAnotherAndEndInTheMenuWithoutASave()
         {
             using var play = new Play();
             play.Do("wait 30");
-            var carier = new UnityEngine.GameObject("TutorialCarier").AddComponent<TutorialSelectionCarier>();
+            var carier = new GameObject("TutorialCarier").AddComponent<TutorialSelectionCarier>();   // as _TutorialSelection holds it
             carier.tutorials = "";
-            carier.dataCourier = new UnityEngine.GameObject("LoadingData");
+            carier.dataCourier = new GameObject("LoadingData");
             carier.dataCourier.transform.SetParent(carier.transform);
-            var data = carier.dataCourier.AddComponent<LoadingDataCourier>().data = Scenes.BaseLevel(1);
-            data.GameMode = "New,1,Tutorial,0";
+            carier.dataCourier.AddComponent<LoadingDataCourier>().data = Scenes.BaseLevel(1);
+            carier.dataCourier.GetComponent<LoadingDataCourier>().data.GameMode = "New,1,Tutorial,0";
             carier.AddTutorial("Cigarette");
             carier.AddTutorial("Moonshine");
             carier.Load();
-            var o = play.Do("wait 5") + Where();
-            o += play.Do("move right -0.2 41 1.2", "press grip", "move left 0 41 1.2", "press grip left", "move right 0 41 1.25", "wait 1") + Where();
-            o += play.Do("release grip left", "move left 0 40.5 0", "move right 0.2 41 1.2", "wait 1") + Where();
-            o += play.Do("release grip", "move right 0 41 0.3", "wait 8") + Where();
-            o += play.Do("move right -0.2 41 1.2", "press grip", "move left 0 41 1.2", "press grip left", "move right 0 41 1.25", "wait 1", "move right 0 41 1.6", "wait 0.5", "move right 0 41 1.25", "wait 1") + Where();
-            o += play.Do("release grip", "release grip left", "move right 0 41 0.3", "move left 0 41 0.3", "wait 6");
-            o += "\n" + GuidanceManager.Instance.TutorialsDone + " saves:" + string.Join(",", Directory.GetFiles(play.File("saves")));
-            File.WriteAllText("/tmp/i11/dev.txt", o);
+            play.Do("wait 5");
+            Cigarette(play);
+            play.Do("wait 8");
+            Moonshine(play);
+            Assert.Contains("[scene] _MainMenu", play.Do("wait 6"));
+            Assert.Empty(Directory.GetFiles(play.File("saves")));
+            Assert.Contains("Cigarette,Moonshine", Global(play));
+        }
+
+        [Fact]
+        public void AWrongItemIsNotCountedAndResetRespawnsTheLesson()
+        {
+            using var play = Enter("New,1,Tutorial,1");
+            play.Do("wait 10");
+            var db = ObjectDatabase.Instance;
+            PoolingManager.Create(db.FindRessource("Sugar"), new Vector3(-0.2f, 41f, 0.8f), Quaternion.identity, Clusters.Object);
+            PoolingManager.Create(db.FindRessource("Spoon"), new Vector3(0f, 41f, 0.8f), Quaternion.identity, Clusters.Object);
+            play.Do("wait 0.5", "move right -0.2 41 0.8", "press grip", "move left 0 41 0.8", "press grip left", "move right 0 41 0.85", "wait 1", "release grip", "release grip left");
+            Assert.Contains(Object.FindObjectsOfType<Ressource>(), r => r.Type == "SugarMix");
+            Assert.Equal("Put it on the paper.", Screen(play));              // not a step of this lesson
+            Take(play);
+            Assert.Equal("Roll it up.", Screen(play));
+            play.Do("release grip", "release grip left", "move right 0 41 0.3", "move left 0 41 0.3", "click ButtonReset", "wait 3");
+            var items = Object.FindObjectsOfType<Ressource>().Where(r => r.transform.position.y > 40).Select(r => r.Type).OrderBy(t => t);
+            Assert.Equal(new[] { "Lighter", "Paper", "Tobacco" }, items.Where(t => t != "Spoon" && t != "SugarMix"));
+            Assert.Equal("Put it on the paper.", Screen(play));
+        }
+
+        [Fact]
+        public void SkipShowsOnlyWhenEveryLessonWasDoneAndEndsTheTutorial()
+        {
+            using var play = Enter("New,1,Tutorial,1");
+            GuidanceManager.Instance.TutorialsDone = "Cigarette,Moonshine";  // as global.pbvr holds it after both
+            play.Do("wait 10");
+            Assert.True(play.Session.Find("ButtonSkip").activeSelf);
+            play.Do("click ButtonSkip", "wait 3");
+            Assert.Equal(0f, PlayerHeight);
+        }
+
+        [Fact]
+        public void AtNightTheGiftStaysShut()
+        {
+            using var play = Enter("New,1,skipTutorial,0", "TutorialLoader,Moonshine,0.5,0.3,0.3,0,0,0,0");
+            var data = Object.FindObjectOfType<LoadingDataCourier>().data;
+            data.FirstDay = false;                                              // a later day: the dealer has passed
+            data.traderPassed = true;
+            play.Do("wait 5", "grab Clock", "wait 6", "drop");
+            Assert.True(GameSystemScript.Instance.nightTime);
+            play.Do("grab TutorialLoader(Clone)", "press secondary", "wait 4");
+            Assert.True(play.Session.Find("TutorialLoader(Clone)").activeSelf);
+            Assert.Equal(0f, PlayerHeight);
+        }
+
+        [Fact]
+        public void TheNextButtonStartsTheNextLesson()
+        {
+            using var play = Enter("New,1,Tutorial,1");
+            play.Do("wait 10", "move right 0.5 41.1 0.9", "wait 0.3", "move right 0 41 0.3", "wait 4");
+            Assert.Equal("Put it in the bottle.", Screen(play));
+            Assert.Contains(Object.FindObjectsOfType<Ressource>(), r => r.Type == "Sugar" && r.transform.position.y > 40);
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Host
             menu.StaticShaderValues = new BaseShaderValue { Saturation = 1f, background = Color.black };
             menu.BaseLevel = new DataToLoad[6];
             for (int i = 0; i < 6; i++) menu.BaseLevel[i] = BaseLevel(i);
+            menu.BaseLevel[1].GameMode = "New,1,Tutorial,1";    // the first prison starts with its tutorial (TutorialManager.Tutorials[1])
             menu.BaseLevel[5].GameMode = "Arcade,0,skipTutorial,0";
             menu.BaseLevel[5].Meubles = new[] { menu.BaseLevel[5].Meubles[0], "Plant,Meuble,0.85,0,0.9,0,0,0,2,7" };
             return menu;
