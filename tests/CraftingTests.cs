@@ -196,21 +196,13 @@ namespace Tests
             Assert.DoesNotContain("[exception]", play.Output.ToString());
         }
 
-        // A save loaded as the menu does (PreloadingManager reads the file, MenuManager.LoadSave sends the courier).
+        // The save loaded from the menu's desk (PhysicalSaveLoader → PreloadingManager.LoadFile → MenuManager.LoadSave).
         [Fact]
         public void ACrateAndAHalfMadeItemAreFoundAgainAfterAReload()
         {
             using var play = Enter("Container,Container,0.85,0.1,0.15,0,0,0,0,Tobacco,3", "Sugar,Mash,0.2,0.1,0.2,0,0,0,0,1,0");
-            play.Do("grab Bobby", "press secondary", "wait 5", "release secondary");   // back to the menu by shaking Bobby
-            var go = new GameObject("Menu");
-            go.AddComponent<JailWallManager>();
-            var preload = go.AddComponent<PreloadingManager>();
-            preload.OnlyPreloadGlobalScore = true;
-            preload.GlobalScoreGoal = Scenes.Data("tables/GlobalScoreGoal.txt");
-            go.AddComponent<MenuManager>().LoadingDataPrefab = Scenes.CourierPrefab();
-            preload.FetchSaveFiles();
-            Assert.True(preload.LoadFile(0));
-            play.Do("wait 15");
+            play.Do("grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3");   // back to the menu by shaking Bobby
+            play.Do("grab Stamp", "move Stamp PhysicalFile(Clone)", "wait 15");                    // the save's folder stamped
             Assert.Equal(("Tobacco", 3), (Crates().Single().TypeToStock, Crates().Single().capacity));
             Assert.Contains("Count: \"3\"", play.Do("look Container(Clone)"));
             Assert.Equal("Mash", Find(play, "Sugar(Clone)").GetComponent<MainCraftScript>().Type);

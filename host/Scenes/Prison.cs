@@ -34,13 +34,14 @@ namespace Host
         static partial void PrisonGuards(PrisonContext ctx);
         static partial void PrisonDealer(PrisonContext ctx);
         static partial void PrisonArcade(PrisonContext ctx);
+        static partial void PrisonHints(PrisonContext ctx);
         static partial void PrisonTutorial(PrisonContext ctx);
 
         // The items of the tables (data/tables/Resources<N>.txt): (key, bank). Banks: r ressource, c completed, t tool, m meuble.
         static readonly (string name, char bank)[] Items =
         {
             ("Tobacco", 'r'), ("Paper", 'r'), ("Sugar", 'r'), ("Lighter", 't'), ("Spoon", 't'), ("Cigarette", 'c'), ("Moonshine", 'c'),
-            ("Plant", 'm'), ("Money", 'c'), ("Skillpoint", 'c'), ("Golden Bobby", 'c'), ("BigHammer", 'c'),
+            ("Plant", 'm'), ("Shelf Drawer", 'm'), ("Money", 'c'), ("Skillpoint", 'c'), ("Golden Bobby", 'c'), ("BigHammer", 'c'),
         };
 
         // MenuManager.BaseLevel[id] as the menu's inspector would hold it: a new campaign game in prison id.
@@ -49,7 +50,7 @@ namespace Host
             version = "1.5.11.0", newSave = true, SaveName = "", Date = "", saveID = "0", PrisonID = id.ToString(),
             GameMode = "New," + id + ",skipTutorial,0", FirstDay = true, ressourcesOffreDemande = new List<string[]>(),
             Meubles = new[] { "Plant,Meuble,0.15,0,0.9,0,0,0,1,7" },
-            Craft = new[] { "Tobacco,Tobacco,0.3,0.1,0.3,0,0,0,0", "Paper,Paper,0.6,0.1,0.3,0,0,0,0,1,0", "Lighter,Lighter,0.5,0.1,0.6,0,0,0,0" },
+            Craft = new[] { "Tobacco,Tobacco,0.3,0.1,0.3,0,0,0,0,1,0", "Paper,Paper,0.6,0.1,0.3,0,0,0,0,1,0", "Lighter,Lighter,0.5,0.1,0.6,0,0,0,0,1,0" },
             Containers = new string[0], actualJobsID = new int[0], jobsID = new int[0],
         };
 
@@ -78,7 +79,6 @@ namespace Host
             var head = ctx.Rig.Head.gameObject;
             head.AddComponent<ColorSuite>();
             head.AddComponent<DrawingShader>();
-            PlayerHints(ctx.Rig);
             Obj("FogManager").AddComponent<FogManager>();
 
             ctx.Cell = Obj("Cell").transform;
@@ -86,10 +86,10 @@ namespace Host
             Obj("JailWaypoint", new Vector3(0, 0.7f, 0), ctx.Cell).AddComponent<JailWaypoint>();   // where the morning search looks from
             Particles(ctx);
             ItemPrefabs(ctx);
+            Tutorials(ctx);     // awake before GameSystemScript, whose courier may load a tutorial at once
             GameSystem(ctx);
             Obj("SaveManager").AddComponent<SaveManager>();
             SaveNotice(ctx);
-            Tutorials(ctx);
             Obj("UISpawner").AddComponent<UISpawnerManager>();
             Obj("DealerDatabase").AddComponent<DealerDatabase>();
             Tablet(ctx);
@@ -105,26 +105,9 @@ namespace Host
             PrisonGuards(ctx);
             PrisonDealer(ctx);
             PrisonArcade(ctx);
+            PrisonHints(ctx);
             PrisonTutorial(ctx);
             built = true;
-        }
-
-        static void PlayerHints(NVRPlayer player)
-        {
-            var hints = player.gameObject.AddComponent<HintManager>();
-            hints.LeftHint = Hint("LeftHint", player.LeftHand.transform);
-            hints.RightHint = Hint("RightHint", player.RightHand.transform);
-        }
-
-        static Hint Hint(string name, Transform hand)
-        {
-            var go = Obj(name, hand);
-            var hint = go.AddComponent<Hint>();
-            var parent = Obj("Parent", go.transform);
-            parent.AddComponent<Animator>();
-            Label("TextSolo", parent.transform);
-            Label("TextImg", parent.transform);
-            return hint;
         }
 
         // MainParticule: 0 spawn, 1 refused, 2.., 3 poof, 4 detected, 8 Bobby's poof; all pooled particles.
@@ -265,7 +248,7 @@ namespace Host
             var go = Obj("TutorialManager", new Vector3(0, 40, 0));
             var tm = go.AddComponent<TutorialManager>();
             go.AddComponent<TutorialBank>().TutorialDatabase = new Tutorial[0];
-            tm.Tutorials = new string[0];
+            tm.Tutorials = new[] { "", "", "", "", "" };   // one comma list per prison (LoadTutorial(id)); slot 0 takes the replayed ones
             var screen = Obj("TutorialScreen", go.transform);
             Obj("Anim", screen.transform).AddComponent<Animator>();
             Obj("Projecteur", Obj("Graph", Obj("Projection", go.transform).transform).transform);

@@ -35,7 +35,6 @@ namespace Host
             }
             Craftables(ctx);
             Obj("Floor", new Vector3(0, -0.05f, 0), ctx.Cell, "Floor").AddComponent<BoxCollider>().size = new Vector3(3, 0.1f, 3);
-            Obj("Wall", new Vector3(0, 1.25f, 1.55f), ctx.Cell, "Wall").AddComponent<BoxCollider>().size = new Vector3(3, 2.5f, 0.1f);
             FurnitureParts(ctx);
             Crate(ctx);
             Flows(ctx);
@@ -79,9 +78,7 @@ namespace Host
             var plant = ctx.Prefab("Plant");
             var m = plant.GetComponent<Meuble>();
             m.TagToSnap = "Floor";
-            var item = plant.GetComponent<NVRInteractableItem>();
-            item.OnBeginInteraction.AddListener(m.UnSnap);
-            item.OnHovering.AddListener(plant.GetComponent<HighlightMeuble>().show);
+            plant.GetComponent<NVRInteractableItem>().OnBeginInteraction.AddListener(m.UnSnap);
             var lamp = Obj("Lamp", new Vector3(0, 0.6f, 0), plant.transform);
             var light = Obj("Sprite", lamp.transform);
             light.AddComponent<Light>();
