@@ -35,18 +35,18 @@ namespace Tests
         public void AtNightIngredientsBecomeCigarettesAndMoonshineStepByStep()
         {
             using var play = Enter("Sugar,Sugar,0.7,0.1,0.6,0,0,0,0,1,0", "Spoon,Spoon,0.85,0.1,0.6,0,0,0,0");
-            var paper = Find(play, "Paper(Clone)").GetComponent<MainCraftScript>();
-            var day = play.Do("grab Paper(Clone)", "move Tobacco(Clone) Paper(Clone)", "wait 1", "look RightHint/Parent/TextImg");
+            var tobacco = Find(play, "Tobacco(Clone)").GetComponent<MainCraftScript>();
+            var day = play.Do("grab Tobacco(Clone)", "move Paper(Clone) Tobacco(Clone)", "wait 1", "look RightHint/Parent/TextImg");
             Assert.Contains("Craft at night!", day);                               // refused by day, with the hint
-            Assert.Equal("Paper", paper.Type);
+            Assert.Equal("Tobacco", tobacco.Type);
             Night(play);
-            var o = play.Do("grab Paper(Clone)", "move Tobacco(Clone) Paper(Clone)", "wait 1");
-            Assert.Equal("Roll", paper.Type);
-            play.Do("move left Paper(Clone)", "swipe right", "swipe right", "move left 0 1 0");
-            Assert.Equal("UnlitCigarette", paper.Type);
-            o += play.Do("move Lighter(Clone) Paper(Clone)", "wait 1");
-            var res = paper.GetComponent<Ressource>();
-            Assert.Equal("Cigarette", paper.Type);
+            var paper = Find(play, "Paper(Clone)");
+            var o = play.Do("grab Tobacco(Clone)", "move Paper(Clone) Tobacco(Clone)", "wait 1");
+            Assert.Equal("TobaccoPaper", tobacco.Type);
+            Assert.False(paper.activeInHierarchy);                                 // the paper went into it
+            o += play.Do("move Lighter(Clone) Tobacco(Clone)", "wait 1");
+            var res = tobacco.GetComponent<Ressource>();
+            Assert.Equal("Cigarette", tobacco.Type);
             Assert.Equal(("Cigarette", 1, true), (res.Type, res.capacity, res.contreband));
             Assert.Contains("[analytics] Craft", o);
 
@@ -157,10 +157,10 @@ namespace Tests
         {
             using var play = Enter("Sugar,Mash,0.2,0.1,0.2,0,0,0,0,1,0");
             var mash = Find(play, "Sugar(Clone)").GetComponent<MainCraftScript>();
-            play.Do("grab Paper(Clone)", "move Paper(Clone) Still", "drop", "grab Sugar(Clone)", "move Sugar(Clone) Still", "drop", "wait 2.5");
+            play.Do("grab Tobacco(Clone)", "move Tobacco(Clone) Still", "drop", "grab Sugar(Clone)", "move Sugar(Clone) Still", "drop", "wait 2.5");
             Assert.Equal("Moonshine", mash.Type);                                 // the still finished the waiting step
             Assert.Equal(Find(play, "Still/Exit").transform.position, mash.transform.position);
-            Assert.Equal("Paper", Find(play, "Paper(Clone)").GetComponent<MainCraftScript>().Type);   // not one of its steps
+            Assert.Equal("Tobacco", Find(play, "Tobacco(Clone)").GetComponent<MainCraftScript>().Type);   // not one of its steps
             var tobacco = Find(play, "Tobacco(Clone)");
             var lighter = Find(play, "Lighter(Clone)");
             play.Do("grab Tobacco(Clone)", "move Tobacco(Clone) Trash", "drop", "grab Lighter(Clone)", "move Lighter(Clone) Trash", "wait 1",

@@ -12,17 +12,18 @@ namespace Host
     {
         const string NightHint = "Craft at night!";
 
-        // ObjectDatabase.CraftableObjects: one entry per step, "Kind,args…,next step" as MainCraftScript reads them.
-        static readonly (string name, string type, string step)[] Recipes =
+        // ObjectDatabase.CraftableObjects: one entry per state, its steps "Kind,args…,next state" as MainCraftScript reads them
+        // (the states the tutorials' lessons count: TobaccoPaper, Cigarette, SugarMix, Moonshine).
+        static readonly (string name, string[] steps)[] Recipes =
         {
-            ("Paper", "Paper", "Collision,Tobacco,0.5,1,false,false,Roll"),       // hold the paper, touch it with tobacco
-            ("Roll", "Roll", "TouchpadPatern,2,3,UnlitCigarette"),              // the other hand on it, roll with the thumb
-            ("UnlitCigarette", "UnlitCigarette", "Collision,Lighter,0.3,1,false,false,Cigarette"),
-            ("Cigarette", "Cigarette", null),
-            ("Sugar", "Sugar", "WIT,Water,1,SugarWater"),                        // hold the sugar under the tap's stream
-            ("SugarWater", "SugarWater", "TurnAround,X,4,0.3,Spoon,Mash"),      // stir it with the spoon in the other hand
-            ("Mash", "Mash", "Wait,1,Moonshine"),                                // a day (or the still)
-            ("Moonshine", "Moonshine", null),
+            ("Tobacco", new[] { "Collision,Paper,0.5,1,false,false,TobaccoPaper" }),           // hold the tobacco, touch it with paper
+            ("TobaccoPaper", new[] { "Collision,Lighter,0.3,1,false,false,Cigarette" }),       // then with the lighter
+            ("Cigarette", new string[0]),
+            ("Sugar", new[] { "Collision,Spoon,0.5,1,false,false,SugarMix", "WIT,Water,1,SugarWater" }),   // the spoon, or the tap's stream
+            ("SugarMix", new[] { "Collision,Spoon,0.5,1,false,false,Moonshine" }),
+            ("SugarWater", new[] { "TurnAround,X,4,0.3,Spoon,Mash" }),                          // stir it with the spoon in the other hand
+            ("Mash", new[] { "Wait,1,Moonshine" }),                                              // a day (or the still)
+            ("Moonshine", new string[0]),
         };
 
         static partial void PrisonCrafting(PrisonContext ctx)
@@ -46,15 +47,15 @@ namespace Host
         {
             var list = new List<CraftableObject>();
             var crafting = new List<IconAndObject>();
-            foreach (var (name, type, step) in Recipes)
+            foreach (var (name, steps) in Recipes)
             {
                 var model = Prefab(name + "Model");
                 model.AddComponent<SpawnableObject>().ID = name + "Model";
-                list.Add(new CraftableObject { Name = name, Type = type, Sprite = model, Collider = Vector3.one * 0.1f,
-                    Steps = step == null ? new string[0] : new[] { step }, Feedback = new[] { "" }, ParticleFeedback = new GameObject[1] });
+                list.Add(new CraftableObject { Name = name, Type = name, Sprite = model, Collider = Vector3.one * 0.1f,
+                    Steps = steps, Feedback = new[] { "", "" }, ParticleFeedback = new GameObject[2] });
             }
             ctx.Objects.CraftableObjects = list.ToArray();
-            foreach (var ingredient in new[] { "Paper", "Sugar" })
+            foreach (var ingredient in new[] { "Tobacco", "Sugar" })
             {
                 var p = ctx.Prefab(ingredient);
                 p.AddComponent<HighlightManager>();
@@ -66,7 +67,7 @@ namespace Host
                 p.GetComponent<NVRInteractableItem>().anim = HintAnim.Grab;
             }
             // The unfinished forms (CraftingBank) are the ingredient's object at a later step; the crate is found there too.
-            foreach (var (form, ingredient) in new[] { ("Roll", "Paper"), ("UnlitCigarette", "Paper"), ("SugarWater", "Sugar"), ("Mash", "Sugar") })
+            foreach (var (form, ingredient) in new[] { ("TobaccoPaper", "Tobacco"), ("SugarMix", "Sugar"), ("SugarWater", "Sugar"), ("Mash", "Sugar") })
                 crafting.Add(new IconAndObject { Name = form, Object = ctx.Prefab(ingredient) });
             crafting.Add(new IconAndObject { Name = "Container", Object = Item(ctx, "Container") });
             ctx.Objects.CraftingBank = crafting.ToArray();
