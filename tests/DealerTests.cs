@@ -22,8 +22,8 @@ namespace Tests
             var courier = UnityEngine.Object.Instantiate(Scenes.CourierPrefab()).GetComponent<LoadingDataCourier>();
             var data = courier.data = Scenes.BaseLevel(1);
             data.FirstDay = false;
-            data.Craft = data.Craft.Concat(goods.Select((g, i) => string.Format(CultureInfo.InvariantCulture, "{0},{0},{1},0.1,0.5,0,0,0,0{2}",
-                g.Split(' ')[0], 0.1f + 0.04f * i, g.Contains(' ') ? "," + g.Split(' ')[1] : ""))).ToArray();
+            data.Craft = data.Craft.Concat(goods.Select((g, i) => string.Format(CultureInfo.InvariantCulture, "{0},{0},{1},0.1,0.5,0,0,0,0,{2},0",
+                g.Split(' ')[0], 0.1f + 0.04f * i, g.Contains(' ') ? g.Split(' ')[1] : "1"))).ToArray();
             save?.Invoke(data);
             LoadingManager.Instance.ChangeScene("prison1");
             play.Do("wait 12");
