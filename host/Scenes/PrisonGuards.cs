@@ -20,17 +20,20 @@ namespace Host
             var crowd = ctx.Crowd;
             crowd.firstPathID = 0;
             crowd.pauseDuration = 3f;
-            crowd.copIntervalRandModifier = 10f;
-            crowd.dudeIntervalRandModifier = 10f;
+            crowd.patrolInterval = 20f;
+            crowd.copIntervalRandModifier = 5f;
+            crowd.dudeSpawnInterval = 20f;
+            crowd.dudeIntervalRandModifier = 5f;
             ctx.Npcs.gardePrefab.tag = "Garde";
             ctx.Npcs.GardeInfosBank = new[]
             {
                 new GardeInfo { name = "Paul", model = ctx.Npcs.GardeInfosBank[0].model, moveSpeed = 1.2f, probWeight = 2, gender = Gender.Male, hasFlashlight = true },
                 new GardeInfo { name = "Bertha", model = ctx.Npcs.GardeInfosBank[0].model, moveSpeed = 1f, probWeight = 1, gender = Gender.Female, pauseDurationModifier = 1f },
             };
+            ctx.Npcs.DudeInfosBank[0].wanderDist = 1.5f;   // inmates stay in the corridor, out of the player's cell
             crowd.dudeCells = new DudeCell[2];
             for (int i = 0; i < 2; i++)
-                crowd.dudeCells[i] = Obj("DudeCell" + (i + 1), new Vector3(i == 0 ? 4.5f : -4.5f, 0, 0)).AddComponent<DudeCell>();
+                crowd.dudeCells[i] = Obj("DudeCell" + (i + 1), new Vector3(i == 0 ? 12f : -12f, 0, 0)).AddComponent<DudeCell>();
 
             // The plant's pot hides what is put wholly inside it; furniture itself is no contraband a guard takes.
             UnityEngine.Object.DestroyImmediate(ctx.Prefab("Plant").GetComponent<DetectableObject>());
