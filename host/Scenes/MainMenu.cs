@@ -19,6 +19,7 @@ namespace Host
             menu.StaticShaderValues = new BaseShaderValue { Saturation = 1f, background = Color.black };
             menu.BaseLevel = new DataToLoad[6];
             for (int i = 0; i < 6; i++) menu.BaseLevel[i] = BaseLevel(i);
+            menu.BaseLevel[1].GameMode = "New,1,Tutorial,1";    // the first prison starts with its tutorial (TutorialManager.Tutorials[1])
             menu.BaseLevel[5].GameMode = "Arcade,0,skipTutorial,0";
             menu.BaseLevel[5].Meubles = new[] { menu.BaseLevel[5].Meubles[0], "Plant,Meuble,0.85,0,0.9,0,0,0,2,7" };
             return menu;
@@ -76,6 +77,7 @@ namespace Host
             for (int i = 0; i < 5; i++) jobs.RawTab[i] = Data("tables/Jobs" + i + ".txt");
             jobs.OldRawTab = jobs.RawTab;
             saves.GlobalScoreGoal = Data("tables/GlobalScoreGoal.txt");
+            MainMenuSaves(saves);
             var arcade = Obj("AdaptativeArcadeCarier").AddComponent<AdaptativeArcadeCarier>();
             arcade.subBanks = new[]
             {
@@ -84,6 +86,7 @@ namespace Host
                 new ArcadeSubBank { Name = "Cake", Tool = new ToolNeeded { oven = true, bowl = true }, SubBank = new GameObject[0] },
                 new ArcadeSubBank { Name = "Knife", Tool = new ToolNeeded { hammer = true }, SubBank = new GameObject[0] },
             };
+            MenuArcade(arcade);
 
             // The pads: the menu Bobby (tagged Pion) held on one for a second starts its mode.
             var table = Obj("Table", new Vector3(0, 1, 0.5f));
