@@ -1,5 +1,5 @@
 // Stand-in for the game's customised NewtonVR grabbable item: while attached it follows its hand rigidly
-// (the pose it had relative to the hand at grab time); adds the fork's hint, Secondary and OnHovering members.
+// (the pose it had relative to the hand at grab time) at the hand's velocity; adds the fork's hint, Secondary and OnHovering members.
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -47,7 +47,8 @@ namespace NewtonVR
             transform.rotation = h.rotation * rotationInHand;
             if (Rigidbody != null && !Rigidbody.isKinematic)
             {
-                Rigidbody.velocity = Vector3.zero;
+                Rigidbody.velocity = hand.Velocity;
+                Rigidbody.heldFrame = Time.frameCount;
                 Rigidbody.angularVelocity = Vector3.zero;
             }
         }

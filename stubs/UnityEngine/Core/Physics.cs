@@ -196,6 +196,8 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
+        // The frame a hand last placed this body (NewtonVR's held item): the physics step leaves it where the hand put it.
+        internal int heldFrame = -2;
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public float mass { get; set; } = 1f;
@@ -297,7 +299,7 @@ namespace UnityEngine
         {
             foreach (var rb in EngineLoop.bodies.ToArray())
             {
-                if (rb.destroyed || rb.isKinematic || !rb.go.activeInHierarchy) continue;
+                if (rb.destroyed || rb.isKinematic || !rb.go.activeInHierarchy || rb.heldFrame >= Time.frameCount - 1) continue;
                 float k = 1f / (1f + (rb.drag + baseDamping) * dt);
                 var v = rb.velocity * k;
                 if (v.sqrMagnitude < 1e-6f) v = Vector3.zero;
