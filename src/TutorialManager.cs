@@ -423,14 +423,15 @@ public class TutorialManager : MonoBehaviour
 
     public bool CheckTutorialDone(string[] tutorials, bool addMissing = true)
     {
+        bool done = true;
         foreach (string tutorial in tutorials)
         {
             if (!CheckTutorialDone(tutorial, addMissing))
             {
-                return false;
+                done = false;
             }
         }
-        return true;
+        return done;
     }
 
     void VideoRolls()

@@ -35,6 +35,7 @@ namespace Host
         static partial void PrisonDealer(PrisonContext ctx);
         static partial void PrisonArcade(PrisonContext ctx);
         static partial void PrisonTutorial(PrisonContext ctx);
+        static partial void PrisonEnd(PrisonContext ctx);
 
         // The items of the tables (data/tables/Resources<N>.txt): (key, bank). Banks: r ressource, c completed, t tool, m meuble.
         static readonly (string name, char bank)[] Items =
@@ -106,6 +107,7 @@ namespace Host
             PrisonDealer(ctx);
             PrisonArcade(ctx);
             PrisonTutorial(ctx);
+            PrisonEnd(ctx);
             built = true;
         }
 

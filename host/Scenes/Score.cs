@@ -5,6 +5,24 @@ namespace Host
 {
     public static partial class Scenes
     {
+        // The way out of a prison: the big hammer (the last job's reward) and the cell door it breaks; the score goals.
+        static partial void PrisonEnd(PrisonContext ctx)
+        {
+            var hammer = ctx.Prefab("BigHammer").AddComponent<BigHammerScript>();
+            hammer.loadingData = CourierPrefab();
+            foreach (var p in new[] { hammer.particle = Pooled(ctx, "HitParticle"), hammer.particleEnd = Pooled(ctx, "SmashParticle") })
+            {
+                p.AddComponent<ParticleSystem>();
+                p.AddComponent<AutoDestroy>();
+            }
+            hammer.MinimumVelocity = 2f;
+            hammer.BaseLevel = new[] { BaseLevel(1), BaseLevel(2), BaseLevel(3), BaseLevel(4) };   // [n]: after prison n
+            Obj("Door", new Vector3(1f, 1f, -1.5f), ctx.Cell, "Door").AddComponent<BoxCollider>().size = new Vector3(0.8f, 2f, 0.1f);
+            var preload = Obj("PreloadingManager").AddComponent<PreloadingManager>();
+            preload.OnlyPreloadGlobalScore = true;
+            preload.GlobalScoreGoal = Data("tables/GlobalScoreGoal.txt");
+        }
+
         // After the big hammer: the run's stats against the prison's goals, the medal, Continue (next prison or credits), Menu.
         static partial void BuildPrisonScore(ref bool built)
         {
