@@ -112,11 +112,17 @@ public class UIStat : UIStatBase
             yield return waiter;
         }
         if (!this.IsThresholdOK())
+        {
+            this.UpdateText(this.targetValue, waiterTime);
             yield break;
+        }
         this.SetCheck(true);
         int remaining = this.targetValue - this.treshold;
         if (remaining <=0)
+        {
+            this.UpdateText(this.targetValue, waiterTime);
             yield break;
+        }
         for (int i = 0; i < remaining; i += increment)
         {
             this.UpdateText(this.treshold + i, waiterTime);
