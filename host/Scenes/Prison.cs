@@ -34,6 +34,7 @@ namespace Host
         static partial void PrisonGuards(PrisonContext ctx);
         static partial void PrisonDealer(PrisonContext ctx);
         static partial void PrisonArcade(PrisonContext ctx);
+        static partial void PrisonHints(PrisonContext ctx);
         static partial void PrisonTutorial(PrisonContext ctx);
         static partial void PrisonEnd(PrisonContext ctx);
 
@@ -41,7 +42,7 @@ namespace Host
         static readonly (string name, char bank)[] Items =
         {
             ("Tobacco", 'r'), ("Paper", 'r'), ("Sugar", 'r'), ("Lighter", 't'), ("Spoon", 't'), ("Cigarette", 'c'), ("Moonshine", 'c'),
-            ("Plant", 'm'), ("Money", 'c'), ("Skillpoint", 'c'), ("Golden Bobby", 'c'), ("BigHammer", 'c'),
+            ("Plant", 'm'), ("Shelf Drawer", 'm'), ("Money", 'c'), ("Skillpoint", 'c'), ("Golden Bobby", 'c'), ("BigHammer", 'c'),
         };
 
         // MenuManager.BaseLevel[id] as the menu's inspector would hold it: a new campaign game in prison id.
@@ -79,7 +80,6 @@ namespace Host
             var head = ctx.Rig.Head.gameObject;
             head.AddComponent<ColorSuite>();
             head.AddComponent<DrawingShader>();
-            PlayerHints(ctx.Rig);
             Obj("FogManager").AddComponent<FogManager>();
 
             ctx.Cell = Obj("Cell").transform;
@@ -106,27 +106,10 @@ namespace Host
             PrisonGuards(ctx);
             PrisonDealer(ctx);
             PrisonArcade(ctx);
+            PrisonHints(ctx);
             PrisonTutorial(ctx);
             PrisonEnd(ctx);
             built = true;
-        }
-
-        static void PlayerHints(NVRPlayer player)
-        {
-            var hints = player.gameObject.AddComponent<HintManager>();
-            hints.LeftHint = Hint("LeftHint", player.LeftHand.transform);
-            hints.RightHint = Hint("RightHint", player.RightHand.transform);
-        }
-
-        static Hint Hint(string name, Transform hand)
-        {
-            var go = Obj(name, hand);
-            var hint = go.AddComponent<Hint>();
-            var parent = Obj("Parent", go.transform);
-            parent.AddComponent<Animator>();
-            Label("TextSolo", parent.transform);
-            Label("TextImg", parent.transform);
-            return hint;
         }
 
         // MainParticule: 0 spawn, 1 refused, 2.., 3 poof, 4 detected, 8 Bobby's poof; all pooled particles.
@@ -267,7 +250,7 @@ namespace Host
             var go = Obj("TutorialManager", new Vector3(0, 40, 0));
             var tm = go.AddComponent<TutorialManager>();
             go.AddComponent<TutorialBank>().TutorialDatabase = new Tutorial[0];
-            tm.Tutorials = new string[0];
+            tm.Tutorials = new[] { "", "", "", "", "" };   // one comma list per prison (LoadTutorial(id)); slot 0 takes the replayed ones
             var screen = Obj("TutorialScreen", go.transform);
             Obj("Anim", screen.transform).AddComponent<Animator>();
             Obj("Projecteur", Obj("Graph", Obj("Projection", go.transform).transform).transform);
