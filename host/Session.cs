@@ -252,8 +252,6 @@ namespace Host
             if (tmp != null && !string.IsNullOrEmpty(tmp.text)) return tmp.text;
             var ui = go.GetComponent<UnityEngine.UI.Text>();
             if (ui != null && !string.IsNullOrEmpty(ui.text)) return ui.text;
-            var image = go.GetComponent<UnityEngine.UI.Image>();
-            if (image != null && image.sprite != null) return image.sprite.name;
             return null;
         }
     }

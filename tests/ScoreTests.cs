@@ -87,7 +87,7 @@ namespace Tests
             Enter(play, 1, 250, 4, 0);
             Escape(play);
             var good = Smash(play) + play.Do("wait 12", "look Tablet");
-            Assert.Contains("Medal: \"gold medal\"", good);
+            Assert.Contains("Medal <gold medal>", good);
             Assert.Contains("stat-value: \"250 / 200\"", good);
             Assert.Contains("Achievement: CLEAN_JOB", good);
             Assert.Contains("MASTERMIND - 1000", good);
@@ -102,7 +102,7 @@ namespace Tests
             Escape(play);
             var bad = Smash(play) + play.Do("wait 14", "look Tablet");
             Assert.Contains("stat-value: \"20 / 15\"", bad);
-            Assert.DoesNotContain("medal\"", bad);
+            Assert.DoesNotContain("medal>", bad);
             Assert.DoesNotContain("check", bad);
             Assert.Equal(new[] { 250, 4, 0 }, Score(play).BestPlayerGoal["prison1"]);
             Assert.Contains("[scene] _MainMenu", play.Do("click Menu", "wait 5"));
