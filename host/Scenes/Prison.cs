@@ -36,6 +36,7 @@ namespace Host
         static partial void PrisonArcade(PrisonContext ctx);
         static partial void PrisonHints(PrisonContext ctx);
         static partial void PrisonTutorial(PrisonContext ctx);
+        static partial void PrisonEnd(PrisonContext ctx);
 
         // The items of the tables (data/tables/Resources<N>.txt): (key, bank). Banks: r ressource, c completed, t tool, m meuble.
         static readonly (string name, char bank)[] Items =
@@ -107,6 +108,7 @@ namespace Host
             PrisonArcade(ctx);
             PrisonHints(ctx);
             PrisonTutorial(ctx);
+            PrisonEnd(ctx);
             built = true;
         }
 

@@ -157,7 +157,9 @@ namespace Host
             col.isTrigger = true;
             col.size = size;
             go.AddComponent<Rigidbody>().isKinematic = true;
-            go.AddComponent<Ressource>().Type = type;
+            var r = go.AddComponent<Ressource>();
+            r.Type = type;
+            r.seedOverrided = true;   // a stream has no colour: it draws no seed
             Obj("Particles", go.transform).AddComponent<ParticleSystem>();
             return go;
         }

@@ -81,7 +81,6 @@ namespace NewtonVR
             NVRHand from = AttachedHand;
             AttachedHand = null;
             from.ForgetInteraction(this);
-            if (Rigidbody != null) Rigidbody.held = false;
             if (CanAttach && Rigidbody != null)
             {
                 if (EnableKinematicOnDetach)

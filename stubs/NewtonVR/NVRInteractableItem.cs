@@ -1,5 +1,6 @@
 // Stand-in for the game's customised NewtonVR grabbable item: while attached it follows its hand rigidly
-// (the pose it had relative to the hand at grab time); its velocity is the hand's; adds the fork's hint, Secondary and OnHovering members and NewtonVR's OnBeginInteraction.
+// (the pose it had relative to the hand at grab time) at the hand's velocity; adds the fork's hint, Secondary and OnHovering members
+// and NewtonVR's OnBeginInteraction.
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -49,9 +50,9 @@ namespace NewtonVR
             transform.rotation = h.rotation * rotationInHand;
             if (Rigidbody != null && !Rigidbody.isKinematic)
             {
-                Rigidbody.velocity = hand.Velocity;   // the hand's motion, as NewtonVR drives a held body; the physics step leaves it in place
+                Rigidbody.velocity = hand.Velocity;
+                Rigidbody.heldFrame = Time.frameCount;
                 Rigidbody.angularVelocity = Vector3.zero;
-                Rigidbody.held = true;
             }
         }
 
