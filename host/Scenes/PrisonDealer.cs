@@ -91,11 +91,6 @@ namespace Host
             foreach (var (menu, buttons) in new[] { (jobsMenu.transform, new[] { "nav-Trade", "act-Leave" }),
                 (tradeMenu.transform, new[] { "nav-Jobs", "act-Buy", "act-Leave" }) })
                 foreach (var b in buttons) UIButton(b, menu, () => { }, b.Substring(4));
-
-            // Sandbox jobs come from the recipes (JobGenerator); the content's two, until the crafting part gives them.
-            if (ctx.Objects.CraftableObjects.Length == 0)
-                ctx.Objects.CraftableObjects = new[] { new CraftableObject { Name = "Tobacco", Type = "Tobacco", Steps = new[] { "Collision,Paper,0,1,False,False,Cigarette" } },
-                    new CraftableObject { Name = "Sugar", Type = "Sugar", Steps = new[] { "Shake,0,2,0,1,Moonshine" } } };
         }
     }
 }

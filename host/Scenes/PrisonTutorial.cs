@@ -21,7 +21,6 @@ namespace Host
             tm.halo.AddComponent<ParticleSystem>();
             tm.halo.AddComponent<HaloScript>().ID = "Halo";
 
-            TutorialRecipes(ctx);
             var p = ctx.Prefab;
             tm.GetComponent<TutorialBank>().TutorialDatabase = new[]
             {
@@ -95,40 +94,6 @@ namespace Host
         static void Events(Animator anim, string key, params (float delay, string method)[] events)
         {
             foreach (var e in events) anim.AddEvent(key, e.delay, e.method);
-        }
-
-        // Until issue 6's crafting is on main: the recipe states the lessons step through (/tmp/needs-i6.md).
-        static void TutorialRecipes(PrisonContext ctx)
-        {
-            if (ctx.Objects.CraftableObjects.Length > 0) return;
-            var states = new List<CraftableObject>();
-            void State(string name, params string[] steps)
-            {
-                var model = Pooled(ctx, name + "Model");
-                Obj("Highlight", model.transform);
-                states.Add(new CraftableObject
-                {
-                    Name = name, Type = name, Sprite = model, Collider = Vector3.one * 0.1f, Steps = steps,
-                    Feedback = System.Array.ConvertAll(steps, s => ""), ParticleFeedback = new GameObject[steps.Length],
-                });
-            }
-            State("Tobacco", "Collision,Paper,0.5,1,False,False,TobaccoPaper");
-            State("TobaccoPaper", "Collision,Lighter,0.5,1,False,False,Cigarette");
-            State("Cigarette");
-            State("Sugar", "Collision,Spoon,0.5,1,False,False,SugarMix");
-            State("SugarMix", "Collision,Spoon,0.5,1,False,False,Moonshine");
-            State("Moonshine");
-            ctx.Objects.CraftableObjects = states.ToArray();
-            foreach (var n in new[] { "Tobacco", "Sugar" })
-            {
-                var item = ctx.Prefab(n);
-                var model = Obj("Model", item.transform);
-                model.AddComponent<SpawnableObject>().ID = n + "Model";
-                item.AddComponent<HighlightManager>();
-                var craft = item.AddComponent<MainCraftScript>();
-                craft.Type = n;
-                craft.ActualObject = model;
-            }
         }
     }
 }
