@@ -50,6 +50,15 @@ namespace Tests
             return string.Format(CultureInfo.InvariantCulture, "move Handle {0} {1} {2}", p.x, p.y, p.z);
         }
 
+        // Which kinds the hatch hands out is random: the restock lever is pulled (and pushed back) until these have come.
+        static void Stock(Play play, params string[] kinds)
+        {
+            play.Do("grab Handle");
+            for (int i = 0; i < 10 && !kinds.All(k => Object.FindObjectsOfType<Ressource>().Any(r => r.Type == k)); i++)
+                play.Do(Lever(play, 1), "wait 3", Lever(play, -1), "wait 0.5");
+            play.Do("drop");
+        }
+
         static int Items => Object.FindObjectsOfType<Ressource>().Count(r => r.name.EndsWith("(Clone)") && r.Type != "Plant");
 
         [Fact]
@@ -94,6 +103,7 @@ namespace Tests
         {
             using var play = Round();
             play.Do("click startButton", "wait 10");
+            Stock(play, "Cigarette", "Moonshine", "Tobacco");
             var sold = Object.FindObjectsOfType<Ressource>().Where(r => r.Type == "Cigarette" || r.Type == "Moonshine").Select(r => r.Type).Distinct().ToArray();
             Assert.Equal(2, sold.Length);
             float night = Game.tempsDeLaNuit;
@@ -133,7 +143,9 @@ namespace Tests
         public void WhenTimeRunsOutTheAnnouncerGivesTheScoreAndQuitGoesToTheMenu()
         {
             using var play = Round(highScore: 150);
-            play.Do("click startButton", "wait 10", "grab Moonshine(Clone)", "move Moonshine(Clone) ArcadeSellingBox", "drop");
+            play.Do("click startButton", "wait 10");
+            Stock(play, "Moonshine");
+            play.Do("grab Moonshine(Clone)", "move Moonshine(Clone) ArcadeSellingBox", "drop");
             Game.valeurActuelleNuit = Game.tempsDeLaNuit - 1f;    // the round's last second
             var end = play.Do("wait 8", "look GameStartAnnouncer(Clone)");
             Assert.False(Game.nightTime);
