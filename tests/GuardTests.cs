@@ -26,7 +26,7 @@ namespace Tests
             play.Do("wait 30");
             var data = Scenes.BaseLevel(1);
             data.newSave = false; data.FirstDay = false; data.daysPassed = 2; data.laDate = 5; data.jour = lesJours.Monday; data.mois = lesMois.Spring; data.traderPassed = traderPassed;
-            data.Craft = new[] { "Tobacco,Tobacco,0,0.2,0,0,0,0,1", "Tobacco,Tobacco,0.05,0.2,0.05,0,0,0,1", "Sugar,Sugar,0.2,0.2,0,0,0,0,1",
+            data.Craft = new[] { "Tobacco,Tobacco,0,0.2,0,0,0,0,1,1,0", "Tobacco,Tobacco,0.05,0.2,0.05,0,0,0,1,1,0", "Sugar,Sugar,0.2,0.2,0,0,0,0,1,1,0",
                 "Paper,Paper,0.6,0.1,0.3,0,0,0,0", "Money,Money,0.4,0.1,0.3,0,0,0,0", "Lighter,Lighter,0.9,0.1,0.9,0,0,0,0" };
             Object.Instantiate(Scenes.CourierPrefab()).GetComponent<LoadingDataCourier>().data = data;
             LoadingManager.Instance.ChangeScene("prison1");
