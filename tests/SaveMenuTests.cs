@@ -93,6 +93,7 @@ namespace Tests
         [Fact]
         public void SandboxBoxFilledThenStartBeginsTheChosenPrison()
         {
+            MenuManager.PrisonUnlock = 3;                                      // the menu opens the sandbox from prison 3 on
             using var play = InScene("SandboxSelection");
             string shown = play.Do("grab Rope", "move Rope CardboardBox", "grab Prison3", "move Prison3 CardboardBox",
                 "grab Clock20", "move Clock20 CardboardBox", "look Board", "click StartButton", "wait 5");
@@ -100,6 +101,7 @@ namespace Tests
             Assert.Contains("Days: \"20\"", shown);
             Assert.Contains("Starting sandbox mode in prison 3 with starting items Rope and duration 20.", shown);
             Assert.Contains("[scene] prison3", shown);
+            Assert.DoesNotContain("[exception]", shown);
             var game = GameSystemScript.Instance;
             Assert.True(game.SandboxMode);
             Assert.Equal(20, game.dayMax);

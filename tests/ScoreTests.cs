@@ -158,6 +158,11 @@ namespace Tests
             Assert.Contains("Trying to load save 3", back);
             Assert.Contains("[scene] _MainMenu", back);
             Assert.Contains("Loading the file 3", back);                     // the menu's PreloadingManager takes the save on (J09)
+            back += play.Do("wait 5");
+            Assert.Contains("[scene] prison1", back);                           // the same game again, its day limit kept
+            Assert.DoesNotContain("[exception]", back);
+            Assert.Equal(3, SaveManagerCommon.Instance.saveIDToSave);
+            Assert.Equal(5, GameSystemScript.Instance.dayMax);
         }
     }
 }

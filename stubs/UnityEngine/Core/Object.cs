@@ -77,8 +77,9 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type)
         {
-            foreach (var o in EngineLoop.FindLive(type)) return o;
-            return null;
+            Object last = null;                                 // Unity hands the newest first
+            foreach (var o in EngineLoop.FindLive(type)) last = o;
+            return last;
         }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
