@@ -15,10 +15,7 @@ namespace Host
             hint.AddComponent<FirstMenuStandingSensitiveAsset>();
             Label("Text", hint.transform, "Hold Bobby and press the thumb button");
             var stand = Obj("BobbyStand", new Vector3(0, 1.05f, 0.4f));
-            var bobby = Obj("Bobby", stand.transform, "Pion");
-            bobby.AddComponent<SphereCollider>().radius = 0.05f;
-            bobby.AddComponent<Rigidbody>();
-            bobby.AddComponent<NVRInteractableItem>();
+            var bobby = PionBobby(stand.transform);
             var first = bobby.AddComponent<BobbyFirstLaunch>();
             first.timeToShake = 2f;
             Obj("Sprite", bobby.transform).AddComponent<Animator>().DeclareParameters("Idle", "Fear", "Happy");

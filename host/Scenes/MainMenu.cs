@@ -122,13 +122,20 @@ namespace Host
 
             // The menu Bobby on his stand.
             var stand = Obj("BobbyStand", new Vector3(0, 1.05f, 0.2f));
-            var bobby = Obj("Bobby", stand.transform, "Pion");
-            bobby.AddComponent<SphereCollider>().radius = 0.05f;
-            bobby.AddComponent<Rigidbody>();
-            bobby.AddComponent<NVRInteractableItem>();
+            var bobby = PionBobby(stand.transform);
             var anim = bobby.AddComponent<BobbyAnimationManagement>();
             anim.respawnDistance = 0.1f;
             Obj("Model", bobby.transform).AddComponent<Animator>().DeclareParameters("Idle", "Talk", "Fear", "Happy");
+        }
+
+        // The menu's Bobby: the pawn tagged "Pion" that the player holds and shakes.
+        static GameObject PionBobby(Transform stand)
+        {
+            var bobby = Obj("Bobby", stand, "Pion");
+            bobby.AddComponent<SphereCollider>().radius = 0.05f;
+            bobby.AddComponent<Rigidbody>();
+            bobby.AddComponent<NVRInteractableItem>();
+            return bobby;
         }
     }
 }

@@ -106,7 +106,6 @@ namespace Jalvafen.Contrepoids
 
         void OnActiveSceneChanged(Scene previous, Scene next)
         {
-            Debug.Log("[scene] active: " + next.name);
             for (int i = infos.Count - 1; i >= 0; i--)
             {
                 SceneInformations info = infos[i];
