@@ -51,6 +51,8 @@ namespace Tests
             Assert.False(GameSystemScript.Instance.isTutorial);
             Assert.Equal("Cigarette,Moonshine", GuidanceManager.Instance.TutorialsDone);
             Assert.Contains("Cigarette,Moonshine", Global(play));
+            play.Do("wait 10");
+            Assert.Single(Object.FindObjectsOfType<GameStartAnnouncer>());   // the date board's trigger, set twice, runs once
         }
 
         [Fact]

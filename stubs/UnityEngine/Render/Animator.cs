@@ -73,9 +73,8 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            S.triggers.Add(name);
             LastTrigger = name;
-            Schedule(name);
+            if (S.triggers.Add(name)) Schedule(name);   // a trigger already set makes no second transition
         }
 
         public void ResetTrigger(string name) => S.triggers.Remove(name);
