@@ -75,6 +75,7 @@ namespace Host
             {
                 output.WriteLine("error: " + e.Message);
             }
+            catch (Exception e) { Debug.LogException(e); }   // as Unity logs what a callback throws and plays on
         }
 
         static float Float(string s) => float.Parse(s, CultureInfo.InvariantCulture);
@@ -214,10 +215,12 @@ namespace Host
         readonly Dictionary<string, GameObject> pointed = new Dictionary<string, GameObject>();
         void Point(string name, string hand)
         {
+            var go = Find(name);
+            if (!go.activeInHierarchy) { output.WriteLine(go.name + " cannot be pointed at now"); return; }
             var data = new PointerEventData(EventSystem.current) { pointerId = hand.StartsWith("l") ? 1 : 0 };
             if (pointed.TryGetValue(hand, out var old) && old != null)
                 foreach (var h in old.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
-            var go = pointed[hand] = Find(name);
+            pointed[hand] = go;
             foreach (var h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
             Frames(1);
         }

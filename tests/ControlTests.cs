@@ -38,7 +38,7 @@ namespace Tests
             play.Do("move right 0 1 0", "wait 1");
             Assert.Contains("Tobacco", play.Do("point ObjectTag(Clone) left", "look LeftHint/Parent/TextSolo"));
             Assert.True(HintManager.One.LeftHint.active);
-            play.Do("point JobContent left");
+            play.Do("point Tablet left");
             Assert.False(HintManager.One.LeftHint.active);
             GameSystemScript.Instance.nightTime = true;
             play.Do("move right Plant(Clone)", "wait 0.5");

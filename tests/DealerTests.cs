@@ -164,6 +164,7 @@ namespace Tests
         {
             using var play = Enter(new[] { "Cigarette", "Cigarette" }, Progress(0, 0, 1, 2, 3));
             var tobacco = Count("Tobacco");
+            Assert.Contains("cannot be pointed", play.Do("point Needs"));       // the jobs window is hidden
             play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 2)).Append("click nav-Jobs").ToArray());
             var hint = play.Do("point Needs#2", "look RightHint/Parent/TextSolo");
             Assert.Contains("wants: Cigarette", hint);

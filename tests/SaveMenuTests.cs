@@ -81,6 +81,7 @@ namespace Tests
         public void ShreddingDeletesTheSaveButGrabbingTheShredderFirstHandsTheFolderBack()
         {
             using var play = WithSaves(1);
+            Assert.Contains("[exception]", play.Do("grab Shredder", "drop"));   // empty: the game's error is logged, play goes on
             string early = play.Do("grab PhysicalFile(Clone)", "move PhysicalFile(Clone) Shredder", "grab ShredderButton left", "wait 2", "grab Shredder", "look PhysicalFile(Clone)", "wait 6");
             Assert.DoesNotContain("(inactive)", early);
             Assert.True(File.Exists(play.File("saves/save0.pbvr")));
