@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -75,11 +76,14 @@ namespace Tests
                 Directory.CreateDirectory(Path.Combine(root, "old", "Saves"));
                 Directory.CreateDirectory(Path.Combine(root, "old", "Config"));
                 File.WriteAllText(Path.Combine(root, "old", "Saves", "save2.tamere"), "two");
-                File.WriteAllText(Path.Combine(root, "old", "Config", "global.tamere"), "global");
+                File.WriteAllText(Path.Combine(root, "old", "Config", "settings.truc"), "auto,1,1,True,False,0,0,0,0,0,0,1,auto");
+                using var f = File.Create(Path.Combine(root, "old", "Config", "global.tamere"));
+                new BinaryFormatter().Serialize(f, new GlobalProgressionDataV2 { version = "1.5.11.0", lastPrisonUnlockedID = 2, tutorialsDone = "Cigarette" });
             });
             Assert.Equal("two", File.ReadAllText(play.File("saves/save2.pbvr")));
-            Assert.Equal("global", File.ReadAllText(play.File("config/global.pbvr")));
+            Assert.True(File.Exists(play.File("config/global.pbvr")));
             Assert.False(Directory.Exists(play.File("old/Saves")));
+            Assert.Contains("[scene] _MainMenu", play.Do("wait 12"));   // the moved progress is read: a returning player
         }
 
         [Fact]

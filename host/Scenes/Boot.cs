@@ -66,6 +66,7 @@ namespace Host
             var pool = Obj("Pool");
             pool.AddComponent<Pool>();
             pool.AddComponent<PoolingManager>();
+            Obj("TaMereManager").AddComponent<TaMereManager>();   // moves the old files before GuidanceManager reads them
             Obj("GuidanceManager").AddComponent<GuidanceManager>();
             var texts = Obj("GameTextManager").AddComponent<GameTextManager>();
             texts.LanguageTabs = LanguageTables();
@@ -73,7 +74,6 @@ namespace Host
             for (int i = 0; i < texts.LanguageSizes.Length; i++) texts.LanguageSizes[i] = new LanguageSize();
             Obj("MenuMusic").AddComponent<MenuMusicPlayer>();
             Obj("PauseManager").AddComponent<PauseManager>();
-            Obj("TaMereManager").AddComponent<TaMereManager>();
 
             var logos = Obj("Logos", new Vector3(0, 1.7f, 2)).AddComponent<LogoManager>();
             logos.sprites = new[] { Logo("Logo studio", logos.transform), Logo("Logo publisher", logos.transform) };
