@@ -128,14 +128,17 @@ namespace Tests
         public void CalibrationFillsWithBothGripsSavesAndGoesBackButLettingGoEarlySavesNothing()
         {
             using var play = Menu(2, "Cigarette");
+            Assert.Contains("Head at (0 1.7 0)", play.Do("look Head"));             // a zero offset leaves the head where the device put it
             play.Do("grab Bobby", "move Bobby Options", "wait 4", "drop");
             Assert.Contains("[scene] CalibrationMenu", play.Do("click ComfortNext", "click Calibrate", "wait 4"));
             string before = File.ReadAllText(play.File("config/settings.truc"));
-            play.Do("press grip left", "press grip right", "wait 0.5", "release grip left");
+            play.Do("move Head 0 1.2 0", "press grip left", "press grip right", "wait 0.5", "release grip left");   // seated
             Assert.Equal(0f, Find(play, "TimerUI").GetComponent<UnityEngine.UI.Image>().fillAmount);
             Assert.Equal(before, File.ReadAllText(play.File("config/settings.truc")));
-            Assert.Contains("[scene] _Option", play.Do("press grip left", "wait 1.2", "wait 4"));
-            Assert.Equal("auto,1,1,True,False,0,1.7,0,0,0,0,1,Standing", File.ReadAllText(play.File("config/settings.truc")));
+            string done = play.Do("press grip left", "wait 1.2", "look Head", "wait 4");
+            Assert.Contains("Head at (0 1.7 0)", done);
+            Assert.Contains("[scene] _Option", done);
+            Assert.Equal("auto,1,1,True,False,0,0.5,0,0,0,0,1,Standing", File.ReadAllText(play.File("config/settings.truc")));
         }
     }
 }

@@ -10,20 +10,22 @@ namespace Host
 {
     public static partial class Scenes
     {
-        // The VR player's rig: the object tagged Player, the head camera tagged MainCamera, two hands.
+        // The VR player's rig: the object tagged Player, its tracking space (which the calibration offset moves), and in
+        // that space the head camera tagged MainCamera and two hands, where the device puts them.
         public static NVRPlayer Rig(Vector3 position)
         {
             var player = Obj("Player", position, null, "Player");
             var nvr = player.AddComponent<NVRPlayer>();
             player.AddComponent<NVRCalibrator>();
             player.AddComponent<LIV.SDK.Unity.LIV>();
-            var head = Obj("Head", new Vector3(0, 1.7f, 0), player.transform, "MainCamera");
+            var space = Obj("TrackingSpace", player.transform);
+            var head = Obj("Head", new Vector3(0, 1.7f, 0), space.transform, "MainCamera");
             head.AddComponent<Camera>();
             head.AddComponent<Kino.Contour>();
             head.AddComponent<Kino.Fog>();
             nvr.Head = head.transform;
-            nvr.LeftHand = Hand(player.transform, "LeftHand", true);
-            nvr.RightHand = Hand(player.transform, "RightHand", false);
+            nvr.LeftHand = Hand(space.transform, "LeftHand", true);
+            nvr.RightHand = Hand(space.transform, "RightHand", false);
             nvr.Hands = new[] { nvr.LeftHand, nvr.RightHand };
             PlayerExtras(nvr);
             return nvr;

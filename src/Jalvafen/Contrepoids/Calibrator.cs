@@ -3,9 +3,9 @@ using UnityEngine;
 
 namespace Jalvafen.Contrepoids
 {
-    // Sits on the player rig and moves the rig's child that carries ChildToAlign (the head), so the head ends up
-    // at the desired height, facing a given way and centred on the rig. Offset and Rotation are that child's
-    // local pose; setting them (e.g. from the saved options) applies it.
+    // Sits on the player rig and moves the rig's child that carries ChildToAlign (the tracking space that holds the
+    // tracked head), so the head ends up at the desired height, facing a given way and centred on the rig. Offset and
+    // Rotation are that child's local pose; setting them (e.g. from the saved options) applies it.
     public abstract class Calibrator : MonoBehaviour
     {
         [SerializeField]
