@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine's Random (no Unity here): one seedable System.Random behind Unity's API.
+// Stand-in for UnityEngine's Random (no Unity here): one seedable System.Random behind Unity's API, seeded differently on each launch.
 using System;
 
 namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random rng = new System.Random(12345);
+        static System.Random rng = new System.Random();
 
         public static void InitState(int seed) { rng = new System.Random(seed); }
 
