@@ -253,6 +253,8 @@ namespace Host
                 if (slider != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " value: {0:0.##}", slider.value));
                 var image = go.GetComponent<UnityEngine.UI.Image>();
                 if (image != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " fill: {0:0.##}", image.fillAmount)).Append(image.enabled ? "" : " (hidden)");
+                var renderer = go.GetComponent<Renderer>();
+                if (renderer != null && renderer.sharedMaterials.Length > 0) sb.Append(" material: ").Append(string.Join(", ", renderer.sharedMaterials.Select(m => m == null ? "none" : m.name)));
                 if (go.transform.localScale != Vector3.one) sb.Append(string.Format(CultureInfo.InvariantCulture, " scale: {0:0.##}", go.transform.localScale.x));
             }
             string text = OwnText(go);

@@ -177,12 +177,8 @@ namespace Tests
         public void TheRuleBookTurnsPagesAndCardsShowTheirValueAndSprayMoney()
         {
             using var play = Enter("Skillpoint,Skillpoint,0.2,0.5,0.5,0,0,0,0,3,0", "Money,Money,0.8,0.5,0.5,0,0,0,0,12,0");
-            var page = Find(play, "RuleBook/Page1").GetComponent<MeshRenderer>();
-            play.Do("move right RuleBook", "swipe right");
-
-            Assert.Equal("RulesLeft2", page.materials[1].name);
-            play.Do("swipe left", "swipe left");
-            Assert.Equal("RulesLeft1", page.materials[1].name);                  // no page before the first
+            Assert.Contains("material: Cover (Instance), RulesLeft2", play.Do("move right RuleBook", "swipe right", "look RuleBook/Page1"));
+            Assert.Contains("RulesLeft1", play.Do("swipe left", "swipe left", "look RuleBook/Page1"));   // no page before the first
             var cards = play.Do("look Skillpoint(Clone)", "look Money(Clone)");
             Assert.Contains("Value: \"3\"", cards);
             Assert.Contains("Value: \"12       12\"", cards);
