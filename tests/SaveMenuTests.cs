@@ -106,6 +106,7 @@ namespace Tests
             Assert.True(game.SandboxMode);
             Assert.Equal(20, game.dayMax);
             Assert.Equal(new[] { "Sugar", "Spoon" }, System.Array.ConvertAll(game.starterPack, o => o.name));
+            Assert.NotNull(game.starterPack[0].GetComponent<MainCraftScript>());   // the prison's own Sugar, the one crafting takes
         }
 
         [Fact]

@@ -212,6 +212,9 @@ namespace Host
                 new StarterPack { Name = "Erotic Letter", objs = new[] { ctx.Prefab("Paper"), ctx.Prefab("Paper"), ctx.Prefab("Money") } },
                 new StarterPack { Name = "Rope", objs = new[] { ctx.Prefab("Sugar"), ctx.Prefab("Spoon") } },
             };
+            // A prefab is one asset for every scene: the pack the sandbox menu sent is this prison's pack of that name.
+            var sent = UnityEngine.Object.FindObjectOfType<LoadingDataCourier>()?.data;
+            if (sent?.StarterPack != null) sent.StarterPack = Array.Find(ctx.Tabs.SandboxStarterPack, s => s.Name == sent.StarterPack.Name);
 
             var game = ctx.Game = go.AddComponent<GameSystemScript>();
             Obj("MusicPlayer", go.transform);
