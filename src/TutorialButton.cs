@@ -47,9 +47,8 @@ public class TutorialButton : MonoBehaviour
         {
             anim.SetTrigger("Release");
             col.enabled = false;
-            AT.tutorialIndex++;
             pressing = false;
-            AT.StartCoroutine(AT.SetTutorial(false));
+            AT.loadNextTutorial();
             StartCoroutine(delayUnactive());
         }
         hovering = false;

@@ -307,6 +307,7 @@ public class TutorialManager : MonoBehaviour
             }
 
             OnTutorialChange.Invoke();
+            if (tutorialIndex == ActualTutorials.Length - 1) GetComponentInChildren<TutorialButton>(true).changeText();
 
             Anim.SetTrigger(ActualTutorials[tutorialIndex].Triggers[stepIndex]);
             yield return new WaitForSeconds(ActualTutorials[tutorialIndex].IntroDuration);

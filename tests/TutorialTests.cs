@@ -147,5 +147,16 @@ namespace Tests
             Assert.Equal("Put it in the bottle.", Screen(play));
             Assert.Contains(Object.FindObjectsOfType<Ressource>(), r => r.Type == "Sugar" && r.transform.position.y > 40);
         }
+
+        [Fact]
+        public void OnTheLastLessonTheButtonReadsExitAndEndsTheTutorial()
+        {
+            using var play = Enter("New,1,Tutorial,2");                   // prison 1's list 2: Moonshine alone
+            Assert.Contains("Text: \"Exit\"", play.Do("wait 10", "look TutorialButton"));
+            var o = play.Do("move right 0.5 41.1 0.9", "wait 0.3", "move right 0 41 0.3", "wait 6");
+            Assert.DoesNotContain("[exception]", o);
+            Assert.Equal(0f, PlayerHeight);
+            Assert.False(GameSystemScript.Instance.isTutorial);
+        }
     }
 }
