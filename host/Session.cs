@@ -100,7 +100,7 @@ namespace Host
             return name.StartsWith("l", StringComparison.OrdinalIgnoreCase) ? player.LeftHand : player.RightHand;
         }
 
-        // Objects are named by their name, or by a path "parent/child"; active ones first; "name#2" is the second of that name.
+        // Objects are named by their name, or by a path "parent/child"; active ones first (folded ones last); "name#2" is the second of that name.
         public GameObject Find(string spec)
         {
             if (spec == "left" || spec == "right") return Hand(spec).gameObject;
@@ -111,7 +111,7 @@ namespace Host
             var parts = spec.Split('/');
             Func<GameObject, bool> match = go => string.Equals(go.name, parts[parts.Length - 1], StringComparison.OrdinalIgnoreCase)
                 && PathMatches(go.transform.parent, parts, parts.Length - 2);
-            var found = all.Where(g => g.activeInHierarchy).Where(match).Skip(nth - 1).FirstOrDefault() ?? all.Where(match).Skip(nth - 1).FirstOrDefault();
+            var found = all.Where(g => g.activeInHierarchy).Where(match).OrderBy(g => g.transform.lossyScale.x == 0).Skip(nth - 1).FirstOrDefault() ?? all.Where(match).Skip(nth - 1).FirstOrDefault();
             if (found == null) throw new ArgumentException("no object named " + spec);
             return found;
         }
@@ -198,7 +198,7 @@ namespace Host
             var button = go.GetComponent<UnityEngine.UI.Button>();
             if (button != null)
             {
-                if (button.interactable && go.activeInHierarchy) button.onClick.Invoke();
+                if (button.interactable && go.activeInHierarchy && go.transform.lossyScale.x != 0) button.onClick.Invoke();   // a folded panel is out of reach
                 else output.WriteLine(go.name + " is not clickable now");
             }
             else

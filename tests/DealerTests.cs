@@ -128,10 +128,11 @@ namespace Tests
         [Fact]
         public void LeavingWithoutBuyingHandsTheGoodsBack()
         {
-            using var play = Enter(new[] { "Cigarette", "Cigarette" });
-            play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 2)).ToArray());
+            using var play = Enter(new[] { "Cigarette", "Cigarette", "Money 30" });
+            var o = play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 2)).Append("click nav-Jobs").Concat(Give("Money")).ToArray());
             Assert.Equal(0, Count("Cigarette"));
-            var o = play.Do("click act-Leave", "wait 3");
+            Assert.Contains(Trade.playerStuff.GetBuyingData(), d => d.name == "Money");   // given on the Jobs tab, into the hidden Trade tab's list
+            o += play.Do("click act-Leave", "wait 3");
             Assert.Equal(2, Count("Cigarette"));
             Assert.Empty(Trade.playerStuff.GetBuyingData());
             Assert.DoesNotContain("[exception]", o);

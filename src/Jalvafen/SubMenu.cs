@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,7 +30,10 @@ namespace Jalvafen
 
         public virtual void SetActive(bool active)
         {
-            gameObject.SetActive(active);
+            // Folded to nothing as the tablet itself is, not deactivated: its lists go on making their rows while hidden.
+            transform.DOKill();
+            transform.localScale = active ? Vector3.one : Vector3.zero;
+            if (active) foreach (var stuff in GetComponentsInChildren<PlayerStuffContainer>()) stuff.PullPlayerStuff();   // as their OnEnable did on show
         }
 
         public virtual void SetInteraction(bool wantInteraction)
