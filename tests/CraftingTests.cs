@@ -71,13 +71,9 @@ namespace Tests
             var starter = Find(play, "Plant(Clone)").GetComponent<Meuble>();
             var lamp = play.Do("click LampSwitch", "look Plant(Clone)/Lamp");
             Assert.Contains("Sprite", lamp);                                       // the lamp is on
-            play.Do("grab PlantBox");
-            play.Do("shake PlantBox 5");
-
-            Assert.False(Find(play, "PlantBox").activeInHierarchy);
             var plant = UnityEngine.Object.FindObjectsOfType<Meuble>().Single(m => m != starter);
-            Assert.True(plant.isBox);
-            play.Do("press grip", "turn right 0 0 0", "wait 0.2");                // aimed at the wall: no preview, nothing placed
+            Assert.True(plant.isBox);                                              // the new game's second plant, in its box
+            play.Do("move right " + At(plant.transform.position), "press grip", "turn right 0 0 0", "wait 0.2");                // aimed at the wall: no preview, nothing placed
             Assert.False(plant.transform.Find("Graph/GreenHL").gameObject.activeSelf);
             play.Do("press secondary", "release secondary");
             Assert.True(plant.isBox);

@@ -50,7 +50,7 @@ namespace Host
         {
             version = "1.5.11.0", newSave = true, SaveName = "", Date = "", saveID = "0", PrisonID = id.ToString(),
             GameMode = "New," + id + ",skipTutorial,0", FirstDay = true, ressourcesOffreDemande = new List<string[]>(),
-            Meubles = new[] { "Plant,Meuble,0.15,0,0.9,0,0,0,1,7" },
+            Meubles = new[] { "Plant,Meuble,0.15,0,0.9,0,0,0,1,7", "Plant,isBox,0.77,0,0.77,0,0,0,2,7" },   // a placed plant, and one in its box
             Craft = new[] { "Tobacco,Tobacco,0.3,0.1,0.3,0,0,0,0,1,0", "Paper,Paper,0.6,0.1,0.3,0,0,0,0,1,0", "Lighter,Lighter,0.5,0.1,0.6,0,0,0,0,1,0" },
             Containers = new string[0], actualJobsID = new int[0], jobsID = new int[0],
         };

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    // In the cell (issue 6): the recipes and their steps, furniture box and lamp, the crate, the tap, bottle and oven,
+    // In the cell (issue 6): the recipes and their steps, furniture placing and lamp, the crate, the tap, bottle and oven,
     // the still (StepSkiper), the trash (TheAbsoluteDestroyer), the rule book, the money and skill-point cards.
     public static partial class Scenes
     {
@@ -73,7 +73,7 @@ namespace Host
             ctx.Objects.CraftingBank = crafting.ToArray();
         }
 
-        // The furniture box that holds a Plant, the placing and packing wiring of the Plant, and its lamp.
+        // The placing and packing wiring of the Plant (a new game brings a second one in its box), and its lamp.
         static void FurnitureParts(PrisonContext ctx)
         {
             var plant = ctx.Prefab("Plant");
@@ -86,13 +86,6 @@ namespace Host
             light.SetActive(false);
             var sw = lamp.AddComponent<LampLightBehavior>();
             Obj("LampSwitch", lamp.transform).AddComponent<Button>().onClick.AddListener(sw.Trigger);
-
-            var box = Obj("PlantBox", new Vector3(0.8f, 0.4f, 0.8f), ctx.Cell);
-            var body = box.AddComponent<Rigidbody>();
-            box.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.3f, 0.3f);
-            box.AddComponent<NVRInteractableItem>().Rigidbody = body;
-            box.AddComponent<SpawnableObject>().ID = "PlantBox";
-            box.AddComponent<BoiteAMeuble>().MeubletoSpawn = plant;
         }
 
         // A crate (BoxScript): the count label, the icon, the top's highlight and the zone above it that takes items in.
