@@ -126,6 +126,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMarketSellsACrateThatTakesOneKindIn()
+        {
+            using var play = Enter(new[] { "Money 30" });
+            play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Money")).Concat(new[] { "click Grid/ObjectTag(Clone)#6", "click act-Buy", "wait 3" }).ToArray());
+            var crate = UnityEngine.Object.FindObjectOfType<BoxScript>();       // Resources1.txt's Container row, dropped from the hatch
+            var top = crate.transform.Find("Trigger").position;
+            var o = play.Do("grab Tobacco(Clone)", FormattableString.Invariant($"move Tobacco(Clone) {top.x} {top.y} {top.z}"));
+            Assert.Equal(("Tobacco", 1), (crate.TypeToStock, crate.capacity));
+            Assert.DoesNotContain("[exception]", o);
+        }
+
+        [Fact]
         public void LeavingWithoutBuyingHandsTheGoodsBack()
         {
             using var play = Enter(new[] { "Cigarette", "Cigarette", "Money 30" });
@@ -153,7 +165,7 @@ namespace Tests
             Assert.Equal(0, Trade.playerStuff.Skillpoint);
             Assert.Contains("BRAND_NEW_PRODUCT", o);
             var box = play.Do("click Furniture/Grid/ObjectTag(Clone)", "click act-Buy", "wait 3");   // the plant comes in its box
-            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Meuble>().Count(m => m.type == "Plant"));
+            Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<Meuble>().Count(m => m.type == "Plant"));   // the new game's two and this one
             play.Do("click act-Leave", "wait 2");
             using var blob = new MemoryStream(Saved(play).progressionData.jobsID.Select(i => (byte)i).ToArray());
             Assert.NotEqual(0, (int)new BinaryFormatter().Deserialize(blob) & (1 << plant.id));

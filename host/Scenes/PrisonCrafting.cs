@@ -66,10 +66,9 @@ namespace Host
                 p.GetComponent<NVRInteractableItem>().HintTxt = NightHint;
                 p.GetComponent<NVRInteractableItem>().anim = HintAnim.Grab;
             }
-            // The unfinished forms (CraftingBank) are the ingredient's object at a later step; the crate is found there too.
+            // The unfinished forms (CraftingBank) are the ingredient's object at a later step.
             foreach (var (form, ingredient) in new[] { ("TobaccoPaper", "Tobacco"), ("SugarMix", "Sugar"), ("SugarWater", "Sugar"), ("Mash", "Sugar") })
                 crafting.Add(new IconAndObject { Name = form, Object = ctx.Prefab(ingredient) });
-            crafting.Add(new IconAndObject { Name = "Container", Object = Item(ctx, "Container") });
             ctx.Objects.CraftingBank = crafting.ToArray();
         }
 
