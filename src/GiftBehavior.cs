@@ -51,6 +51,8 @@ public class GiftBehavior : SpawnableObject
         Transform badge = transform.Find("New");
         if (badge != null)
             badge.gameObject.SetActive(newItem);
+        if (newItem)    // a new craft: its lesson comes as a gift box (TutorialLoader) into the cell
+            PoolingManager.Create(ObjectDatabase.Instance.FindRessource("TutorialLoader"), transform.position, Quaternion.identity, Clusters.Object).GetComponent<TutorialLoader>().setLoader(unlockName);
 
         Rigidbody rb = GetComponent<Rigidbody>();
         if (rb != null)

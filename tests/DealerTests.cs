@@ -205,6 +205,9 @@ namespace Tests
             Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<GiftBehavior>().Length);   // Sugar's bonus; Sugar, Spoon, Moonshine
             var opened = play.Do("move right Gift(Clone)#1", "move right Gift(Clone)#2", "move right Gift(Clone)#3", "move right Gift(Clone)#4", "wait 1", "look JobsMenu");
             Assert.Contains("[gift] opened Moonshine", opened);
+            var lesson = UnityEngine.Object.FindObjectOfType<TutorialLoader>();   // the new craft's gift box, its lesson inside
+            Assert.Equal("Moonshine", lesson.tutorialToLoad);
+            Assert.Contains(lesson, PoolingManager.Pool.GetActiveObjectCluster(Clusters.Object));   // a cell item, saved as the others
             Assert.Contains("RepText: \"0/4\"", opened);
             Assert.Contains("Tier1\n      Filled", opened.Replace("\r", ""));
             var sugar = Db.itemsVendusAuJoueur.First(d => d.name == "Sugar");
