@@ -126,12 +126,25 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMarketSellsACrateThatTakesOneKindIn()
+        {
+            using var play = Enter(new[] { "Money 30" });
+            play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Money")).Concat(new[] { "click Grid/ObjectTag(Clone)#6", "click act-Buy", "wait 3" }).ToArray());
+            var crate = UnityEngine.Object.FindObjectOfType<BoxScript>();       // Resources1.txt's Container row, dropped from the hatch
+            var top = crate.transform.Find("Trigger").position;
+            var o = play.Do("grab Tobacco(Clone)", FormattableString.Invariant($"move Tobacco(Clone) {top.x} {top.y} {top.z}"));
+            Assert.Equal(("Tobacco", 1), (crate.TypeToStock, crate.capacity));
+            Assert.DoesNotContain("[exception]", o);
+        }
+
+        [Fact]
         public void LeavingWithoutBuyingHandsTheGoodsBack()
         {
-            using var play = Enter(new[] { "Cigarette", "Cigarette" });
-            play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 2)).ToArray());
+            using var play = Enter(new[] { "Cigarette", "Cigarette", "Money 30" });
+            var o = play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 2)).Append("click nav-Jobs").Concat(Give("Money")).ToArray());
             Assert.Equal(0, Count("Cigarette"));
-            var o = play.Do("click act-Leave", "wait 3");
+            Assert.Contains(Trade.playerStuff.GetBuyingData(), d => d.name == "Money");   // given on the Jobs tab, into the hidden Trade tab's list
+            o += play.Do("click act-Leave", "wait 3");
             Assert.Equal(2, Count("Cigarette"));
             Assert.Empty(Trade.playerStuff.GetBuyingData());
             Assert.DoesNotContain("[exception]", o);
@@ -152,7 +165,7 @@ namespace Tests
             Assert.Equal(0, Trade.playerStuff.Skillpoint);
             Assert.Contains("BRAND_NEW_PRODUCT", o);
             var box = play.Do("click Furniture/Grid/ObjectTag(Clone)", "click act-Buy", "wait 3");   // the plant comes in its box
-            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Meuble>().Count(m => m.type == "Plant"));
+            Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<Meuble>().Count(m => m.type == "Plant"));   // the new game's two and this one
             play.Do("click act-Leave", "wait 2");
             using var blob = new MemoryStream(Saved(play).progressionData.jobsID.Select(i => (byte)i).ToArray());
             Assert.NotEqual(0, (int)new BinaryFormatter().Deserialize(blob) & (1 << plant.id));
@@ -193,6 +206,9 @@ namespace Tests
             Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<GiftBehavior>().Length);   // Sugar's bonus; Sugar, Spoon, Moonshine
             var opened = play.Do("move right Gift(Clone)#1", "move right Gift(Clone)#2", "move right Gift(Clone)#3", "move right Gift(Clone)#4", "wait 1", "look JobsMenu");
             Assert.Contains("[gift] opened Moonshine", opened);
+            var lesson = UnityEngine.Object.FindObjectOfType<TutorialLoader>();   // the new craft's gift box, its lesson inside
+            Assert.Equal("Moonshine", lesson.tutorialToLoad);
+            Assert.Contains(lesson, PoolingManager.Pool.GetActiveObjectCluster(Clusters.Object));   // a cell item, saved as the others
             Assert.Contains("RepText: \"0/4\"", opened);
             Assert.Contains("Tier1\n      Filled", opened.Replace("\r", ""));
             var sugar = Db.itemsVendusAuJoueur.First(d => d.name == "Sugar");

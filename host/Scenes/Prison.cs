@@ -42,7 +42,7 @@ namespace Host
         static readonly (string name, char bank)[] Items =
         {
             ("Tobacco", 'r'), ("Paper", 'r'), ("Sugar", 'r'), ("Lighter", 't'), ("Spoon", 't'), ("Cigarette", 'c'), ("Moonshine", 'c'),
-            ("Plant", 'm'), ("Shelf Drawer", 'm'), ("Money", 'c'), ("Skillpoint", 'c'), ("Golden Bobby", 'c'), ("BigHammer", 'c'),
+            ("Plant", 'm'), ("Shelf Drawer", 'm'), ("Money", 'c'), ("Skillpoint", 'c'), ("Golden Bobby", 'c'), ("BigHammer", 'c'), ("Container", 't'),
         };
 
         // MenuManager.BaseLevel[id] as the menu's inspector would hold it: a new campaign game in prison id.
@@ -50,7 +50,7 @@ namespace Host
         {
             version = "1.5.11.0", newSave = true, SaveName = "", Date = "", saveID = "0", PrisonID = id.ToString(),
             GameMode = "New," + id + ",skipTutorial,0", FirstDay = true, ressourcesOffreDemande = new List<string[]>(),
-            Meubles = new[] { "Plant,Meuble,0.15,0,0.9,0,0,0,1,7" },
+            Meubles = new[] { "Plant,Meuble,0.15,0,0.9,0,0,0,1,7", "Plant,isBox,0.77,0,0.77,0,0,0,2,7" },   // a placed plant, and one in its box
             Craft = new[] { "Tobacco,Tobacco,0.3,0.1,0.3,0,0,0,0,1,0", "Paper,Paper,0.6,0.1,0.3,0,0,0,0,1,0", "Lighter,Lighter,0.5,0.1,0.6,0,0,0,0,1,0" },
             Containers = new string[0], actualJobsID = new int[0], jobsID = new int[0],
         };
@@ -212,6 +212,9 @@ namespace Host
                 new StarterPack { Name = "Erotic Letter", objs = new[] { ctx.Prefab("Paper"), ctx.Prefab("Paper"), ctx.Prefab("Money") } },
                 new StarterPack { Name = "Rope", objs = new[] { ctx.Prefab("Sugar"), ctx.Prefab("Spoon") } },
             };
+            // A prefab is one asset for every scene: the pack the sandbox menu sent is this prison's pack of that name.
+            var sent = UnityEngine.Object.FindObjectOfType<LoadingDataCourier>()?.data;
+            if (sent?.StarterPack != null) sent.StarterPack = Array.Find(ctx.Tabs.SandboxStarterPack, s => s.Name == sent.StarterPack.Name);
 
             var game = ctx.Game = go.AddComponent<GameSystemScript>();
             Obj("MusicPlayer", go.transform);
