@@ -3,8 +3,9 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-// A tier reward gift floating at the dealer's window. A hand opens it: it shows what the player got, drops,
-// counts itself done with the job script (which closes the window after the last gift) and goes back to the pool.
+// A tier reward gift floating at the dealer's window. A hand opens it: it shows what the player got (in sandbox the
+// reward itself comes from the hatch), drops, counts itself done with the job script (which closes the window after
+// the last gift) and goes back to the pool.
 public class GiftBehavior : SpawnableObject
 {
     public DealerJobScript jobScript;
@@ -56,6 +57,9 @@ public class GiftBehavior : SpawnableObject
         if (rb != null)
             rb.isKinematic = false;
 
+        if (GameSystemScript.Instance.SandboxMode)
+            if (data.name == "Skillpoint") MainSpawnerManager.Instance.SpawnSkillpoint(data.amount);
+            else MainSpawnerManager.Instance.Spawn(data, Clusters.Object);
         Debug.Log("[gift] opened " + (string.IsNullOrEmpty(unlockName) ? data.name : unlockName));
         if (jobScript != null)
             jobScript.CheckGiftCount();

@@ -160,6 +160,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ASandboxTiersSkillPointComesFromTheHatch()
+        {
+            MenuManager.PrisonUnlock = 3;
+            using var play = Enter(new[] { "Cigarette", "Cigarette", "Cigarette" }, d => d.GameMode = "Sandbox,1,SkipTutorial,0");
+            play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 3)).Append("click nav-Jobs").ToArray());
+            var tier = play.Do("click Complete#1", "wait 1", "click Complete#1", "wait 1", "click Complete#1", "wait 1");   // three one-cigarette jobs
+            Assert.Equal(1, Db.actualTier);
+            var o = play.Do("move right Gift(Clone)#1", "wait 4");
+            Assert.Contains("[gift] opened Skillpoint", o);
+            Assert.Equal(1, Count("Skillpoint"));
+            Assert.DoesNotContain("[exception]", tier + o);
+        }
+
+        [Fact]
         public void CompletingAJobTakesTheGoodsGivesTheRewardAndTheNextJob()
         {
             using var play = Enter(new[] { "Cigarette", "Cigarette" }, Progress(0, 0, 1, 2, 3));
