@@ -19,9 +19,10 @@ public class UIFinalScore : MonoBehaviour
         int score = (this.stat1.currentValue + this.stat4.currentValue * 100) / (this.stat2.currentValue + 1) - this.stat3.currentValue;
         score *= 100;
         this.text.text = score.ToString();
-        if (GlobalScoreData.Instance.sandboxHighscore < score)
+        int final = ((this.stat1.targetValue + this.stat4.targetValue * 100) / (this.stat2.targetValue + 1) - this.stat3.targetValue) * 100;
+        if (GlobalScoreData.Instance.sandboxHighscore < final)
         {
-            GlobalScoreData.Instance.sandboxHighscore = score;
+            GlobalScoreData.Instance.sandboxHighscore = final;
             SaveManagerCommon.Instance.SaveScoreData(GlobalScoreData.Instance);
         }
     }

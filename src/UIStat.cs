@@ -15,7 +15,7 @@ public abstract class UIStatBase : MonoBehaviour
 public class UIStat : UIStatBase
 {
     public UIMedal medal;
-    private int targetValue;
+    internal int targetValue;
     private int treshold;
     internal int currentValue;
     private TextMeshProUGUI text;

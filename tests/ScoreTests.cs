@@ -153,7 +153,7 @@ namespace Tests
             int final = ((values[0] + values[3] * 100) / (values[1] + 1) - values[2]) * 100;   // the count ends on 900, not on a step under it
             Assert.Contains("FinalScore\n    stat-value: \"" + final + "\"", o);
             Assert.DoesNotContain("[exception]", o);
-            Assert.True(Score(play).sandboxHighscore >= final);
+            Assert.Equal(final, Score(play).sandboxHighscore);                  // the final score, not a higher one shown while counting
             var back = play.Do("click Continue", "wait 8");
             Assert.Contains("Trying to load save 3", back);
             Assert.Contains("[scene] _MainMenu", back);
