@@ -84,10 +84,11 @@ namespace Tests
             Assert.Equal(4, play.Session.Find("Panel").transform.childCount);   // Sugar, Paper, Money, Lighter
             Assert.Contains("Quantity: \"1\"", report);
             Assert.Empty(Active("Paper"));                                        // destroyed this time
-            var bar = play.Session.Find("ScrollBar").GetComponent<UnityEngine.UI.Scrollbar>();
-            var top = bar.value;
+            var rows = play.Session.Find("Panel").transform.localPosition;
+            play.Do("click subact_ScrollDown", "wait 1");
+            Assert.True(play.Session.Find("Panel").transform.localPosition.y > rows.y);   // the rows go up the view
             play.Do("click subact_ScrollUp", "wait 1");
-            Assert.NotEqual(top, bar.value);
+            Assert.Equal(rows, play.Session.Find("Panel").transform.localPosition);
             Assert.True(Game.fouilleIsActive);
             var done = play.Do("click okAnnouncer", "wait 1");
             Assert.False(Game.fouilleIsActive);

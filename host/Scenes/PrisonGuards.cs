@@ -49,7 +49,13 @@ namespace Host
                 var w = row.GetComponent<FouilleDisplayWrapper>();
                 w.icon = Obj("Icon", row.transform).AddComponent<Image>();
                 w.qtyText = Label("Quantity", row.transform);
-                var scroll = a.canvas.transform.Find("Scroll");
+                var view = a.canvas.transform.Find("Scroll").gameObject.AddComponent<ScrollRect>();   // what the bar moves: the rows' panel
+                view.content = view.transform.Find("Panel").gameObject.AddComponent<RectTransform>();
+                view.content.sizeDelta = new Vector2(100f, 300f);                                          // three views high
+                view.verticalScrollbar = view.transform.Find("ScrollBar").GetComponent<Scrollbar>();
+                view.verticalScrollbar.value = 1f;                                                         // at the top, as the rows are
+                Set(a, "scrollingPanel", view.content);
+                var scroll = view.transform;
                 UIButton("subact_ScrollUp", scroll, Bound(a, nameof(ScrollUp)), "^");
                 UIButton("subact_ScrollDown", scroll, Bound(a, nameof(ScrollDown)), "v");
             }

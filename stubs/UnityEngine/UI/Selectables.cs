@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.UI controls (no Unity here): Button/Slider/Scrollbar/ScrollRect with real values and events.
+// Stand-in for UnityEngine.UI controls (no Unity here): Button/Slider/Scrollbar/ScrollRect with real values and events;
+// a ScrollRect's bar moves its content.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -117,6 +118,17 @@ namespace UnityEngine.UI
                 m_VerticalPosition = Math.Clamp(value, 0f, 1f);
                 if (verticalScrollbar != null) verticalScrollbar.value = value;
             }
+        }
+
+        // As Unity's: the bar's value places the content, 1 its top in view, 0 its bottom.
+        private void OnEnable() { if (verticalScrollbar != null) verticalScrollbar.onValueChanged.AddListener(SetContentPosition); }
+        private void OnDisable() { if (verticalScrollbar != null) verticalScrollbar.onValueChanged.RemoveListener(SetContentPosition); }
+
+        private void SetContentPosition(float value)
+        {
+            if (content == null) return;
+            float hidden = Math.Max(0f, content.rect.height - (viewport != null ? viewport : (RectTransform)transform).rect.height);
+            content.anchoredPosition = new Vector2(content.anchoredPosition.x, (1f - value) * hidden);
         }
     }
 }
