@@ -15,7 +15,7 @@ namespace Tests
 
         // A saved campaign game on day 3 loaded as the menu's courier brings it: two Tobacco wholly in the plant's pot,
         // Sugar half out of it, Paper and Money on the floor in sight of the bars.
-        static Play Load(bool traderPassed = true, bool hadSearch = false)
+        static Play Load(bool traderPassed = true, bool hadSearch = false, bool sandbox = false)
         {
             var play = new Play(root =>
             {
@@ -26,6 +26,8 @@ namespace Tests
             play.Do("wait 30");
             var data = Scenes.BaseLevel(1);
             data.newSave = false; data.FirstDay = false; data.daysPassed = 2; data.laDate = 5; data.jour = lesJours.Monday; data.mois = lesMois.Spring; data.traderPassed = traderPassed;
+            if (sandbox)                                                        // a sandbox cell: its shelf drawer instead of the plant
+                (data.GameMode, data.newSave, data.Meubles) = ("Sandbox,1,SkipTutorial,0", true, new[] { "Shelf Drawer,Meuble,0.15,0,0.9,0,180,0,1" });
             data.Craft = new[] { "Tobacco,Tobacco,0,0.2,0,0,0,0,1,1,0", "Tobacco,Tobacco,0.05,0.2,0.05,0,0,0,1,1,0", "Sugar,Sugar,0.2,0.2,0,0,0,0,1,1,0",
                 "Paper,Paper,0.6,0.1,0.3,0,0,0,0", "Money,Money,0.4,0.1,0.3,0,0,0,0", "Lighter,Lighter,0.9,0.1,0.9,0,0,0,0" };
             Object.Instantiate(Scenes.CourierPrefab()).GetComponent<LoadingDataCourier>().data = data;
@@ -36,10 +38,12 @@ namespace Tests
 
         static string[] Active(string type) => Object.FindObjectsOfType<Ressource>().Where(r => r.Type == type).Select(r => r.Type).ToArray();
 
-        [Fact]
-        public void ANightGuardTakesWhatIsInSightAndLeavesWhatIsHidden()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ANightGuardTakesWhatIsInSightAndLeavesWhatIsHidden(bool sandbox)
         {
-            using var play = Load();
+            using var play = Load(sandbox: sandbox);
             play.Do("grab Clock", "wait 6");
             Assert.True(Game.nightTime);
             var saved = File.GetLastWriteTimeUtc(play.File("saves/save0.pbvr"));

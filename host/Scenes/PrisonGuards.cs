@@ -5,8 +5,9 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    // Guards and searches (issue 7): the patrol path past the cell, the guards' looks, a hideout in the plant pot,
-    // the confiscation report's rows and scroll buttons, the first search's pages, the inmates' cells, StopIsolement.
+    // Guards and searches (issue 7): the patrol path past the cell, the guards' looks, hideouts in the plant pot and the
+    // sandbox's shelf drawer, the confiscation report's rows and scroll buttons, the first search's pages, the inmates'
+    // cells, StopIsolement.
     public static partial class Scenes
     {
         static partial void PrisonGuards(PrisonContext ctx)
@@ -35,12 +36,16 @@ namespace Host
             for (int i = 0; i < 2; i++)
                 crowd.dudeCells[i] = Obj("DudeCell" + (i + 1), new Vector3(i == 0 ? 12f : -12f, 0, 0)).AddComponent<DudeCell>();
 
-            // The plant's pot hides what is put wholly inside it; furniture itself is no contraband a guard takes.
-            UnityEngine.Object.DestroyImmediate(ctx.Prefab("Plant").GetComponent<DetectableObject>());
-            var pot = Obj("Pot", new Vector3(0, 0.2f, 0), ctx.Prefab("Plant").transform.Find("Colliders"), "Hideout");
-            pot.AddComponent<BoxCollider>().isTrigger = true;
-            pot.GetComponent<BoxCollider>().size = new Vector3(0.4f, 0.3f, 0.4f);
-            pot.layer = 2;
+            // The plant's pot and the shelf's drawer hide what is put wholly inside them; furniture itself is no contraband a
+            // guard takes.
+            foreach (var (kind, name, size) in new[] { ("Plant", "Pot", new Vector3(0.4f, 0.3f, 0.4f)), ("Shelf Drawer", "Drawer", new Vector3(0.4f, 0.2f, 0.25f)) })
+            {
+                UnityEngine.Object.DestroyImmediate(ctx.Prefab(kind).GetComponent<DetectableObject>());
+                var hideout = Obj(name, new Vector3(0, 0.2f, 0), ctx.Prefab(kind).transform.Find("Colliders"), "Hideout");
+                hideout.AddComponent<BoxCollider>().isTrigger = true;
+                hideout.GetComponent<BoxCollider>().size = size;
+                hideout.layer = 2;
+            }
 
             // The report: a row (icon, quantity) per lost item type, and buttons that scroll the list.
             foreach (var a in new Announcer[] { ctx.Npcs.postFouilleAnnouncerPrefab.GetComponent<PostFouilleAnnouncer>(), ctx.Npcs.firstFouilleAnnouncerPrefab.GetComponent<FirstFouilleAnnouncer>() })
