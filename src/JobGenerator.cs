@@ -121,7 +121,7 @@ public class JobGenerator
         foreach (int i in JobNames)
             if (number >= i)
                 number++;
-        return GameSystemScript.Instance.prisonID + "_" + number;
+        return DealerDatabase.Instance.JR.ID + "_" + number;
     }
 
     private static string[] GetRandom(int nb, IEnumerable<string> possibility)

@@ -164,7 +164,9 @@ namespace Tests
         {
             MenuManager.PrisonUnlock = 3;
             using var play = Enter(new[] { "Cigarette", "Cigarette", "Cigarette" }, d => d.GameMode = "Sandbox,1,SkipTutorial,0");
-            play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 3)).Append("click nav-Jobs").ToArray());
+            var jobs = play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 3)).Append("click nav-Jobs").Append("look JobContent").ToArray());
+            foreach (var j in Db.ActualJobs)                                   // the sandbox's job names
+                Assert.Contains("Text: \"" + GameTextManager.Instance.GetJobName(0, int.Parse(j.Name.Split('_')[1])) + "\"", jobs);
             var tier = play.Do("click Complete#1", "wait 1", "click Complete#1", "wait 1", "click Complete#1", "wait 1");   // three one-cigarette jobs
             Assert.Equal(1, Db.actualTier);
             var o = play.Do("move right Gift(Clone)#1", "wait 4");
