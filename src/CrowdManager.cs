@@ -81,7 +81,7 @@ public class CrowdManager : MonoBehaviour
             activeDudes.Remove(npc.GetComponent<Dude>());
         }
 
-        if (npc is Announcer)
+        if (npc.NPCname == "Announcer")
         {
             activeAnnouncers.Remove(npc.GetComponent<Announcer>());
         }
@@ -106,7 +106,7 @@ public class CrowdManager : MonoBehaviour
             activeDudes.Add(npc.GetComponent<Dude>());
         }
 
-        if (npc is Announcer)
+        if (npc.NPCname == "Announcer")
         {
             activeAnnouncers.Add(npc.GetComponent<Announcer>());
         }

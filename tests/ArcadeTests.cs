@@ -59,6 +59,9 @@ namespace Tests
             play.Do("drop");
         }
 
+        // Waits out what is left of the round's time.
+        static string RunOut() => string.Format(CultureInfo.InvariantCulture, "wait {0}", Game.tempsDeLaNuit - Game.valeurActuelleNuit);
+
         static int Items => Object.FindObjectsOfType<Ressource>().Count(r => r.name.EndsWith("(Clone)") && r.Type != "Plant");
 
         [Fact]
@@ -72,7 +75,7 @@ namespace Tests
             Assert.True(Game.ArcadeMode);
             Assert.Equal(new[] { "Tobacco", "Paper", "Cigarette" }, Game.arcadeBank.bank.Select(b => b.name));
             Assert.Contains("ArcadeStation", shown);
-            Assert.Contains("Welcome to arcade mode!", play.Do("wait 3", "look GameStartAnnouncer(Clone)"));
+            Assert.Contains("Welcome to arcade mode!", play.Do("wait 3", "look Announcer(Clone)"));
             Assert.False(Directory.Exists(play.File("saves")) && Directory.GetFiles(play.File("saves")).Length > 0);
         }
 
@@ -83,6 +86,8 @@ namespace Tests
             Assert.DoesNotContain("[scene]", play.Do("grab Bobby", "move Bobby Arcade", "wait 3"));
             Assert.True(play.Session.Find("ArcadeLock").activeInHierarchy);
             Assert.Null(AdaptativeArcadeCarier.Instance.arcadeBank.FirstOrDefault());
+            Assert.Null(Object.FindObjectOfType<LoadingDataCourier>());
+            Assert.False(MenuManager.Instance.loading);
         }
 
         [Fact]
@@ -120,6 +125,8 @@ namespace Tests
             play.Do("grab Handle", Lever(play, 1), "wait 3", "drop");
             Assert.Contains("Play_SFX_Lever_Pull", AkSoundEngine.Events);
             Assert.Equal(before + 5, Items);
+            play.Do("grab Handle", Lever(play, 0), "wait 0.5", Lever(play, 1), "wait 3", "drop");
+            Assert.Equal(before + 5, Items);                      // upright again is not far enough back for a new pull
 
             var tobacco = play.Session.Find("Tobacco(Clone)");
             var at = tobacco.transform.position;
@@ -146,8 +153,7 @@ namespace Tests
             play.Do("click startButton", "wait 10");
             Stock(play, "Moonshine");
             play.Do("grab Moonshine(Clone)", "move Moonshine(Clone) ArcadeSellingBox", "drop");
-            Game.valeurActuelleNuit = Game.tempsDeLaNuit - 1f;    // the round's last second
-            var end = play.Do("wait 8", "look GameStartAnnouncer(Clone)");
+            var end = play.Do(RunOut(), "wait 8", "look Announcer(Clone)");
             Assert.False(Game.nightTime);
             Assert.Contains("Score to beat: 200", end);
             Assert.Contains("quitButton", end);
@@ -162,8 +168,7 @@ namespace Tests
         {
             using var play = Round(highScore: 5000);
             play.Do("click startButton", "wait 10");
-            Game.valeurActuelleNuit = Game.tempsDeLaNuit - 1f;
-            play.Do("wait 8", "click quitButton", "wait 3");
+            play.Do(RunOut(), "wait 8", "click quitButton", "wait 3");
             Assert.Equal(5000, Kept(play).arcadeHighScore);
             Assert.EndsWith("5000", play.Session.Find("Cabinet/Score").GetComponent<TMPro.TMP_Text>().text);
         }

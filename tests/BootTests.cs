@@ -41,20 +41,5 @@ namespace Tests
             Assert.Equal(0.25f, AkSoundEngine.Rtpc["music_volume"]);
             Assert.Equal(Languages.French, GameTextManager.Instance.currentLanguage);
         }
-
-        [Fact]
-        public void SteamWithoutItsDateFileWarnsAndQuits()
-        {
-            using var play = new Play(root =>
-            {
-                Directory.CreateDirectory(Path.Combine(root, "Game"));
-                File.WriteAllText(Path.Combine(root, "Game/platformInfo.truc"), "steam,auto,1,1");
-            });
-            string shown = play.Do("look", "wait 11");
-            Assert.Contains("EntitlementWarning", shown);
-            Assert.Contains("[quit]", shown);
-            Assert.True(play.Session.Ended);
-            Assert.False(File.Exists(play.File("config/date.pbvr")));
-        }
     }
 }

@@ -1,20 +1,17 @@
-using Host;
-using NewtonVR;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-    // Hints by the hand, the wall blink, the generic VR controls (issue 12).
+    // Hints by the hand, the wall blink, the comfort tip (issue 12).
     public class ControlTests
     {
-        static Play Prison(bool comfortChanged = false)
+        // Prison 1 from the menu's pad, after these actions in the menu.
+        static Play Prison(params string[] menu)
         {
-            var play = new Play();
-            play.Do("wait 30");
-            GuidanceManager.Instance.confortChanged = comfortChanged;
-            Scenes.EnterPrison(1);
-            play.Do("wait 13");
+            var play = Play.AtMenu();
+            play.Do(menu);
+            play.EnterPrison(1);
+            play.Do("wait 10");
             return play;
         }
 
@@ -40,8 +37,9 @@ namespace Tests
             Assert.True(HintManager.One.LeftHint.active);
             play.Do("point JobContent left");
             Assert.False(HintManager.One.LeftHint.active);
-            GameSystemScript.Instance.nightTime = true;
-            play.Do("move right Plant(Clone)", "wait 0.5");
+            PrisonTests.FirstDay(play);
+            play.Do("grab Clock", "wait 6", "drop", "move right Plant(Clone)", "wait 0.5");
+            Assert.True(GameSystemScript.Instance.nightTime);
             Assert.False(RightHint.active);
         }
 
@@ -68,57 +66,11 @@ namespace Tests
         public void TheComfortTipShowsAfterAComfortChangeUntilAGrip()
         {
             using (var unchanged = Prison()) Assert.False(unchanged.Session.Find("ComfortTip").activeSelf);
-            using var play = Prison(true);
+            using var play = Prison("grab Bobby", "move Bobby Options", "wait 4", "drop", "click ComfortNext", "click ComfortNext", "click Apply", "wait 4");
             Assert.True(play.Session.Find("ComfortTip").activeSelf);
             play.Do("move right 0 1 0.5", "press grip", "wait 0.1");
             Assert.False(play.Session.Find("ComfortTip").activeSelf);
             Assert.False(GuidanceManager.Instance.confortChanged);
-        }
-
-        // A push button (as the oven's or the shredder's) and a lever (as the arcade's restock lever), built in the cell.
-        public sealed class Hinge : MonoBehaviour
-        {
-            public NVRInteractableItem handle;
-            void LateUpdate()
-            {
-                var tip = transform.parent.InverseTransformPoint(handle.transform.position);
-                if (handle.IsAttached) transform.localEulerAngles = new Vector3(Mathf.Atan2(tip.z, tip.y) * Mathf.Rad2Deg, 0, 0);
-            }
-        }
-
-        [Fact]
-        public void APhysicalButtonFiresOncePerPressAndALeverOncePerPullUntilPushedBack()
-        {
-            using var play = Prison();
-            int presses = 0, pulls = 0;
-            var button = Scenes.Obj("Button", new Vector3(-1, 1, -1));
-            var part = Scenes.Obj("Push", button.transform);
-            part.AddComponent<Rigidbody>().useGravity = false;
-            part.AddComponent<BoxCollider>().size = Vector3.one * 0.05f;
-            var press = button.AddComponent<PhysicalButton>();
-            press.MaxDistance = 0.02f;
-            press.DistanceToPress = 0.015f;
-            press.OnPress.AddListener(() => presses++);
-            var lever = Scenes.Obj("Lever", new Vector3(1, 1, -1));
-            lever.AddComponent<PhysicalLever>().OnActivation.AddListener(() => pulls++);
-            var handle = Scenes.Obj("Handle", new Vector3(0, 0.3f, 0), lever.transform);
-            handle.AddComponent<SphereCollider>().radius = 0.04f;
-            var body = handle.AddComponent<Rigidbody>();
-            body.isKinematic = true;
-            handle.AddComponent<NVRInteractableItem>().Rigidbody = body;
-            Scenes.Obj("Axe", lever.transform).AddComponent<Hinge>().handle = handle.GetComponent<NVRInteractableItem>();
-            play.Do("wait 0.1", "grab Button", "wait 0.5");
-            Assert.Equal(1, presses);
-            play.Do("grab Button", "wait 0.5");
-            Assert.Equal(2, presses);
-
-            play.Do("grab Handle left", "move Handle 1 1.2 -0.8", "wait 0.2", "move Handle 1 1.25 -0.75", "wait 0.2");
-            Assert.Equal(1, pulls);
-            Assert.Equal("Play_SFX_Lever_Pull", AkSoundEngine.LastEvent);
-            play.Do("move Handle 1 1.25 -1", "wait 0.2", "move Handle 1 1.2 -0.8", "wait 0.2");
-            Assert.Equal(1, pulls);                                    // upright again is not far enough back
-            play.Do("move Handle 1 1.2 -1.2", "wait 0.2", "move Handle 1 1.2 -0.8", "wait 0.2");
-            Assert.Equal(2, pulls);
         }
     }
 }

@@ -10,7 +10,8 @@ namespace Tests
     // In the cell (issue 6): crafting, furniture, crates, flows, the machines, the rule book and the cards.
     public class CraftingTests
     {
-        // Prison 1 entered from a save as the menu's courier brings it: the starting cell plus the lines given, the first day over.
+        // Prison 1 entered from a save as the menu's courier brings it: the starting cell plus the lines given, the first day over
+        // (made here: playing up to such a save takes too long).
         static Play Enter(params string[] extra)
         {
             var play = new Play();

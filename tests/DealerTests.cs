@@ -13,7 +13,7 @@ namespace Tests
     public class DealerTests
     {
         // A game continued in prison 1 (the courier a loaded save sends) with these goods in the cell ("Money 30" is a stack);
-        // its first day is over, so the dealer comes and stands at the cell.
+        // its first day is over, so the dealer comes and stands at the cell (made here: playing up to such a save takes too long).
         static Play Enter(string[] goods, Action<DataToLoad> save = null)
         {
             UnityEngine.Random.InitState(5);
@@ -57,10 +57,9 @@ namespace Tests
         [Fact]
         public void TouchingTheDealersHandOpensTheTabletWithTheMarket()
         {
-            using var play = new Play();
-            play.Do("wait 30");
-            Scenes.EnterPrison(1);
-            play.Do("wait 13", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer",
+            using var play = Play.AtMenu();
+            play.EnterPrison(1);
+            play.Do("wait 10", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer",
                 "grab Bobby", "move Bobby BobbySellingBox", "drop", "wait 3", "click startButton", "grab Clock", "wait 6", "drop");
             var day = play.Do("wait 181", "wait 12");                    // the night runs out; on day 2 the dealer comes to the cell
             Assert.True(Trade.dealerNPC.isDealing);

@@ -14,7 +14,7 @@ namespace Tests
         static CrowdManager Crowd => CrowdManager.Instance;
 
         // A saved campaign game on day 3 loaded as the menu's courier brings it: two Tobacco wholly in the plant's pot,
-        // Sugar half out of it, Paper and Money on the floor in sight of the bars.
+        // Sugar half out of it, Paper and Money on the floor in sight of the bars (made here: playing up to day 3 takes too long).
         static Play Load(bool traderPassed = true, bool hadSearch = false)
         {
             var play = new Play(root =>
@@ -80,7 +80,7 @@ namespace Tests
         {
             using var play = Load(hadSearch: true);
             play.Do("grab Clock", "wait 6", "grab Clock", "wait 25");
-            var report = play.Do("look PostFouilleAnnouncer(Clone)/Canvas/Scroll/Panel");
+            var report = play.Do("look Announcer(Clone)/Canvas/Scroll/Panel");
             Assert.Equal(4, play.Session.Find("Panel").transform.childCount);   // Sugar, Paper, Money, Lighter
             Assert.Contains("Quantity: \"1\"", report);
             Assert.Empty(Active("Paper"));                                        // destroyed this time
@@ -91,7 +91,7 @@ namespace Tests
             Assert.True(Game.fouilleIsActive);
             var done = play.Do("click okAnnouncer", "wait 1");
             Assert.False(Game.fouilleIsActive);
-            Assert.False(play.Session.Find("PostFouilleAnnouncer(Clone)/Canvas").activeSelf);
+            Assert.False(play.Session.Find("Announcer(Clone)/Canvas").activeSelf);
             Assert.Contains("Count: \"Day 4\"", play.Do("wait 4", "look MorningDate(Clone)"));
             Assert.DoesNotContain("[exception]", done);
         }
@@ -112,8 +112,7 @@ namespace Tests
             Assert.Equal(days, Game.daysPassed);                                  // nothing more to end
             Assert.NotNull(Crowd.activeDealer);                                   // the day went on
             Assert.True(announcer.gameObject.activeSelf);
-            Jalvafen.TraderMaster.Instance.DealClosed();                          // the tablet's Leave
-            o += play.Do("grab Clock", "wait 6");
+            o += play.Do("grab DealerHand", "drop", "click act-Leave", "wait 3", "grab Clock", "wait 6");
             Assert.False(announcer.gameObject.activeSelf);
             Assert.Empty(Crowd.activeAnnouncers);
             Assert.DoesNotContain("[exception]", o);
@@ -129,8 +128,7 @@ namespace Tests
             Assert.True(dealer.isDealing);                                        // at the bars, ready to trade
             Assert.Contains(Crowd.activeDudes, d => !d.inCell);                   // an inmate wanders
             Assert.Equal(2, Crowd.activeDudes.Count(d => d.inCell));
-            Jalvafen.TraderMaster.Instance.DealClosed();                          // the tablet's Leave
-            var night = play.Do("grab Clock", "wait 6");
+            var night = play.Do("grab DealerHand", "drop", "click act-Leave", "wait 3", "grab Clock", "wait 6");
             Assert.True(Game.nightTime);
             Assert.Null(Crowd.activeDealer);
             Assert.False(dealer.gameObject.activeSelf);

@@ -50,8 +50,7 @@ namespace Tests
         [InlineData(4, "Cigarette", 5, "Prison1")]   // five saves
         [InlineData(4, "Cigarette", 5, "Sandbox")]
         [InlineData(2, "Cigarette", 0, "Sandbox")]   // PrisonUnlock under 3
-        [InlineData(4, "", 0, "Arcade")]             // no tutorial done
-        [InlineData(4, "", 0, "Tutorials")]
+        [InlineData(4, "", 0, "Tutorials")]          // no tutorial done (the arcade pad's refusal: ArcadeTests)
         public void RefusedPadsLoadNothingAndRetry(int unlock, string tutorials, int saves, string pad)
         {
             using var play = Menu(unlock, tutorials, saves);

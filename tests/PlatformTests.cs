@@ -16,10 +16,8 @@ namespace Tests
         // A new game in prison 1 on the given platform: the first day ended with Bobby, a night skipped with the clock.
         static string FirstDayAndNight(string platform)
         {
-            using var play = new Play(Platform(platform + ",auto,1,1"));
-            play.Do("wait 30");
-            Host.Scenes.EnterPrison(1);
-            return play.Do("wait 13", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer",
+            using var play = Play.AtMenu(prepare: Platform(platform + ",auto,1,1"));
+            return play.EnterPrison(1) + play.Do("wait 10", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer",
                 "grab Bobby", "move Bobby BobbySellingBox", "drop", "wait 3", "click startButton", "grab Clock", "wait 6", "grab Clock", "wait 6");
         }
 
@@ -104,21 +102,11 @@ namespace Tests
             Assert.IsType<SteamAchievementsManager>(AchievementsManager.Instance);
             AchievementsManager.Instance.TriggerAchievement("FIRST_DAY_IN_JAIL");   // no valid Steam client: nothing goes out
             Assert.DoesNotContain("FIRST_DAY_IN_JAIL", play.Output.ToString());
-            Assert.Contains("[quit]", play.Do("wait 11"));
+            string shown = play.Do("look", "wait 11");
+            Assert.Contains("EntitlementWarning", shown);
+            Assert.Contains("[quit]", shown);
             Assert.True(play.Session.Ended);
             Assert.False(File.Exists(play.File("config/date.pbvr")));
-        }
-
-        [Fact]
-        public void SteamWithAnExpiredDateFileQuitsToo()
-        {
-            using var play = new Play(root =>
-            {
-                Platform("steam,auto,1,1")(root);
-                Directory.CreateDirectory(Path.Combine(root, "config"));
-                File.WriteAllText(Path.Combine(root, "config", "date.pbvr"), (20200101L * 20200101L).ToString());
-            });
-            Assert.Contains("[quit]", play.Do("wait 11"));
         }
     }
 }

@@ -4,21 +4,20 @@ using Xunit;
 
 namespace Tests
 {
-    // The prison (issue 4): entering from a courier, days and nights, the clock, the first day, back to the menu.
+    // The prison (issue 4): entering from the menu's pad, days and nights, the clock, the first day, back to the menu.
     public class PrisonTests
     {
-        // A new campaign game in prison 1, entered as MenuManager.LoadLevel does; the announcer has arrived.
+        // A new campaign game in prison 1, entered from the menu's pad; the announcer has arrived.
         static Play Enter()
         {
-            var play = new Play();
-            play.Do("wait 30");
-            Scenes.EnterPrison(1);
-            play.Do("wait 13");
+            var play = Play.AtMenu();
+            play.EnterPrison(1);
+            play.Do("wait 10");
             return play;
         }
 
         // The welcome tips read, Bobby dropped in the box, the start button pressed.
-        static string FirstDay(Play play) => play.Do("click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer",
+        internal static string FirstDay(Play play) => play.Do("click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer",
             "grab Bobby", "move Bobby BobbySellingBox", "drop", "wait 3", "click startButton");
 
         static GameSystemScript Game => GameSystemScript.Instance;
@@ -26,16 +25,16 @@ namespace Tests
         [Fact]
         public void EnteringAPrisonSetsTheCellUpAndSavesAtOnce()
         {
-            using var play = new Play();
-            play.Do("wait 30");
-            Scenes.EnterPrison(1);
-            var look = play.Do("wait 3", "look");
+            using var play = Play.AtMenu();
+            var global = File.GetLastWriteTimeUtc(play.File("config/global.pbvr"));
+            play.EnterPrison(1);
+            var look = play.Do("look");
             Assert.Contains("Letter(Clone): \"S\"", look);                  // "Saving…"
             Assert.Contains("Plant(Clone)", look);
             Assert.Contains("Tobacco(Clone)", look);
             Assert.Contains("Lighter(Clone)", look);
             Assert.True(File.Exists(play.File("saves/save0.pbvr")));
-            Assert.True(File.Exists(play.File("config/global.pbvr")));
+            Assert.True(File.GetLastWriteTimeUtc(play.File("config/global.pbvr")) > global);
             Assert.InRange(Game.laDate, 1, 29);
             Assert.Equal(1, TabReader.Instance.prisonID);
         }
@@ -48,7 +47,7 @@ namespace Tests
             Assert.Contains("Day: \"" + Game.jour + "\"", board);
             Assert.Matches("Date: \"\\d+(st|nd|rd|th) of " + Game.mois + "\"", board);
             Assert.Contains("Count: \"First day\"", board);
-            Assert.Contains("Tip 10", play.Do("look GameStartAnnouncer(Clone)").Replace("Welcome", "Tip 10"));
+            Assert.Contains("TextWithVisuals: \"Welcome to your new home, inmate.\"", play.Do("look Announcer(Clone)"));   // tip 10, the first day's first
         }
 
         [Fact]

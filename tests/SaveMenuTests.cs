@@ -1,7 +1,6 @@
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.RegularExpressions;
-using Host;
 using UnityEngine;
 using Xunit;
 
@@ -10,27 +9,23 @@ namespace Tests
     // Issue 5: the saves desk (folders, stamp, shredder), sandbox setup and the tutorial replay selection.
     public class SaveMenuTests
     {
-        // A game past the first run, in the given menu scene (reached as the main menu's pads ask for it).
-        static Play InScene(string scene, string tutorialsDone = "")
+        // A returning player with prisons up to unlock open and these lessons done, in the scene the menu's pad opens.
+        static Play InScene(string pad, int unlock = 1, string tutorialsDone = "")
         {
-            var play = new Play();
-            play.Do("wait 30");
-            GuidanceManager.Instance.TutorialsDone = tutorialsDone;
-            LoadingManager.Instance.ChangeScene(scene);
-            play.Do("wait 5");
+            var play = Play.AtMenu(unlock, tutorialsDone);
+            play.Do("grab Bobby", "move Bobby " + pad, "wait 2", "drop", "wait 5");
             return play;
         }
 
-        // Saves made by playing: prison 1 entered from the first menu's courier (save 0), then once more per extra
-        // save from the menu's pad; each time back to the menu by shaking Bobby.
+        // Saves made by playing: prison 1 entered from the menu's pad once per save, each time back to the menu by shaking Bobby.
         static Play WithSaves(int count)
         {
-            var play = new Play();
-            play.Do("wait 30");
-            Scenes.EnterPrison(1);
-            play.Do("wait 5", "grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3");
-            for (int i = 1; i < count; i++)
-                play.Do("grab Bobby", "move Bobby Prison1", "wait 2", "drop", "wait 5", "grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3");
+            var play = Play.AtMenu();
+            for (int i = 0; i < count; i++)
+            {
+                play.EnterPrison(1);
+                play.Do("grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3");
+            }
             return play;
         }
 
@@ -44,7 +39,7 @@ namespace Tests
         public void EachSaveFileIsAFolderOnTheDeskAndAnEmptyFileIsSkipped()
         {
             using var play = WithSaves(1);
-            play.Do("grab Bobby", "move Bobby Prison1", "wait 2", "drop", "wait 5");
+            play.EnterPrison(1);
             File.WriteAllText(play.File("saves/save7.pbvr"), "");
             string shown = play.Do("grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3", "look");
             Assert.Equal(2, Regex.Matches(shown, "Mode: \"Prison 1\"").Count);
@@ -93,8 +88,7 @@ namespace Tests
         [Fact]
         public void SandboxBoxFilledThenStartBeginsTheChosenPrison()
         {
-            MenuManager.PrisonUnlock = 3;                                      // the menu opens the sandbox from prison 3 on
-            using var play = InScene("SandboxSelection");
+            using var play = InScene("Sandbox", 3);                            // the menu opens the sandbox from prison 3 on
             string shown = play.Do("grab Rope", "move Rope CardboardBox", "grab Prison3", "move Prison3 CardboardBox",
                 "grab Clock20", "move Clock20 CardboardBox", "look Board", "click StartButton", "wait 5");
             Assert.Contains("Rope: \"Rope\"", shown);
@@ -111,7 +105,7 @@ namespace Tests
         [Fact]
         public void SandboxBoxRefusesToStartUntilFullAndSwapsAChoice()
         {
-            using var play = InScene("SandboxSelection");
+            using var play = InScene("Sandbox", 3);
             string shown = play.Do("grab Clock5", "move Clock5 CardboardBox", "grab Prison1", "move Prison1 CardboardBox",
                 "click StartButton", "grab Clock10", "move Clock10 CardboardBox", "look Days", "look Clock5");
             Assert.Contains("StartButton is not clickable now", shown);
@@ -123,7 +117,7 @@ namespace Tests
         [Fact]
         public void TutorialSelectionTakesDoneItemsAndLoadsPrison1()
         {
-            using var play = InScene("_TutorialSelection", "Cigarette,Moonshine");
+            using var play = InScene("Tutorials", 1, "Cigarette,Moonshine");
             string shown = play.Do("look Shelf", "grab Cigarette", "move Cigarette TutorialBox");
             Assert.Contains("Padlock Tobacco", shown);
             Assert.DoesNotContain("Padlock Cigarette", shown);
@@ -139,7 +133,7 @@ namespace Tests
         [Fact]
         public void TutorialBoxRefusesLockedAndNonContrabandItems()
         {
-            using var play = InScene("_TutorialSelection", "Cigarette,Lighter");
+            using var play = InScene("Tutorials", 1, "Cigarette,Lighter");
             string shown = play.Do("grab Tobacco", "grab Lighter", "move Lighter TutorialBox", "look Shelf");
             Assert.Contains("Tobacco cannot be held", shown);
             Assert.Contains("Lighter", shown);

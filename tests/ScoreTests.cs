@@ -14,16 +14,14 @@ namespace Tests
         static Play Start()
         {
             typeof(GlobalScoreData).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            var play = new Play();
-            play.Do("wait 30");
-            return play;
+            return Play.AtMenu(4);
         }
 
-        // A campaign game in prison id; the run's record as selling, the days and the searches left it.
+        // A new campaign game in prison id from the menu's pad; the run's record as selling, the days and the searches left it.
         static void Enter(Play play, int id, int value, int days, int caught)
         {
-            Scenes.EnterPrison(id, "2");
-            play.Do("wait 13");
+            play.EnterPrison(id);
+            play.Do("wait 10");
             GameSystemScript.Statistique.ItemsSoldValue = value;
             GameSystemScript.Statistique.daysFirst = GameSystemScript.Instance.daysPassed - days;
             GameSystemScript.Statistique.nbTimeCaught = caught;
@@ -60,9 +58,9 @@ namespace Tests
             var o = Smash(play);
             Assert.Contains("[scene] PrisonScore", o);
             Assert.DoesNotContain("[exception]", o);
-            Assert.Equal("Cigarette,Erotic Letter,Rope", GuidanceManager.Instance.TutorialsDone);
+            Assert.Equal("Cigarette,Moonshine,Erotic Letter,Rope", GuidanceManager.Instance.TutorialsDone);
             var data = Object.FindObjectOfType<LoadingDataCourier>().data;
-            Assert.Equal("2", data.saveID);
+            Assert.Equal("0", data.saveID);
             Assert.Equal(new[] { 120, 3, 1 }, data.DataForEndPrison.values);
             Assert.Equal(new[] { 200, 15, 3 }, data.DataForEndPrison.treshold);
             Assert.Equal(2, data.DataForEndPrison.nextPrisonID);
@@ -94,10 +92,11 @@ namespace Tests
             Assert.Equal(new[] { 250, 4, 0 }, Score(play).BestPlayerGoal["prison1"]);
             Assert.Contains("Text: \"Next prison\"", good);
             var next = Object.FindObjectOfType<LoadingDataCourier>().data;
-            Assert.Equal("New,2,skipTutorial,0 2", next.GameMode + " " + next.saveID);
+            Assert.Equal("New,2,skipTutorial,0 0", next.GameMode + " " + next.saveID);
             Assert.Contains("[scene] prison2", play.Do("click Continue", "wait 13"));
             Assert.Equal(2, TabReader.Instance.prisonID);
 
+            play.Do("grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3");   // back to the menu
             Enter(play, 1, 50, 20, 4);                      // a worse run of prison 1: no medal, the best stays
             Escape(play);
             var bad = Smash(play) + play.Do("wait 14", "look Tablet");
@@ -133,25 +132,20 @@ namespace Tests
         {
             using var play = Start();
             var courier = Object.Instantiate(Scenes.CourierPrefab()).GetComponent<LoadingDataCourier>();
-            courier.data = Scenes.BaseLevel(1);                                // a sandbox game on the last of its 5 days
+            courier.data = Scenes.BaseLevel(1);                                // a sandbox game on the last of its 5 days (five days' play takes too long)
             courier.data.GameMode = "Sandbox,1,SkipTutorial,0";
             courier.data.saveID = "3";
             courier.data.FirstDay = false;
             courier.data.daysPassed = courier.data.dayMax = 5;
-            courier.data.StarterPack = new StarterPack { Name = "Cigarette", objs = new[] { Scenes.Prefab("Tobacco"), Scenes.Prefab("Paper"), Scenes.Prefab("Lighter") } };
             LoadingManager.Instance.ChangeScene("prison1");
             play.Do("wait 13");
-            GameSystemScript.Statistique.ItemsSoldValue = 900;
+            GameSystemScript.Statistique.ItemsSoldValue = 900;                 // the run's record as selling and the searches left it
             GameSystemScript.Statistique.nbTimeCaught = 2;
-            CrowdManager.Instance.traderPassed = true;                          // the day's deal closed (TraderMaster.DealClosed)
-            int from = play.Output.GetStringBuilder().Length;
-            Object.FindObjectOfType<DealerTradeScript>().SavePostDeal();       // and the hatch has put the goods out
-            var values = Object.FindObjectOfType<LoadingDataCourier>().data.DataForEndPrison.values;
-            var o = play.Output.ToString().Substring(from) + play.Do("wait 3", "wait 15", "look Tablet");
+            var o = play.Do("grab DealerHand", "drop", "click act-Leave", "wait 3", "wait 15", "look Tablet");   // the day's deal closed: the last day ends
             Assert.Contains("[scene] SandboxScore", o);
             Assert.Contains("stat-value: \"900 / 1000\"", o);
-            int final = ((values[0] + values[3] * 100) / (values[1] + 1) - values[2]) * 100;   // the count ends on 900, not on a step under it
-            Assert.Contains("FinalScore\n    stat-value: \"" + final + "\"", o);
+            int final = 14800;                                                  // ((900 sold + tier 0 × 100) / (5 days + 1) − 2 caught) × 100
+            Assert.Contains("FinalScore\n    stat-value: \"" + final + "\"", o);   // the count ends on 900, not on a step under it
             Assert.DoesNotContain("[exception]", o);
             Assert.True(Score(play).sandboxHighscore >= final);
             var back = play.Do("click Continue", "wait 8");

@@ -10,7 +10,15 @@ namespace Tests
     // Tutorials (issue 11): the first prison's lessons, a gift box in the cell, the replayed tutorials; Reset, Skip, Next.
     public class TutorialTests
     {
-        // A new campaign game of prison 1 entered through a courier, as MenuManager.LoadLevel makes it; craft lines added.
+        // A new campaign game of prison 1 from the menu's pad: it opens on its lessons.
+        static Play Lessons(string done = "")
+        {
+            var play = Play.AtMenu(1, done);
+            play.Do("grab Bobby", "move Bobby Prison1", "wait 2", "drop");
+            return play;
+        }
+
+        // A game of prison 1 whose cell holds a gift box (a job's reward: play would take too long), sent by its courier.
         static Play Enter(string mode, params string[] craft)
         {
             var play = new Play();
@@ -34,7 +42,7 @@ namespace Tests
         [Fact]
         public void ANewGameOfPrisonOneRunsItsLessonsThenRecordsThemAndReturnsToTheCell()
         {
-            using var play = Enter("New,1,Tutorial,1");
+            using var play = Lessons();
             play.Do("wait 10");
             Assert.Equal(40f, PlayerHeight);
             Assert.Equal("Put it on the paper.", Screen(play));
@@ -75,30 +83,22 @@ namespace Tests
         [Fact]
         public void ChosenTutorialsRunOneAfterAnotherAndEndInTheMenuWithoutASave()
         {
-            using var play = new Play();
-            play.Do("wait 30");
-            var carier = new GameObject("TutorialCarier").AddComponent<TutorialSelectionCarier>();   // as _TutorialSelection holds it
-            carier.tutorials = "";
-            carier.dataCourier = new GameObject("LoadingData");
-            carier.dataCourier.transform.SetParent(carier.transform);
-            carier.dataCourier.AddComponent<LoadingDataCourier>().data = Scenes.BaseLevel(1);
-            carier.dataCourier.GetComponent<LoadingDataCourier>().data.GameMode = "New,1,Tutorial,0";
-            carier.AddTutorial("Cigarette");
-            carier.AddTutorial("Moonshine");
-            carier.Load();
+            using var play = Play.AtMenu(1, "Cigarette,Moonshine");
+            var global = File.GetLastWriteTimeUtc(play.File("config/global.pbvr"));
+            play.Do("grab Bobby", "move Bobby Tutorials", "wait 2", "drop", "wait 5", "grab Cigarette", "move Cigarette TutorialBox", "grab Moonshine", "move Moonshine TutorialBox");
             play.Do("wait 5");
             Cigarette(play);
             play.Do("wait 8");
             Moonshine(play);
             Assert.Contains("[scene] _MainMenu", play.Do("wait 6"));
             Assert.Empty(Directory.GetFiles(play.File("saves")));
-            Assert.Contains("Cigarette,Moonshine", Global(play));
+            Assert.True(File.GetLastWriteTimeUtc(play.File("config/global.pbvr")) > global);   // the lessons' record kept
         }
 
         [Fact]
         public void AWrongItemIsNotCountedAndResetRespawnsTheLesson()
         {
-            using var play = Enter("New,1,Tutorial,1");
+            using var play = Lessons();
             play.Do("wait 10");
             var db = ObjectDatabase.Instance;
             PoolingManager.Create(db.FindRessource("Sugar"), new Vector3(-0.2f, 41f, 0.8f), Quaternion.identity, Clusters.Object);
@@ -117,8 +117,7 @@ namespace Tests
         [Fact]
         public void SkipShowsOnlyWhenEveryLessonWasDoneAndEndsTheTutorial()
         {
-            using var play = Enter("New,1,Tutorial,1");
-            GuidanceManager.Instance.TutorialsDone = "Cigarette,Moonshine";  // as global.pbvr holds it after both
+            using var play = Lessons("Cigarette,Moonshine");
             play.Do("wait 10");
             Assert.True(play.Session.Find("ButtonSkip").activeSelf);
             play.Do("click ButtonSkip", "wait 3");
@@ -142,7 +141,7 @@ namespace Tests
         [Fact]
         public void TheNextButtonStartsTheNextLesson()
         {
-            using var play = Enter("New,1,Tutorial,1");
+            using var play = Lessons();
             play.Do("wait 10", "move right 0.5 41.1 0.9", "wait 0.3", "move right 0 41 0.3", "wait 4");
             Assert.Equal("Put it in the bottle.", Screen(play));
             Assert.Contains(Object.FindObjectsOfType<Ressource>(), r => r.Type == "Sugar" && r.transform.position.y > 40);

@@ -55,15 +55,6 @@ namespace Host
             Containers = new string[0], actualJobsID = new int[0], jobsID = new int[0],
         };
 
-        // Enters prison id the way MenuManager.LoadLevel does: the courier, then LoadingManager's scene change.
-        public static void EnterPrison(int id, string saveID = "0")
-        {
-            var courier = UnityEngine.Object.Instantiate(CourierPrefab());
-            courier.GetComponent<LoadingDataCourier>().data = BaseLevel(id);
-            courier.GetComponent<LoadingDataCourier>().data.saveID = saveID;
-            LoadingManager.Instance.ChangeScene("prison" + id);
-        }
-
         static GameObject courierPrefab;
         public static GameObject CourierPrefab()
         {
@@ -426,9 +417,7 @@ namespace Host
             Obj("DefaultLook", new Vector3(0, 1.6f, 1), model.transform);
             Obj("Eye", new Vector3(0, 1.6f, 0.1f), model.transform).AddComponent<Eye>();
             model.AddComponent<SpawnableObject>().ID = "NpcModel";
-            db.NPCinfosBank = new[] { new NPCInfo { name = "Dealer", model = model, moveSpeed = 1.5f }, new NPCInfo { name = "GameStartAnnouncer", model = model, moveSpeed = 1.5f },
-                new NPCInfo { name = "BasicAnnouncer", model = model, moveSpeed = 1.5f }, new NPCInfo { name = "PostFouilleAnnouncer", model = model, moveSpeed = 1.5f },
-                new NPCInfo { name = "FirstFouilleAnnouncer", model = model, moveSpeed = 1.5f } };
+            db.NPCinfosBank = new[] { new NPCInfo { name = "Dealer", model = model, moveSpeed = 1.5f }, new NPCInfo { name = "Announcer", model = model, moveSpeed = 1.5f } };
             db.DudeInfosBank = new[] { new DudeInfo { name = "Dude", model = model, moveSpeed = 1f, wanderDist = 3, wanderDelay = 5 } };
             db.GardeInfosBank = new[] { new GardeInfo { name = "Garde", model = model, moveSpeed = 1f, probWeight = 1 } };
             db.CopsMaleTextures = db.CopsFemaleTextures = db.DudesTextures = new Texture[] { new Texture() };
@@ -479,9 +468,11 @@ namespace Host
             return p;
         }
 
+        // Every announcer prefab is named "Announcer": its NPCInfo, and the NPCname CrowdManager tracks announcers by.
         static GameObject AnnouncerPrefab<T>(PrisonContext ctx, string name) where T : Announcer
         {
             var p = Npc<T>(ctx, name);
+            p.name = "Announcer";
             var a = p.GetComponent<T>();
             a.canvas = Obj("Canvas", new Vector3(0, 1.6f, 0.3f), p.transform);
             a.canvas.AddComponent<Canvas>();
