@@ -4,8 +4,8 @@ using UnityEngine.SceneManagement;
 using Jalvafen.Utils;
 
 // Named screen fades. Each id holds a visibility from 0 (faded out) to 1 (clear) that moves toward its target
-// over the given duration; the screen shows the product of all of them. Fades started with
-// clearOnSceneChange are dropped when the active scene changes; the others (scene change, detection) carry over.
+// over the given duration. Fades started with clearOnSceneChange are dropped when the active scene changes;
+// the others (scene change, detection) carry over.
 public class FadeManager : MonoBehaviour
 {
     class Fade
@@ -20,23 +20,6 @@ public class FadeManager : MonoBehaviour
     public static FadeManager Instance { get { return GlobalUtils.GlobalManager(ref instance); } }
 
     readonly Dictionary<string, Fade> fades = new Dictionary<string, Fade>();
-
-    public float Visibility
-    {
-        get
-        {
-            float visibility = 1f;
-            foreach (Fade fade in fades.Values)
-                visibility *= fade.value;
-            return visibility;
-        }
-    }
-
-    public float GetFade(string fadeId)
-    {
-        Fade fade;
-        return fades.TryGetValue(fadeId, out fade) ? fade.value : 1f;
-    }
 
     void Awake()
     {

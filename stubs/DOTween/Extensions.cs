@@ -11,8 +11,6 @@ namespace DG.Tweening
     {
         public static void Kill(this Tween t, bool complete = false) => t?.Kill(complete);
         public static void Complete(this Tween t) => t?.Finish();
-        public static bool IsActive(this Tween t) => t != null && t.alive;
-        public static bool IsPlaying(this Tween t) => t != null && t.alive && t.playing && !t.completed;
     }
 
     public static class TweenSettingsExtensions
@@ -61,25 +59,6 @@ namespace DG.Tweening
         public static Sequence Join(this Sequence s, Tween t)
         {
             s?.Insert(s.lastStart, t);
-            return s;
-        }
-
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
-        {
-            s?.Insert(atPosition, t);
-            return s;
-        }
-
-        public static Sequence AppendInterval(this Sequence s, float interval)
-        {
-            if (s != null) s.duration += Math.Max(0f, interval);
-            return s;
-        }
-
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
-        {
-            if (s == null) return null;
-            s.Insert(s.duration, new Tweener(null, 0f, null, null) { onComplete = callback });
             return s;
         }
     }

@@ -166,10 +166,6 @@ namespace DG.Tweening
             float start = 0f;
             return new Tweener(null, duration, () => start = getter(), p => setter(start + (endValue - start) * p));
         }
-
-        public static Sequence Sequence() => new Sequence();
-
-        public static int Kill(object target, bool complete = false) => TweenRunner.KillTarget(target, complete);
     }
 
     internal static class TweenRunner

@@ -1,5 +1,5 @@
-// Stand-in for NewtonVR's physical button and lever (plus the game's global NVRConstrainedItem): state only,
-// driven by the host through Push / SetValue.
+// Stand-in for NewtonVR's physical button and lever (plus the game's global NVRConstrainedItem): state only, the
+// pushed/engaged flags ButtonLeverEngagedResult reads.
 using UnityEngine;
 
 namespace NewtonVR
@@ -7,26 +7,11 @@ namespace NewtonVR
     public class NVRButton : MonoBehaviour
     {
         public bool ButtonIsPushed;
-        public bool ButtonWasPushed;
-
-        public void Push(bool down)
-        {
-            ButtonWasPushed = ButtonIsPushed;
-            ButtonIsPushed = down;
-        }
     }
 
     public class NVRLever : NVRInteractableItem
     {
         public bool LeverEngaged;
-        public float CurrentValue;
-        public float EngageThreshold = 0.9f;
-
-        public void SetValue(float value)
-        {
-            CurrentValue = Mathf.Clamp01(value);
-            LeverEngaged = CurrentValue >= EngageThreshold;
-        }
     }
 }
 

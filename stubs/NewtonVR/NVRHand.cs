@@ -11,7 +11,6 @@ namespace NewtonVR
     {
         public bool IsLeft;
         public NVRButtons HoldButton = NVRButtons.Grip;
-        public NVRButtons UseButton = NVRButtons.Trigger;
         public NVRButtons SecondaryButton = NVRButtons.Touchpad;
         public float HoverRadius = 0.15f;
         public bool GrabWithGrip = true;
@@ -31,12 +30,7 @@ namespace NewtonVR
         public bool HoldButtonUp => Inputs[HoldButton].PressUp;
         public bool HoldButtonPressed => Inputs[HoldButton].IsPressed;
         public float HoldButtonAxis => Inputs[HoldButton].SingleAxis;
-        public bool UseButtonDown => Inputs[UseButton].PressDown;
-        public bool UseButtonUp => Inputs[UseButton].PressUp;
-        public bool UseButtonPressed => Inputs[UseButton].IsPressed;
-        public float UseButtonAxis => Inputs[UseButton].SingleAxis;
         public bool SecondaryButtonDown => Inputs[SecondaryButton].PressDown;
-        public bool SecondaryButtonUp => Inputs[SecondaryButton].PressUp;
         public bool SecondaryButtonPressed => Inputs[SecondaryButton].IsPressed;
         public Vector2 SecondaryButtonAxis => Inputs[SecondaryButton].Axis;
 

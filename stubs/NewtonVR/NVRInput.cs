@@ -39,11 +39,8 @@ namespace NewtonVR
         }
 
         public bool GetPressDown(NVRButtons button) => hand.Inputs[button].PressDown;
-        public bool GetPressUp(NVRButtons button) => hand.Inputs[button].PressUp;
-        public bool GetPress(NVRButtons button) => hand.Inputs[button].IsPressed;
         public bool GetTouch(NVRButtons button) => hand.Inputs[button].IsTouched;
         public Vector2 GetAxis2D(NVRButtons button) => hand.Inputs[button].Axis;
-        public float GetAxis1D(NVRButtons button) => hand.Inputs[button].SingleAxis;
 
         public void TriggerHapticPulse(int durationMicroSec, NVRButtons button)
         {

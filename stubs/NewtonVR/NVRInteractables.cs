@@ -24,14 +24,6 @@ namespace NewtonVR
             registered.Remove(item);
         }
 
-        public static NVRInteractable GetInteractable(Collider collider)
-        {
-            foreach (var pair in registered)
-                if (pair.Key != null && pair.Value.Contains(collider))
-                    return pair.Key;
-            return null;
-        }
-
         internal static KeyValuePair<NVRInteractable, Collider[]>[] Snapshot()
         {
             return registered.ToArray();

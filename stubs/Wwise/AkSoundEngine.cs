@@ -18,8 +18,6 @@ public class AkInitializer : MonoBehaviour
 
 public static class AkSoundEngine
 {
-    public static bool Verbose;
-    public static string LastEvent;
     public static readonly List<string> Events = new List<string>();
     public static readonly Dictionary<string, float> Rtpc = new Dictionary<string, float>();
     static readonly Dictionary<uint, string> names = new Dictionary<uint, string>();
@@ -28,7 +26,6 @@ public static class AkSoundEngine
     {
         EngineLoop.Resetting += () =>
         {
-            LastEvent = null;
             Events.Clear();
             Rtpc.Clear();
         };
@@ -54,12 +51,9 @@ public static class AkSoundEngine
 
     static void Record(string text)
     {
-        LastEvent = text;
         Events.Add(text);
         if (Events.Count > 1000)
             Events.RemoveAt(0);
-        if (Verbose)
-            Debug.Log("[sound] " + text);
     }
 
     public static uint _PostEvent(string eventName, GameObject gameObject)

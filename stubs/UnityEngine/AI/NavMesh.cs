@@ -45,19 +45,14 @@ namespace UnityEngine.AI
         private bool m_HasPath;
 
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
         public bool autoBraking { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public bool isStopped { get; set; }
         public int areaMask { get; set; } = NavMesh.AllAreas;
-        public int avoidancePriority { get; set; } = 50;
         public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         public Vector3 velocity { get; set; }
         public Vector3 destination { get; private set; }
-        public bool hasPath => m_HasPath;
-        public bool pathPending => false;
         public bool isOnNavMesh => isActiveAndEnabled;
 
         public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, destination) : 0f;

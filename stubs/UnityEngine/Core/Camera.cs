@@ -8,17 +8,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public float aspect { get; set; } = 16f / 9f;
-        public int pixelWidth { get { return 1920; } }
-        public int pixelHeight { get { return 1080; } }
 
         public static Camera main
         {
@@ -32,16 +21,5 @@ namespace UnityEngine
                 return null;
             }
         }
-        public static Camera current { get { return main; } }
-        public static Camera[] allCameras
-        {
-            get
-            {
-                var l = new List<Camera>();
-                foreach (var o in EngineLoop.FindLive(typeof(Camera))) if (((Camera)o).enabledFlag) l.Add((Camera)o);
-                return l.ToArray();
-            }
-        }
-        public static int allCamerasCount { get { return allCameras.Length; } }
     }
 }

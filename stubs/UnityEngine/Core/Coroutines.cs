@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool done;
         internal int readyFrame;
         internal float resumeTime = float.NegativeInfinity;
-        internal float resumeRealtime = float.NegativeInfinity;
         internal bool endOfFrame, fixedUpdate;
         internal Coroutine waitCoroutine;
         internal CustomYieldInstruction waitCustom;
@@ -43,22 +42,18 @@ namespace UnityEngine
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         float until;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting { get { return !predicate(); } }
     }
 
     public sealed class WaitWhile : CustomYieldInstruction
     {
         readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting { get { return predicate(); } }
     }
 
@@ -67,9 +62,7 @@ namespace UnityEngine
         internal bool finished;
         internal float prog;
         public bool isDone { get { return finished; } }
-        public float progress { get { return prog; } }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Finish()
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop (no Unity here): object registry, lifecycle messages, frame stepping, coroutines, Invoke, deferred Destroy, scene loading.
+// Stand-in for Unity's player loop (no Unity here): object registry, lifecycle messages, frame stepping, coroutines, deferred Destroy, scene loading.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +14,6 @@ namespace UnityEngine
         public static Action<string> LogSink = Console.WriteLine;
         public static bool QuitRequested;
         public static string RootFolder { get; private set; }
-        public static float DefaultFrameTime = 0.02f;
         public static event Action<float> PreUpdate;
         public static event Action Resetting;
 
@@ -24,7 +23,6 @@ namespace UnityEngine
         internal static readonly List<Collider> colliders = new List<Collider>();
         internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly List<PendingLoad> pendingLoads = new List<PendingLoad>();
         static readonly Dictionary<int, SceneEntry> registry = new Dictionary<int, SceneEntry>();
@@ -35,7 +33,6 @@ namespace UnityEngine
         static bool inStep, inEndOfFrame, dirty;
         static float fixedAccumulator;
 
-        sealed class InvokeEntry { public MonoBehaviour mb; public string method; public float time, repeat; }
         sealed class SceneEntry { public int index; public string name; public Action build; }
         sealed class PendingLoad { public SceneEntry entry; public LoadSceneMode mode; public AsyncOperation op; }
 
@@ -56,7 +53,7 @@ namespace UnityEngine
                 g.destroyed = true;
                 foreach (var c in g.components) c.destroyed = true;
             }
-            objects.Clear(); ticking.Clear(); colliders.Clear(); bodies.Clear(); coroutines.Clear(); invokes.Clear();
+            objects.Clear(); ticking.Clear(); colliders.Clear(); bodies.Clear(); coroutines.Clear();
             destroyQueue.Clear(); pendingLoads.Clear(); scenes.Clear();
             Physics.ResetState();
             SceneManager.ClearEvents();
@@ -99,13 +96,6 @@ namespace UnityEngine
         }
 
         // ---- frame ----
-        public static void Advance(float seconds)
-        {
-            float dt = DefaultFrameTime > 0f ? DefaultFrameTime : 0.02f;
-            int n = (int)Math.Ceiling(seconds / dt - 1e-4);
-            for (int i = 0; i < n; i++) Step(dt);
-        }
-
         public static void Step(float dt)
         {
             if (inStep) throw new InvalidOperationException("EngineLoop.Step is not re-entrant");
@@ -143,7 +133,6 @@ namespace UnityEngine
                     EnsureStarted(c);
                     if (c.msgs.Update != null && Live(c)) Call(c, c.msgs.Update, null);
                 }
-                RunInvokes();
                 RunCoroutines(0);
                 foreach (var c in ticking.ToArray())
                     if (c.msgs.LateUpdate != null && Live(c) && c.started) Call(c, c.msgs.LateUpdate, null);
@@ -244,12 +233,6 @@ namespace UnityEngine
             }
             methodCache[key] = m;
             return m;
-        }
-
-        internal static MethodInfo FindMethod(Type type, string name)
-        {
-            var m = Lookup(type, name, null);
-            return m == null ? null : m.method;
         }
 
         internal static Messages GetMessages(Type t)
@@ -381,17 +364,6 @@ namespace UnityEngine
             foreach (var c in t.children) SetSceneRecursive(c, s);
         }
 
-        internal static int RootIndex(GameObject go)
-        {
-            int i = 0;
-            foreach (var g in objects)
-            {
-                if (g == go) return i;
-                if (!g.destroyed && g.tr.parentTr == null && g.sceneData == go.sceneData) i++;
-            }
-            return i;
-        }
-
         internal static IEnumerable<GameObject> LiveObjects()
         {
             for (int i = 0; i < objects.Count; i++)
@@ -457,7 +429,7 @@ namespace UnityEngine
                     if (c.msgs.OnDisable != null) Call(c, c.msgs.OnDisable, null);
                 }
                 var mb = c as MonoBehaviour;
-                if (mb != null) { StopAllCoroutines(mb); CancelInvoke(mb, null); }
+                if (mb != null) StopAllCoroutines(mb);
                 if (c.awoken && c.msgs.OnDestroy != null) Call(c, c.msgs.OnDestroy, null);
                 c.destroyed = true;
                 if (c.go != null) c.go.components.Remove(c);
@@ -480,7 +452,7 @@ namespace UnityEngine
                         if (c.msgs != null && c.msgs.OnDisable != null) Call(c, c.msgs.OnDisable, null);
                     }
                     var mb = c as MonoBehaviour;
-                    if (mb != null) { StopAllCoroutines(mb); CancelInvoke(mb, null); }
+                    if (mb != null) StopAllCoroutines(mb);
                 }
             foreach (var g in all)
                 foreach (var c in g.components.ToArray())
@@ -591,44 +563,9 @@ namespace UnityEngine
                 if (!c.done && c.owner == (object)mb && ((co != null && c == co) || (routine != null && c.routine == routine))) c.done = true;
         }
 
-        internal static void StopCoroutineByName(MonoBehaviour mb, string name)
-        {
-            foreach (var c in coroutines)
-                if (!c.done && c.owner == (object)mb && c.routine.GetType().Name.Contains("<" + name + ">")) c.done = true;
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour mb)
         {
             foreach (var c in coroutines) if (c.owner == (object)mb) c.done = true;
-        }
-
-        // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float repeat)
-        {
-            if (FindMethod(mb.GetType(), method) == null) { Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + method + " couldn't be called."); return; }
-            invokes.Add(new InvokeEntry { mb = mb, method = method, time = Time.time + Math.Max(0f, delay), repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour mb, string method)
-        {
-            invokes.RemoveAll(e => e.mb == (object)mb && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return invokes.Exists(e => e.mb == (object)mb && (method == null || e.method == method));
-        }
-
-        static void RunInvokes()
-        {
-            foreach (var e in invokes.ToArray())
-            {
-                if (e.mb.destroyed) { invokes.Remove(e); continue; }
-                if (Time.time + 1e-5f < e.time || !e.mb.go.activeInHierarchy) continue;
-                if (e.repeat > 0f) e.time += e.repeat; else invokes.Remove(e);
-                var m = Lookup(e.mb.GetType(), e.method, null);
-                if (m != null && !m.hasArg) Call(e.mb, m, null);
-            }
         }
 
         // ---- scenes ----
@@ -711,31 +648,12 @@ namespace UnityEngine
             finally { loadingDepth--; dirty = true; }
         }
 
-        internal static void UnloadScene(SceneData s, AsyncOperation op)
-        {
-            foreach (var g in objects.ToArray())
-                if (!g.destroyed && g.tr.parentTr == null && g.sceneData == s) DestroyNow(g);
-            s.loaded = false;
-            scenes.Remove(s);
-            if (activeScene == s) activeScene = scenes.Count > 0 ? scenes[0] : activeScene;
-            try { SceneManager.RaiseUnloaded(new Scene(s.handle)); } catch (Exception e) { Debug.LogException(e); }
-            op.Finish();
-            dirty = true;
-        }
-
         internal static SceneData SceneByHandle(int handle)
         {
             if (ddolScene != null && ddolScene.handle == handle) return ddolScene;
             if (unloading != null && unloading.handle == handle) return unloading;
             foreach (var s in scenes) if (s.handle == handle) return s;
             return null;
-        }
-
-        internal static List<GameObject> SceneRoots(SceneData s)
-        {
-            var l = new List<GameObject>();
-            foreach (var g in objects) if (!g.destroyed && g.tr.parentTr == null && g.sceneData == s) l.Add(g);
-            return l;
         }
     }
 }

@@ -56,7 +56,6 @@ namespace UnityEngine
             get { return tagValue; }
             set { tagValue = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         }
-        public Scene scene { get { var s = tr.Root.go.sceneData; return s == null ? default(Scene) : new Scene(s.handle); } }
 
         internal bool IsAsset { get { return tr.Root.go.assetFlag; } }
 
@@ -105,14 +104,7 @@ namespace UnityEngine
             foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>() { var l = new List<T>(); CollectOwn(typeof(T), l); return l.ToArray(); }
-        public Component[] GetComponents(Type type) { var l = new List<Component>(); CollectOwn(type, l); return l.ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); CollectOwn(typeof(T), results); }
 
         internal void CollectOwn<T>(Type type, List<T> into)
         {
@@ -121,7 +113,6 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy && !IsAsset) return null;
@@ -142,12 +133,6 @@ namespace UnityEngine
             CollectChildren(typeof(T), includeInactive, l, true);
             return l.ToArray();
         }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var l = new List<Component>();
-            CollectChildren(type, includeInactive, l, true);
-            return l.ToArray();
-        }
         internal void CollectChildren<T>(Type type, bool includeInactive, List<T> into, bool top)
         {
             if (!includeInactive && (top ? !activeInHierarchy && !IsAsset : !active)) return;
@@ -155,7 +140,6 @@ namespace UnityEngine
             foreach (var ch in tr.children.ToArray()) ch.go.CollectChildren(type, includeInactive, into, false);
         }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-        public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
         public Component GetComponentInParent(Type type, bool includeInactive = false)
         {
             for (var t = tr; t != null; t = t.parentTr)
@@ -166,25 +150,13 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (var t = tr; t != null; t = t.parentTr)
-                if (includeInactive || t.go.activeInHierarchy || t.go.IsAsset) t.go.CollectOwn(typeof(T), l);
-            return l.ToArray();
-        }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!EngineLoop.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.DontRequireReceiver)
-        {
-            foreach (var c in GetComponentsInChildren<Transform>()) EngineLoop.SendMessageTo(c.go, methodName, value);
         }
 
         public static GameObject Find(string name)
@@ -197,12 +169,6 @@ namespace UnityEngine
         {
             foreach (var g in EngineLoop.LiveObjects()) if (g.tagValue == tag && g.activeInHierarchy) return g;
             return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (var g in EngineLoop.LiveObjects()) if (g.tagValue == tag && g.activeInHierarchy) l.Add(g);
-            return l.ToArray();
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)

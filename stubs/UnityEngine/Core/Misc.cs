@@ -14,11 +14,9 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float smoothDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - EngineLoop.levelLoadTime; } }
         public static int frameCount { get; internal set; }
         public static float timeScale
         {
@@ -36,29 +34,14 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return false; } }
         static string Str(object o) { return o == null ? "Null" : o.ToString(); }
         public static void Log(object message) { EngineLoop.Write(Str(message)); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { EngineLoop.Write("[warning] " + Str(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { EngineLoop.Write("[error] " + Str(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogFormat(Object context, string format, params object[] args) { LogFormat(format, args); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogWarningFormat(Object context, string format, params object[] args) { LogWarningFormat(format, args); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogErrorFormat(Object context, string format, params object[] args) { LogErrorFormat(format, args); }
         public static void LogException(Exception exception) { EngineLoop.Write("[exception] " + exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + Str(message)); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void Break() { }
     }
 
     public enum RuntimePlatform
@@ -78,22 +61,10 @@ namespace UnityEngine
         static string Root { get { return EngineLoop.RootFolder.Replace('\\', '/').TrimEnd('/'); } }
         public static string dataPath { get { return Dir(Root + "/Game/Game_Data"); } }
         public static string streamingAssetsPath { get { return Dir(dataPath + "/StreamingAssets"); } }
-        public static string persistentDataPath { get { return Dir(Root + "/persistent"); } }
-        public static string temporaryCachePath { get { return Dir(Root + "/temp"); } }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isFocused { get { return true; } }
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static string version { get { return "1.0"; } }
-        public static string productName { get { return "Game"; } }
-        public static string companyName { get { return "Company"; } }
-        public static string unityVersion { get { return "2018.4.0f1"; } }
         public static void OpenURL(string url) { EngineLoop.Write("[OpenURL] " + url); }
         public static void Quit() { EngineLoop.QuitRequested = true; EngineLoop.Write("[quit] Application.Quit()"); }
-        public static void Quit(int exitCode) { Quit(); }
     }
 
     public enum KeyCode
@@ -107,16 +78,6 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(string key) { return false; }
-        public static bool GetKey(string key) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetButtonDown(string name) { return false; }
-        public static float GetAxis(string name) { return 0f; }
-        public static bool anyKeyDown { get { return false; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
     }
 
     public sealed class TextAsset : Object
@@ -124,53 +85,23 @@ namespace UnityEngine
         readonly string content;
         public TextAsset() : this("") { }
         public TextAsset(string text) { content = text ?? ""; objName = ""; }
-        public TextAsset(string name, string text) : this(text) { objName = name; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
         public override string ToString() { return content; }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            Cloner.InitSerializedFields(so);
-            var awake = EngineLoop.FindMethod(type, "Awake");
-            if (awake != null && awake.GetParameters().Length == 0)
-            {
-                try { awake.Invoke(so, null); }
-                catch (Exception e) { Debug.LogException(e.InnerException ?? e); }
-            }
-            return so;
-        }
     }
 
     public static class Resources
     {
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-        public static void Register(string path, Object asset) { assets[path] = asset; }
         internal static void Clear() { assets.Clear(); }
         public static Object Load(string path)
         {
             Object o;
             return assets.TryGetValue(path, out o) && o ? o : null;
         }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static Object Load(string path, Type type)
-        {
-            var o = Load(path);
-            return o != null && type.IsInstanceOfType(o) ? o : null;
-        }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var l = new List<T>();
-            foreach (var kv in assets)
-                if ((kv.Key == path || kv.Key.StartsWith(path.TrimEnd('/') + "/") || path.Length == 0) && kv.Value is T t && t) l.Add(t);
-            return l.ToArray();
-        }
-        public static void UnloadUnusedAssets() { }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = true)]
@@ -202,8 +133,6 @@ namespace UnityEngine
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type a, Type b, Type c) { m_Type0 = a; m_Type1 = b; m_Type2 = c; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -9,15 +9,6 @@ namespace UnityEngine
     public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
     public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
 
-    public struct Ray
-    {
-        Vector3 o, d;
-        public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-        public Vector3 origin { get { return o; } set { o = value; } }
-        public Vector3 direction { get { return d; } set { d = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return o + d * distance; }
-    }
-
     public struct LayerMask
     {
         int m_Mask;
@@ -27,17 +18,8 @@ namespace UnityEngine
             names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
             names[8] = "Hand"; names[9] = "Interactable"; names[10] = "Player";
         }
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 
     public struct RaycastHit
@@ -46,21 +28,14 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Collider collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider == null ? null : m_Collider.transform; } }
-        public Rigidbody rigidbody { get { return m_Collider == null ? null : m_Collider.attachedRigidbody; } }
     }
 
     public struct ContactPoint
     {
         internal Vector3 m_Point, m_Normal;
         internal Collider m_This, m_Other;
-        internal float m_Separation;
         public Vector3 point { get { return m_Point; } }
-        public Vector3 normal { get { return m_Normal; } }
-        public Collider thisCollider { get { return m_This; } }
-        public Collider otherCollider { get { return m_Other; } }
-        public float separation { get { return m_Separation; } }
     }
 
     public class Collision
@@ -73,15 +48,6 @@ namespace UnityEngine
         public GameObject gameObject { get { var rb = rigidbody; return rb != null ? rb.gameObject : m_Collider == null ? null : m_Collider.gameObject; } }
         public Transform transform { get { var g = gameObject; return g == null ? null : g.transform; } }
         public ContactPoint[] contacts { get { return m_Contacts; } }
-        public int contactCount { get { return m_Contacts.Length; } }
-        public ContactPoint GetContact(int index) { return m_Contacts[index]; }
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
-        public Vector3 impulse { get { return Vector3.zero; } }
-    }
-
-    public class PhysicMaterial : Object
-    {
-        public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
     }
 
     public class Collider : Component
@@ -89,9 +55,6 @@ namespace UnityEngine
         bool colliderEnabled = true;
         public bool enabled { get { return colliderEnabled; } set { colliderEnabled = value; } }
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
-        public PhysicMaterial material { get; set; }
-        public PhysicMaterial sharedMaterial { get; set; }
         public Rigidbody attachedRigidbody
         {
             get
@@ -134,19 +97,6 @@ namespace UnityEngine
                 max = Vector3.Max(max, p);
             }
         }
-
-        public Vector3 ClosestPoint(Vector3 position)
-        {
-            Vector3 min, max;
-            WorldBox(out min, out max);
-            return Vector3.Max(min, Vector3.Min(max, position));
-        }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default(RaycastHit);
-            return InWorld && Physics.RayBox(this, ray.origin, ray.direction, maxDistance, ref hitInfo);
-        }
     }
 
     public class BoxCollider : Collider
@@ -188,7 +138,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         internal Vector3 planeSize = Vector3.one;
-        public bool convex { get; set; }
         internal override void LocalBox(out Vector3 c, out Vector3 s) { c = Vector3.zero; s = planeSize; }
     }
 
@@ -205,39 +154,14 @@ namespace UnityEngine
         public float angularDrag { get; set; } = 0.05f;
         public float maxAngularVelocity { get; set; } = 7f;
         public Vector3 centerOfMass { get; set; }
-        public bool detectCollisions { get; set; } = true;
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
-        public int solverIterations { get; set; } = 6;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
-
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
-        public void Sleep() { }
-        public void WakeUp() { }
-        public bool IsSleeping() { return false; }
 
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
             velocity += Delta(force, mode, mass);
-        }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-        public void AddTorque(Vector3 torque, ForceMode mode)
-        {
-            if (isKinematic) return;
-            angularVelocity += Delta(torque, mode, mass);
-        }
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { AddForce(force, mode); }
-        public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-        {
-            var d = transform.position - position;
-            if (d.magnitude <= radius) AddForce(d.normalized * force, mode);
         }
 
         static Vector3 Delta(Vector3 f, ForceMode mode, float mass)
@@ -256,12 +180,6 @@ namespace UnityEngine
     public class Joint : Component
     {
         public Rigidbody connectedBody { get; set; }
-        public float breakForce { get; set; } = float.PositiveInfinity;
-        public float breakTorque { get; set; } = float.PositiveInfinity;
-        public Vector3 anchor { get; set; }
-        public Vector3 connectedAnchor { get; set; }
-        public bool autoConfigureConnectedAnchor { get; set; } = true;
-        public bool enableCollision { get; set; }
     }
 
     public class FixedJoint : Joint { }
@@ -270,8 +188,6 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~4;
         public const int AllLayers = ~0;
-        public const int IgnoreRaycastLayer = 4;
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
         // Seconds for a free body's speed to fall by a factor e when it has no drag: keeps thrown things from flying forever.
         public static float baseDamping = 1f;
@@ -287,13 +203,6 @@ namespace UnityEngine
             int x = a.GetInstanceID(), y = b.GetInstanceID();
             return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
         }
-
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
-        {
-            if (a == null || b == null) return;
-            if (ignore) ignored.Add(Key(a, b)); else ignored.Remove(Key(a, b));
-        }
-        public static bool GetIgnoreCollision(Collider a, Collider b) { return a != null && b != null && ignored.Contains(Key(a, b)); }
 
         internal static void Simulate(float dt)
         {
@@ -467,11 +376,6 @@ namespace UnityEngine
             l.Sort((x, y) => x.distance.CompareTo(y.distance));
             return l.ToArray();
         }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -479,23 +383,6 @@ namespace UnityEngine
             var all = RaycastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction);
             hitInfo = all.Length > 0 ? all[0] : default(RaycastHit);
             return all.Length > 0;
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            RaycastHit h;
-            return Raycast(origin, direction, out h, maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            RaycastHit h;
-            return Raycast(ray.origin, ray.direction, out h, maxDistance, layerMask, queryTriggerInteraction);
         }
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion),
@@ -512,13 +399,6 @@ namespace UnityEngine
                 max = Vector3.Max(max, p);
             }
             return Overlap(min, max, layerMask, queryTriggerInteraction);
-        }
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            var e = new Vector3(radius, radius, radius);
-            return Overlap(position - e, position + e, layerMask, queryTriggerInteraction);
         }
 
         static Collider[] Overlap(Vector3 min, Vector3 max, int layerMask, QueryTriggerInteraction q)

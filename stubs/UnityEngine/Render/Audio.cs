@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; played = 0f; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
 
         void Update()
         {

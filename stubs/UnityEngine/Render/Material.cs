@@ -27,14 +27,8 @@ namespace UnityEngine
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
         public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
-
-        public bool HasProperty(string n) => colors.ContainsKey(n) || floats.ContainsKey(n) || textures.ContainsKey(n);
         public void SetColor(string n, Color c) => colors[n] = c;
         public Color GetColor(string n) => colors.TryGetValue(n, out Color c) ? c : Color.white;
-        public void SetFloat(string n, float v) => floats[n] = v;
-        public float GetFloat(string n) => floats.TryGetValue(n, out float v) ? v : 0f;
-        public void SetInt(string n, int v) => floats[n] = v;
-        public int GetInt(string n) => (int)GetFloat(n);
         public void SetTexture(string n, Texture t) => textures[n] = t;
         public Texture GetTexture(string n) => textures.TryGetValue(n, out Texture t) ? t : null;
         public void SetTextureOffset(string n, Vector2 v) => offsets[n] = v;
@@ -56,8 +50,6 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; set; }
-        public Rect rect { get; set; }
     }
 
     public class Font : Object { }

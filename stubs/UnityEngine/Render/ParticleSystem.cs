@@ -8,10 +8,7 @@ namespace UnityEngine
 
         public bool isPlaying => playing && !paused;
         public bool isEmitting => playing && !paused;
-        public bool isPaused => paused;
-        public bool isStopped => !playing && !paused;
         public float time { get; set; }
-        public int particleCount { get; private set; }
 
         public MainModule main => new MainModule(this);
 
@@ -29,22 +26,7 @@ namespace UnityEngine
             if (withChildren) foreach (var ps in Children()) ps.Stop(false);
         }
 
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren)
-        {
-            if (playing) paused = true;
-            if (withChildren) foreach (var ps in Children()) ps.Pause(false);
-        }
-
-        public void Clear() => Clear(true);
-        public void Clear(bool withChildren)
-        {
-            particleCount = 0;
-            if (withChildren) foreach (var ps in Children()) ps.Clear(false);
-        }
-
         public void Simulate(float t) { time += t; }
-        public void Emit(int count) { particleCount += count; }
 
         ParticleSystem[] Children()
         {

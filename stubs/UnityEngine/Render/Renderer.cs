@@ -78,17 +78,12 @@ namespace UnityEngine
 
     public sealed class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
     }
 
     public sealed class LineRenderer : Renderer
     {
         Vector3[] positions = new Vector3[2];
-
-        public bool useWorldSpace { get; set; } = true;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
 
         public int positionCount
         {
@@ -101,7 +96,5 @@ namespace UnityEngine
             if (index >= positions.Length) positionCount = index + 1;
             positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index) => positions[index];
     }
 }

@@ -7,13 +7,11 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Image : MaskableGraphic
@@ -31,13 +29,11 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture { get; set; }
     }
 
     public class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
         public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
     }
 }

@@ -7,17 +7,13 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour
     {
         public virtual void SetLayoutHorizontal() { }
-        public virtual void SetLayoutVertical() { }
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
-        public float spacing { get; set; }
     }
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
     public class GraphicRaycaster : BaseRaycaster { }
 }

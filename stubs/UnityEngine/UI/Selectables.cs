@@ -26,7 +26,6 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public Graphic targetGraphic { get; set; }
 
         public virtual bool IsInteractable() => interactable;
     }
@@ -37,12 +36,6 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        // Host hook: a user click; only an active, enabled, interactable button reacts.
-        public void Press()
-        {
-            if (IsActive() && IsInteractable()) onClick.Invoke();
-        }
     }
 
     public class Slider : Selectable

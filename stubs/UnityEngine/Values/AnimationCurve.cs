@@ -29,12 +29,8 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_keys.Length;
-
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-
-        public void AddKey(float time, float value) { var k = keys; Array.Resize(ref k, k.Length + 1); k[^1] = new Keyframe(time, value); keys = k; }
 
         public float Evaluate(float time)
         {

@@ -15,14 +15,7 @@ namespace UnityEngine
         public float width { get => m_w; set => m_w = value; }
         public float height { get => m_h; set => m_h = value; }
         public float xMin { get => m_x; set { float mx = xMax; m_x = value; m_w = mx - value; } }
-        public float yMin { get => m_y; set { float my = yMax; m_y = value; m_h = my - value; } }
         public float xMax { get => m_x + m_w; set => m_w = value - m_x; }
-        public float yMax { get => m_y + m_h; set => m_h = value - m_y; }
-        public Vector2 position { get => new Vector2(m_x, m_y); set { m_x = value.x; m_y = value.y; } }
-        public Vector2 size { get => new Vector2(m_w, m_h); set { m_w = value.x; m_h = value.y; } }
-        public Vector2 center => new Vector2(m_x + m_w / 2f, m_y + m_h / 2f);
-
-        public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 
         public override string ToString() => FormattableString.Invariant($"(x:{m_x:F2}, y:{m_y:F2}, width:{m_w:F2}, height:{m_h:F2})");
     }

@@ -35,8 +35,6 @@ namespace UnityEngine.Video
             set { m_Frame = value; time = value / frameRate; }
         }
 
-        public void Prepare() => isPrepared = true;
-
         public void Play()
         {
             isPrepared = true;
