@@ -13,7 +13,7 @@ namespace Tests
     public class DealerTests
     {
         // A game continued in prison 1 (the courier a loaded save sends) with these goods in the cell ("Money 30" is a stack);
-        // its first day is over, so the dealer comes and stands at the cell.
+        // its first day is over, so the dealer comes and stands at the cell (made here: playing up to such a save takes too long).
         static Play Enter(string[] goods, Action<DataToLoad> save = null)
         {
             UnityEngine.Random.InitState(5);
@@ -57,10 +57,9 @@ namespace Tests
         [Fact]
         public void TouchingTheDealersHandOpensTheTabletWithTheMarket()
         {
-            using var play = new Play();
-            play.Do("wait 30");
-            Scenes.EnterPrison(1);
-            play.Do("wait 13", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer",
+            using var play = Play.AtMenu();
+            play.EnterPrison(1);
+            play.Do("wait 10", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer", "click okAnnouncer",
                 "grab Bobby", "move Bobby BobbySellingBox", "drop", "wait 3", "click startButton", "grab Clock", "wait 6", "drop");
             var day = play.Do("wait 181", "wait 12");                    // the night runs out; on day 2 the dealer comes to the cell
             Assert.True(Trade.dealerNPC.isDealing);
@@ -178,8 +177,8 @@ namespace Tests
             MenuManager.PrisonUnlock = 3;
             using var play = Enter(new[] { "Cigarette", "Cigarette", "Cigarette" }, d => d.GameMode = "Sandbox,1,SkipTutorial,0");
             var jobs = play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 3)).Append("click nav-Jobs").Append("look JobContent").ToArray());
-            foreach (var j in Db.ActualJobs)                                   // the sandbox's job names
-                Assert.Contains("Text: \"" + GameTextManager.Instance.GetJobName(0, int.Parse(j.Name.Split('_')[1])) + "\"", jobs);
+            foreach (var name in new[] { "Errand", "Supply run", "Night shift" })   // sandbox job names, read under the chosen prison
+                Assert.Contains("Text: \"" + name + "\"", jobs);
             var tier = play.Do("click Complete#1", "wait 1", "click Complete#1", "wait 1", "click Complete#1", "wait 1");   // three one-cigarette jobs
             Assert.Equal(1, Db.actualTier);
             var o = play.Do("move right Gift(Clone)#1", "wait 4");
@@ -204,7 +203,7 @@ namespace Tests
             Assert.Equal(1, Db.RepLvl);
             Assert.Contains("RepText: \"1/3\"", o);
             Assert.Contains(Db.ActualJobs[0].ID, new[] { 4, 9 });              // the next tier-0 job
-            Assert.Contains(GameTextManager.Instance.GetJobName(1, Db.ActualJobs[0].ID), o);
+            Assert.Contains(GameTextManager.Instance.GetJobName(1, 100 + Db.ActualJobs[0].ID), o);
             Assert.Equal(1, GameSystemScript.Statistique.jobDone);
             play.Do("click act-Leave", "wait 1");
             Assert.Equal(1, Saved(play).progressionData.actualJobsID.Count(id => id == Db.ActualJobs[0].ID));
