@@ -216,7 +216,7 @@ namespace Host
         void Point(string name, string hand)
         {
             var go = Find(name);
-            if (!go.activeInHierarchy || go.transform.lossyScale.x == 0) { output.WriteLine(go.name + " cannot be pointed at now"); return; }   // hidden or folded
+            if (!go.activeInHierarchy) { output.WriteLine(go.name + " cannot be pointed at now"); return; }
             var data = new PointerEventData(EventSystem.current) { pointerId = hand.StartsWith("l") ? 1 : 0 };
             if (pointed.TryGetValue(hand, out var old) && old != null)
                 foreach (var h in old.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);

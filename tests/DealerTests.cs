@@ -177,7 +177,7 @@ namespace Tests
             MenuManager.PrisonUnlock = 3;
             using var play = Enter(new[] { "Cigarette", "Cigarette", "Cigarette" }, d => d.GameMode = "Sandbox,1,SkipTutorial,0");
             var jobs = play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 3)).Append("click nav-Jobs").Append("look JobContent").ToArray());
-            foreach (var name in new[] { "Errand", "Supply run", "Night shift" })   // sandbox job names, read under the chosen prison
+            foreach (var name in new[] { "Small order", "Night shift", "Side hustle" })   // sandbox job names, read under the chosen prison
                 Assert.Contains("Text: \"" + name + "\"", jobs);
             var tier = play.Do("click Complete#1", "wait 1", "click Complete#1", "wait 1", "click Complete#1", "wait 1");   // three one-cigarette jobs
             Assert.Equal(1, Db.actualTier);
@@ -192,7 +192,7 @@ namespace Tests
         {
             using var play = Enter(new[] { "Cigarette", "Cigarette" }, Progress(0, 0, 1, 2, 3));
             var tobacco = Count("Tobacco");
-            Assert.Contains("cannot be pointed", play.Do("point Needs"));       // the jobs window is hidden
+            Assert.Contains("cannot be pointed", play.Do("point Halo"));        // the cold oven's halo is hidden
             play.Do(new[] { "grab DealerHand", "drop" }.Concat(Give("Cigarette", 2)).Append("click nav-Jobs").ToArray());
             var hint = play.Do("point Needs#2", "look RightHint/Parent/TextSolo");
             Assert.Contains("wants: Cigarette", hint);
