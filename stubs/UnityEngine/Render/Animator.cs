@@ -12,7 +12,6 @@ namespace UnityEngine
             public Animator owner;
             public Dictionary<string, bool> bools = new Dictionary<string, bool>();
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public HashSet<string> triggers = new HashSet<string>();
             public List<string> declared = new List<string>();
             public List<(string key, float delay, string method)> events = new List<(string, float, string)>();
@@ -22,7 +21,7 @@ namespace UnityEngine
             public State CopyFor(Animator a) => new State
             {
                 owner = a, bools = new Dictionary<string, bool>(bools), ints = new Dictionary<string, int>(ints),
-                floats = new Dictionary<string, float>(floats), declared = new List<string>(declared),
+                declared = new List<string>(declared),
                 events = new List<(string, float, string)>(events),
             };
         }
@@ -67,9 +66,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => S.bools[name] = value;
         public bool GetBool(string name) => S.bools.TryGetValue(name, out bool v) ? v : S.triggers.Contains(name);
         public void SetInteger(string name, int value) => S.ints[name] = value;
-        public int GetInteger(string name) => S.ints.TryGetValue(name, out int v) ? v : 0;
-        public void SetFloat(string name, float value) => S.floats[name] = value;
-        public float GetFloat(string name) => S.floats.TryGetValue(name, out float v) ? v : 0f;
 
         public void SetTrigger(string name)
         {

@@ -26,42 +26,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    var p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    if (p.sqrMagnitude <= 1f) return p;
-                }
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 p = insideUnitSphere;
-                    if (p.sqrMagnitude > 1e-4f) return p.normalized;
-                }
-            }
-        }
-
-        public static Quaternion rotation
-        {
-            get
-            {
-                while (true)
-                {
-                    var q = new Quaternion(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    float n = Quaternion.Dot(q, q);
-                    if (n > 1e-4f && n <= 1f) return Quaternion.Normalize(q);
-                }
-            }
-        }
     }
 }
