@@ -16,14 +16,13 @@ namespace Tests
         // A returning player in the main menu: settings, and global.pbvr with these tutorials done and this high score.
         static Play Menu(string tutorials, int highScore = 0)
         {
-            Random.InitState(10);
             var play = new Play(root =>
             {
                 Directory.CreateDirectory(Path.Combine(root, "config"));
                 File.WriteAllText(Path.Combine(root, "config/settings.truc"), "auto,1,1,True,False,0,0,0,0,0,0,1,auto");
                 using var f = File.Create(Path.Combine(root, "config/global.pbvr"));
                 new BinaryFormatter().Serialize(f, new GlobalProgressionDataV2 { version = "1.5.11.0", lastPrisonUnlockedID = 1, tutorialsDone = tutorials, arcadeHighScore = highScore });
-            });
+            }, 10);
             Assert.Contains("[scene] _MainMenu", play.Do("wait 12"));
             return play;
         }

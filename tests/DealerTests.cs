@@ -16,8 +16,7 @@ namespace Tests
         // its first day is over, so the dealer comes and stands at the cell (made here: playing up to such a save takes too long).
         static Play Enter(string[] goods, Action<DataToLoad> save = null)
         {
-            UnityEngine.Random.InitState(5);
-            var play = new Play();
+            var play = new Play(seed: 5);
             play.Do("wait 30");
             var courier = UnityEngine.Object.Instantiate(Scenes.CourierPrefab()).GetComponent<LoadingDataCourier>();
             var data = courier.data = Scenes.BaseLevel(1);

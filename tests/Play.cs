@@ -15,13 +15,11 @@ namespace Tests
         public readonly string Root;
         public readonly Session Session;
 
-        // The stand-in's Random is seeded differently on each launch: the tests keep the draws of one fixed seed, set
-        // once before any test runs (a test may reseed it before its own Play).
-        [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void FixedDraws() => UnityEngine.Random.InitState(12345);
-
-        public Play(Action<string> prepare = null)
+        // The stand-in's Random is seeded differently on each launch: each test's game draws from its own fixed seed,
+        // whatever ran before it.
+        public Play(Action<string> prepare = null, int seed = 12345)
         {
+            UnityEngine.Random.InitState(seed);
             Root = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Root);
             prepare?.Invoke(Root);
