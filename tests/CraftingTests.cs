@@ -72,8 +72,13 @@ namespace Tests
             var starter = Find(play, "Plant(Clone)").GetComponent<Meuble>();
             var lamp = play.Do("click LampSwitch", "look Plant(Clone)/Lamp");
             Assert.Contains("Sprite", lamp);                                       // the lamp is on
+            var box = Find(play, "PlantBox");                                      // a new game's second plant comes in its box
+            play.Do("grab PlantBox", "shake PlantBox 0.3");
+            Assert.True(box.activeInHierarchy);                                    // shaken briefly, it stays a box
+            play.Do("shake PlantBox 5");
+            Assert.False(box.activeInHierarchy);
             var plant = UnityEngine.Object.FindObjectsOfType<Meuble>().Single(m => m != starter);
-            Assert.True(plant.isBox);                                              // the new game's second plant, in its box
+            Assert.True(plant.isBox);
             play.Do("move right " + At(plant.transform.position), "press grip", "turn right 0 0 0", "wait 0.2");                // aimed at the wall: no preview, nothing placed
             Assert.False(plant.transform.Find("Graph/GreenHL").gameObject.activeSelf);
             play.Do("press secondary", "release secondary");
@@ -89,6 +94,11 @@ namespace Tests
             Night(play);
             play.Do("move right " + At(plant.transform.position), "press secondary", "wait 0.3", "release secondary");
             Assert.False(plant.isBox);                                             // not at night
+            var shown = play.Do("grab Clock", "wait 6", "drop", "grab Bobby", "press secondary", "wait 5", "release secondary", "wait 3",   // saved at dawn
+                "grab Stamp", "move Stamp PhysicalFile(Clone)", "move Stamp Desk", "move Stamp PhysicalFile(Clone)", "wait 6", "look");
+            Assert.Contains("[scene] prison1", shown);
+            Assert.Equal(new[] { false, true }, UnityEngine.Object.FindObjectsOfType<Meuble>().Select(m => m.isBox).OrderBy(b => b));
+            Assert.DoesNotContain("PlantBox", shown);                              // a loaded game brings no box
             Assert.DoesNotContain("[exception]", play.Output.ToString());
         }
 

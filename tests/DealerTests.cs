@@ -163,7 +163,7 @@ namespace Tests
             Assert.Equal(0, Trade.playerStuff.Skillpoint);
             Assert.Contains("BRAND_NEW_PRODUCT", o);
             var box = play.Do("click Furniture/Grid/ObjectTag(Clone)", "click act-Buy", "wait 3");   // the plant comes in its box
-            Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<Meuble>().Count(m => m.type == "Plant"));   // the new game's two and this one
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Meuble>().Count(m => m.type == "Plant"));   // the new game's one and this one
             play.Do("click act-Leave", "wait 2");
             using var blob = new MemoryStream(Saved(play).progressionData.jobsID.Select(i => (byte)i).ToArray());
             Assert.NotEqual(0, (int)new BinaryFormatter().Deserialize(blob) & (1 << plant.id));
@@ -203,6 +203,7 @@ namespace Tests
             Assert.Contains("RepText: \"1/3\"", o);
             Assert.Contains(Db.ActualJobs[0].ID, new[] { 4, 9 });              // the next tier-0 job
             Assert.Contains(GameTextManager.Instance.GetJobName(1, 100 + Db.ActualJobs[0].ID), o);
+            Assert.Contains("Reward2\n        ObjectSprite <XP>", o.Replace("\r", ""));   // its two rewards, then its XP
             Assert.Equal(1, GameSystemScript.Statistique.jobDone);
             play.Do("click act-Leave", "wait 1");
             Assert.Equal(1, Saved(play).progressionData.actualJobsID.Count(id => id == Db.ActualJobs[0].ID));

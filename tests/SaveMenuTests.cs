@@ -67,7 +67,6 @@ namespace Tests
             Assert.Equal(date, game.laDate);
             Assert.Equal(save.progressionData.actualTier, DealerDatabase.Instance.actualTier);
             foreach (var item in new[] { "Plant(Clone)", "Tobacco(Clone)", "Paper(Clone)", "Lighter(Clone)" }) Assert.Contains(item, shown);
-            Assert.DoesNotContain("PlantBox", shown);                         // the furniture box is a saved piece, not one the scene holds
             Assert.Equal("0", save.metaData.saveID.ToString());
             Assert.Equal(0, SaveManagerCommon.Instance.saveIDToSave);
             Assert.DoesNotContain("[exception]", shown);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Jalvafen;
 using NewtonVR;
 using TMPro;
@@ -50,7 +51,7 @@ namespace Host
         {
             version = "1.5.11.0", newSave = true, SaveName = "", Date = "", saveID = "0", PrisonID = id.ToString(),
             GameMode = "New," + id + ",skipTutorial,0", FirstDay = true, ressourcesOffreDemande = new List<string[]>(),
-            Meubles = new[] { "Plant,Meuble,0.15,0,0.9,0,0,0,1,7", "Plant,isBox,0.77,0,0.77,0,0,0,2,7" },   // a placed plant, and one in its box
+            Meubles = new[] { "Plant,Meuble,0.15,0,0.9,0,0,0,1,7" },   // a placed plant (a second one comes in the cell's furniture box)
             Craft = new[] { "Tobacco,Tobacco,0.3,0.1,0.3,0,0,0,0,1,0", "Paper,Paper,0.6,0.1,0.3,0,0,0,0,1,0", "Lighter,Lighter,0.5,0.1,0.6,0,0,0,0,1,0" },
             Containers = new string[0], actualJobsID = new int[0], jobsID = new int[0],
         };
@@ -179,7 +180,7 @@ namespace Host
             ctx.Objects.completedBank = bankLists['c'].ToArray();
             ctx.Objects.toolBank = bankLists['t'].ToArray();
             ctx.Objects.meubleBank = bankLists['m'].ToArray();
-            ctx.Objects.specialBank = new IconAndObject[0];
+            ctx.Objects.specialBank = new[] { "XP", "Escape" }.Select(n => new IconAndObject { Name = n, Icon = new Sprite { name = n } }).ToArray();   // blank icons: the art is not here
             ctx.Objects.CraftingBank = new IconAndObject[0];
             ctx.Objects.CraftableObjects = new CraftableObject[0];
             go.AddComponent<NameGenerator>();
@@ -312,7 +313,7 @@ namespace Host
             Label("Text", Obj("Label", p.transform).transform);
             Obj("Back", Obj("Background", p.transform).transform).AddComponent<Image>();
             for (int i = 0; i < 3; i++) Slot<JobTag>("Need" + i, p.transform, true);
-            for (int i = 0; i < 2; i++) Slot<RewardTag>("Reward" + i, p.transform, false);
+            for (int i = 0; i < 3; i++) Slot<RewardTag>("Reward" + i, p.transform, false);
             var state = Obj("Complete", p.transform);
             state.AddComponent<Button>();
             Obj("ColorPiece", state.transform).AddComponent<Image>();

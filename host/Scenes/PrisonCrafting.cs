@@ -72,7 +72,7 @@ namespace Host
             ctx.Objects.CraftingBank = crafting.ToArray();
         }
 
-        // The placing and packing wiring of the Plant (a new game brings a second one in its box), and its lamp.
+        // The placing and packing wiring of the Plant, its lamp, and a new campaign game's furniture box that holds a second one.
         static void FurnitureParts(PrisonContext ctx)
         {
             var plant = ctx.Prefab("Plant");
@@ -85,6 +85,15 @@ namespace Host
             light.SetActive(false);
             var sw = lamp.AddComponent<LampLightBehavior>();
             Obj("LampSwitch", lamp.transform).AddComponent<Button>().onClick.AddListener(sw.Trigger);
+
+            var sent = UnityEngine.Object.FindObjectOfType<LoadingDataCourier>()?.data;
+            if (sent == null || !sent.newSave || !sent.GameMode.StartsWith("New")) return;   // a loaded game, sandbox or arcade brings no box
+            var box = Obj("PlantBox", new Vector3(0.8f, 0.4f, 0.8f), ctx.Cell);
+            var body = box.AddComponent<Rigidbody>();
+            box.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.3f, 0.3f);
+            box.AddComponent<NVRInteractableItem>().Rigidbody = body;
+            box.AddComponent<SpawnableObject>().ID = "PlantBox";
+            box.AddComponent<BoiteAMeuble>().MeubletoSpawn = plant;
         }
 
         // A crate (BoxScript): the count label, the icon, the top's highlight and the zone above it that takes items in.
