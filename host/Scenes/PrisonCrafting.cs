@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    // In the cell (issue 6): the recipes and their steps, furniture placing and lamp, the crate, the tap, bottle and oven,
+    // In the cell (issue 6): the recipes and their steps, furniture box and lamp, the crate, the tap, bottle and oven,
     // the still (StepSkiper), the trash (TheAbsoluteDestroyer), the rule book, the money and skill-point cards.
     public static partial class Scenes
     {
