@@ -22,6 +22,7 @@ namespace Host
         public JobReader Jobs;
         public NPCDatabase Npcs;
         public CrowdManager Crowd;
+        public DataToLoad Sent;     // what the menu's courier brings into this scene, if any
         public Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
         public GameObject Prefab(string name) => Prefabs.TryGetValue(name, out var p) ? p : null;
     }
@@ -205,7 +206,7 @@ namespace Host
                 new StarterPack { Name = "Rope", objs = new[] { ctx.Prefab("Sugar"), ctx.Prefab("Spoon") } },
             };
             // A prefab is one asset for every scene: the pack the sandbox menu sent is this prison's pack of that name.
-            var sent = UnityEngine.Object.FindObjectOfType<LoadingDataCourier>()?.data;
+            var sent = ctx.Sent = UnityEngine.Object.FindObjectOfType<LoadingDataCourier>()?.data;
             if (sent?.StarterPack != null) sent.StarterPack = Array.Find(ctx.Tabs.SandboxStarterPack, s => s.Name == sent.StarterPack.Name);
 
             var game = ctx.Game = go.AddComponent<GameSystemScript>();

@@ -86,7 +86,7 @@ namespace Host
             var sw = lamp.AddComponent<LampLightBehavior>();
             Obj("LampSwitch", lamp.transform).AddComponent<Button>().onClick.AddListener(sw.Trigger);
 
-            var sent = UnityEngine.Object.FindObjectOfType<LoadingDataCourier>()?.data;
+            var sent = ctx.Sent;
             if (sent == null || !sent.newSave || !sent.GameMode.StartsWith("New")) return;   // a loaded game, sandbox or arcade brings no box
             var box = Obj("PlantBox", new Vector3(0.8f, 0.4f, 0.8f), ctx.Cell);
             var body = box.AddComponent<Rigidbody>();

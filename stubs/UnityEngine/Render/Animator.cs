@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Animator (no Unity here): parameters kept, no state machine; host-declared events call SendMessage after a delay.
+// Stand-in for UnityEngine's Animator (no Unity here): bools and triggers kept (integers set but never read back), no state machine; host-declared events call SendMessage after a delay.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +11,6 @@ namespace UnityEngine
         {
             public Animator owner;
             public Dictionary<string, bool> bools = new Dictionary<string, bool>();
-            public Dictionary<string, int> ints = new Dictionary<string, int>();
             public HashSet<string> triggers = new HashSet<string>();
             public List<string> declared = new List<string>();
             public List<(string key, float delay, string method)> events = new List<(string, float, string)>();
@@ -20,7 +19,7 @@ namespace UnityEngine
             // A cloned Animator (memberwise copy) gets its own copy of the parameters and the declared events.
             public State CopyFor(Animator a) => new State
             {
-                owner = a, bools = new Dictionary<string, bool>(bools), ints = new Dictionary<string, int>(ints),
+                owner = a, bools = new Dictionary<string, bool>(bools),
                 declared = new List<string>(declared),
                 events = new List<(string, float, string)>(events),
             };
@@ -65,7 +64,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => S.bools[name] = value;
         public bool GetBool(string name) => S.bools.TryGetValue(name, out bool v) ? v : S.triggers.Contains(name);
-        public void SetInteger(string name, int value) => S.ints[name] = value;
+        public void SetInteger(string name, int value) { }   // nothing here reads an integer parameter back
 
         public void SetTrigger(string name)
         {
