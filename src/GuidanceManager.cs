@@ -27,7 +27,7 @@ public class GuidanceManager : MonoBehaviour
         string path = UnityToolbag.StandardPaths.configDirectory + "/global.pbvr";
         if (File.Exists(path))
         {
-            BinaryFormatter bf = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter { Binder = new SaveBinder() };
             FileStream file = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);
             GlobalProgressionDataV2 data;
             object temp;

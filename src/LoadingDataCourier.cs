@@ -150,7 +150,7 @@ public class LoadingDataCourier : MonoBehaviour
             {
                 actualOBJ.loadSeed(uint.Parse(actualLigne[9]));
                 actualOBJ.LoadColor(uint.Parse(actualLigne[9]));
-                int AmountOfObjectCarried = (int)Mathf.Round( (actualLigne.Length - 10f) * 0.17f);
+                int AmountOfObjectCarried = (actualLigne.Length - 10) / 6;
                 Vector3[] posA = new Vector3[AmountOfObjectCarried];
                 Vector3[] rotA = new Vector3[AmountOfObjectCarried];
 
@@ -378,7 +378,7 @@ public class LoadingDataCourier : MonoBehaviour
 
             using (MemoryStream ms = new MemoryStream(bytes.ToArray()))
             {
-                BinaryFormatter formatter = new BinaryFormatter();
+                BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
                 _dealerDatabase.maxTier = (int) formatter.Deserialize(ms);
                 _dealerDatabase.ActualJobs = ((Job[]) formatter.Deserialize(ms)).ToList();
                 int pack = (int) formatter.Deserialize(ms);

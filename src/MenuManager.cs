@@ -56,8 +56,8 @@ public class MenuManager : MonoBehaviour
         string path = UnityToolbag.StandardPaths.configDirectory + "/global.pbvr";
         if (File.Exists(path))
         {
-            BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+            BinaryFormatter bf = new BinaryFormatter { Binder = new SaveBinder() };
+            using FileStream file = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);
             GlobalProgressionDataV2 data = (GlobalProgressionDataV2)bf.Deserialize(file);
             PrisonUnlock = data.lastPrisonUnlockedID;
             ArcadeHighScore = data.arcadeHighScore;

@@ -44,7 +44,7 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
 
 	public GlobalScoreData LoadScoreData()
 	{
-		BinaryFormatter formatter = new BinaryFormatter();
+		BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
 		string destination = ConfigDirectoryPath + "/score.pbvr";
         GlobalScoreData result;
 		try
@@ -73,7 +73,7 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
     public IEnumerator InstantiatePhysicalFiles()
     {
         yield return null;
-        BinaryFormatter formatter = new BinaryFormatter();
+        BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
 
         FetchSaveFiles();
         Vector3 pos = basicDesk.transform.position + new Vector3(0.3f, 1, 0.2f);
@@ -154,7 +154,7 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
     {
         string SaveString = string.Empty;
 
-        BinaryFormatter formatter = new BinaryFormatter();
+        BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
 
 		saveFiles = GetDirectoryFiles(SavesDirectoryPath);
 
@@ -217,14 +217,23 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
     public bool LoadFile(int saveID)
     {
         bool result = false;
-        BinaryFormatter formatter = new BinaryFormatter();
+        BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
         foreach (string file in saveFiles)
         {
             if (Exists(file))
             {
                 Stream LoadFile = GetReadStream(file); 
 
-                SaveDataV2 loadData = (SaveDataV2)formatter.Deserialize(LoadFile);
+                SaveDataV2 loadData;
+                try
+                {
+                    loadData = (SaveDataV2)formatter.Deserialize(LoadFile);
+                }
+                catch
+                {
+                    LoadFile.Close();
+                    continue;
+                }
 
                 if (loadData.metaData.saveID == saveID)
                 {
@@ -378,7 +387,7 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
 
     public void DeleteSaveFile(int saveID)
     {
-        BinaryFormatter formatter = new BinaryFormatter();
+        BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
 
         foreach (string file in saveFiles)
         {
@@ -386,7 +395,16 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
             {
                 Stream LoadFile = GetReadStream(file);
                 
-                SaveDataV2 data = (SaveDataV2)formatter.Deserialize(LoadFile);
+                SaveDataV2 data;
+                try
+                {
+                    data = (SaveDataV2)formatter.Deserialize(LoadFile);
+                }
+                catch
+                {
+                    LoadFile.Close();
+                    continue;
+                }
 
                 if (data.metaData.saveID == saveID)
                 {
@@ -408,7 +426,7 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
 
     public bool SaveExists(int id)
     {
-        BinaryFormatter formatter = new BinaryFormatter();
+        BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
         var saveFiles = GetDirectoryFiles(SavesDirectoryPath);
 
         foreach (string file in saveFiles)
@@ -416,7 +434,16 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
             if (Exists(file))
             {
 				Stream LoadFile = GetReadStream(file);
-                SaveDataV2 data = (SaveDataV2)formatter.Deserialize(LoadFile);
+                SaveDataV2 data;
+                try
+                {
+                    data = (SaveDataV2)formatter.Deserialize(LoadFile);
+                }
+                catch
+                {
+                    LoadFile.Close();
+                    continue;
+                }
                 LoadFile.Close();
                 if (data.metaData.saveID == id)
                 {

@@ -179,6 +179,26 @@ public class SerializableDictionnary<Key, Value> : Dictionary<Key,Value>, ISeria
 	}
 }
 
+// Lets the saves, global.pbvr, score.pbvr and a sandbox save's jobs bring back only the types they hold.
+public class SaveBinder : SerializationBinder
+{
+	static readonly HashSet<Type> allowed = new HashSet<Type> { typeof(SaveData), typeof(SaveDataV2), typeof(MetaData), typeof(GameModeData),
+		typeof(GameSystemData), typeof(lesJours), typeof(lesMois), typeof(ProgressionData), typeof(ObjectData), typeof(ContainerData),
+		typeof(MeubleData), typeof(JoinedObjectData), typeof(List<ObjectData>), typeof(List<MeubleData>), typeof(List<ContainerData>),
+		typeof(GlobalProgressionData), typeof(GlobalProgressionDataV2), typeof(GlobalScoreData), typeof(SerializableDictionnary<string, int[]>),
+		typeof(Job), typeof(SubJob), typeof(int) };
+
+	public override Type BindToType(string assemblyName, string typeName)
+	{
+		Type type = Type.GetType(typeName + ", " + assemblyName,
+			name => name.Name == "mscorlib" ? typeof(int).Assembly : name.Name == typeof(SaveBinder).Assembly.GetName().Name ? typeof(SaveBinder).Assembly : null,
+			null, false);
+		if (type == null || !allowed.Contains(type))
+			throw new SerializationException("Type " + typeName + " is not allowed here.");
+		return type;
+	}
+}
+
 [System.Serializable]
 public class GlobalScoreData
 {
@@ -254,7 +274,7 @@ public class GlobalScoreData
 		{
 			if(StatGoal.TryGetValue(key, out refStat))
             {
-				for(int i = 0;i<refStat.Length;i++)
+				for(int i = 0;i<refStat.Length && i<Stat.Length;i++)
 					res += (Stat[i]>=0 && Math.Sign(refStat[i])*Stat[i]>=refStat[i])?1:0;
 			}
         }

@@ -71,7 +71,7 @@ public abstract class SaveManagerCommon : MonoBehaviour
     {
         string saveFilePath = this.GlobalConfigPath;
 
-        BinaryFormatter formatter = new BinaryFormatter();
+        BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
 
         GlobalProgressionDataV2 currentData = new GlobalProgressionDataV2()
         {
@@ -109,11 +109,6 @@ public abstract class SaveManagerCommon : MonoBehaviour
             
         string saveFilePath = GetSaveIDPath(saveIDToSave);
 
-        if (Exists(saveFilePath))
-        {
-            Delete(saveFilePath);
-        }
-
         GameSystemScript.AnalyticsTime();
         SaveObjectsData();
         metaDataToSave = GenerateMetaData();
@@ -122,6 +117,11 @@ public abstract class SaveManagerCommon : MonoBehaviour
         progressionDataToSave = SaveProgressionData();
 
         SaveDataV2 saveData = WriteFinalData();
+
+        if (Exists(saveFilePath))
+        {
+            Delete(saveFilePath);
+        }
 
         BinaryFormatter formatter = new BinaryFormatter();
         using (var stream = GetWriteStream(saveFilePath))
