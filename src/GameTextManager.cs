@@ -33,8 +33,8 @@ public class GameTextManager : MonoBehaviour
 	public static bool TryParse(string input, out Languages output)
 	{
 		input = input.ToLower();
-		string prefix2 = (input.Length > 2) ? input.Remove(2) : null;
-		string prefix7 = (input.Length > 7) ? input.Remove(7) : null;
+		string prefix2 = (input.Length >= 2) ? input.Remove(2) : null;
+		string prefix7 = (input.Length >= 7) ? input.Remove(7) : null;
 		if (input == "french" || prefix2 == "fr")
 		{
 			output = Languages.French;

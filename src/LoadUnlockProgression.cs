@@ -27,7 +27,7 @@ public class LoadUnlockProgression : MonoBehaviour
         }
         else if (compareIDTo == CompareTo.TutorialDone)
         {
-            if (ID <= GuidanceManager.Instance.TutorialsDone.Split(',').Length)
+            if (ID <= GuidanceManager.Instance.TutorialsDone.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).Length)
                 gameObject.SetActive(isActive);
             else
                 gameObject.SetActive(!isActive);

@@ -76,7 +76,7 @@ public class SaveDestroyer : NVRInteractable
             }
 
             //Trembler le sprite du sac à destruction
-            Vector3 tmp = new Vector3(Random.Range(-1, 1), Random.Range(-1, 1), Random.Range(-1, 1));
+            Vector3 tmp = new Vector3(Random.Range(-1, 2), Random.Range(-1, 2), Random.Range(-1, 2));
             sprite.transform.localPosition = tmp * MovementRange;
             sprite.transform.localEulerAngles = tmp * AngleRange;
 
@@ -163,6 +163,13 @@ public class SaveDestroyer : NVRInteractable
     public override void BeginInteraction(NVRHand hand)
     {
         base.BeginInteraction(hand);
+
+        //Rien dans le sac : relacher la broyeuse
+        if (!loaded)
+        {
+            EndInteraction();
+            return;
+        }
 
         //Sortir la sauvegarde du sac
         saveToDestroy.SetActive(true);

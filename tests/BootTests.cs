@@ -40,6 +40,13 @@ namespace Tests
             });
             Assert.Equal(0.25f, AkSoundEngine.Rtpc["music_volume"]);
             Assert.Equal(Languages.French, GameTextManager.Instance.currentLanguage);
+
+            foreach (var (code, language) in new[] { ("ja", Languages.Japanese), ("zh-Hant", Languages.TraditionalChinese) })   // a bare language or script code
+            {
+                File.WriteAllText(play.File("config/settings.truc"), code + ",0.25,0.5,False,True,0,0,0,0,0,0,1,None");
+                new Host.Session(play.Root, new StringWriter()).Start();
+                Assert.Equal(language, GameTextManager.Instance.currentLanguage);
+            }
         }
     }
 }

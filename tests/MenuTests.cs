@@ -37,7 +37,7 @@ namespace Tests
         [Fact]
         public void APawnOnAPrisonPadMakesItsCourierAndLoadsThePrison()
         {
-            using var play = Menu(2, "Cigarette");
+            using var play = Menu(2, "Cigarette", 1);                         // an empty save0.pbvr holds no save: its id is free
             play.Do("grab Bobby", "move Bobby Prison2", "wait 1.5");
             var courier = Object.FindObjectOfType<LoadingDataCourier>();
             Assert.Equal(Scenes.BaseLevel(2).GameMode, courier.data.GameMode);

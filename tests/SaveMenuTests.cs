@@ -52,6 +52,9 @@ namespace Tests
             Assert.Contains("Days: \"0 days\"", shown);
             Assert.Contains("Cash: \"0$\"", shown);
             Assert.DoesNotContain("[exception]", shown);
+            string stamped = play.Do("grab Stamp", "move Stamp PhysicalFile(Clone)", "move Stamp Desk", "move Stamp PhysicalFile(Clone)", "wait 6");
+            Assert.Contains("[scene] prison1", stamped);                        // the stamped folder loads past the empty file
+            Assert.DoesNotContain("[exception]", stamped);
         }
 
         [Fact]
@@ -76,7 +79,7 @@ namespace Tests
         public void ShreddingDeletesTheSaveButGrabbingTheShredderFirstHandsTheFolderBack()
         {
             using var play = WithSaves(1);
-            Assert.Contains("[exception]", play.Do("grab Shredder", "drop"));   // empty: the game's error is logged, play goes on
+            Assert.DoesNotContain("[exception]", play.Do("grab Shredder", "drop"));   // empty: nothing to hand back
             string early = play.Do("grab PhysicalFile(Clone)", "move PhysicalFile(Clone) Shredder", "grab ShredderButton left", "wait 2", "grab Shredder", "look PhysicalFile(Clone)", "wait 6");
             Assert.DoesNotContain("(inactive)", early);
             Assert.True(File.Exists(play.File("saves/save0.pbvr")));
