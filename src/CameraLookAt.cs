@@ -12,6 +12,7 @@ public class CameraLookAt : MonoBehaviour {
     public string Event;
     public float Lifetime = 1f;         // durée de vie du texte
     public float MaxHeight = 2f;
+    private bool awoken;                // le premier OnEnable suit Awake : ne pas le relancer
 
     private void Awake() {
         cam = Camera.main.gameObject;
@@ -31,7 +32,9 @@ public class CameraLookAt : MonoBehaviour {
         transform.localPosition = Vector3.zero;
         textScr.color = new Color(textScr.color.r, textScr.color.g, textScr.color.b, 1);
 
-        Awake(); 
+        if (awoken)
+            Awake(); 
+        awoken = true;
 
     }
 

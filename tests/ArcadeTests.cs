@@ -114,6 +114,7 @@ namespace Tests
             foreach (var type in sold)
                 play.Do("grab " + type + "(Clone)", "move " + type + "(Clone) ArcadeSellingBox", "drop");
             Assert.Equal(320, Game.arcadeScore);                   // (12 + 20) × 10
+            Assert.Equal(2, AkSoundEngine.Events.Count(e => e == "Sfx_Merch_Sell"));   // one sale sound each
             Assert.Equal(night + 2 * Game.timeBonusPerObject, Game.tempsDeLaNuit);
             var look = play.Do("look");
             Assert.Contains("Score: \"320\"", look);

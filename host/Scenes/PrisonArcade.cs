@@ -56,6 +56,7 @@ namespace Host
             var floating = Obj("FloatingScore", sell.transform).AddComponent<CameraLookAt>();
             floating.Speed = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
             floating.MaxHeight = 0.3f;
+            floating.Event = "Sfx_Merch_Sell";
             Label("Text", floating.transform);
         }
 
