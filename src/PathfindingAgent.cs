@@ -119,7 +119,7 @@ public class PathfindingAgent : MonoBehaviour
 
     public IEnumerator LookToDir(Transform dir)
     {
-        while (Vector3.Dot(transform.forward.normalized, dir.forward) < 1.0f)
+        while (Vector3.Dot(transform.forward.normalized, dir.forward) < 0.9999f)
         {
             transform.rotation = Quaternion.Lerp(transform.rotation, dir.rotation, 4.0f * Time.deltaTime);
             
