@@ -108,8 +108,10 @@ public class CharacterAnimator : MonoBehaviour
         else
             anim.SetBool("isTalking", true);
         
-        if(talkCallback !=null)
+        if(talkCallback !=null){
             StopCoroutine(talkCallback);
+            anim.SetBool(whistle ? "isTalking" : "isWhistling", false);
+        }
         talkCallback = StartCoroutine(TalkCallback(duration, whistle));
     }
 
