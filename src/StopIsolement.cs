@@ -15,13 +15,16 @@ public class StopIsolement : MonoBehaviour {
                 GameSystemScript.Instance.PostFouille();
                 StartCoroutine(Unactive());
             }
-            handOver = false;
         }
         else if (this.hand != null)
         {
             this.hand = null;
         }
 	}
+
+    void FixedUpdate () {
+        handOver = false;
+    }
 
     IEnumerator Unactive()
     {
