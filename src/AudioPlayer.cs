@@ -71,6 +71,7 @@ public class AudioPlayer : MonoBehaviour {
             audiosource.clip = leCLip[Random.Range(0, leCLip.Length)];
             audiosource.pitch = Random.Range(pitchMin, pitchMax);
             audiosource.volume = Random.Range(volumeMin, volumeMax);
+            audiosource.Play();
         }
         //nighttimeAudio = false donc le son est joué le jour, on vérifie que le bool du GameSystem est bien le jour
         else if (!nighttimeAudio && !GameSystemScript.Instance.nightTime)
@@ -78,6 +79,7 @@ public class AudioPlayer : MonoBehaviour {
             audiosource.clip = leCLip[Random.Range(0, leCLip.Length)];
             audiosource.pitch = Random.Range(pitchMin, pitchMax);
             audiosource.volume = Random.Range(volumeMin, volumeMax);
+            audiosource.Play();
         }
 
         yield return new WaitForSeconds(delaiEntreAudioRandoms);
