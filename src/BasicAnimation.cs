@@ -22,7 +22,7 @@ public class BasicAnimation : MonoBehaviour {
         monPetitPerlin2 = Mathf.PerlinNoise(Time.time * rotationSpeedBase1, 10) - 0.5f;
         monPetitPerlin3 = Mathf.PerlinNoise(Time.time * rotationSpeedBase1, 20) - 0.5f;
         if(basicRandomRotation)
-            transform.localRotation = Quaternion.Euler(initialRotation.x + monPetitPerlin1 * rotationForce, initialRotation.y + monPetitPerlin2 * rotationForce, initialRotation.z + monPetitPerlin3 * rotationForce);
+            transform.localRotation = Quaternion.Euler(initialRotation.eulerAngles.x + monPetitPerlin1 * rotationForce, initialRotation.eulerAngles.y + monPetitPerlin2 * rotationForce, initialRotation.eulerAngles.z + monPetitPerlin3 * rotationForce);
 
     }
 }
