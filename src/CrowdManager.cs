@@ -36,6 +36,8 @@ public class CrowdManager : MonoBehaviour
 
     public Dealer activeDealer;
 
+    Coroutine dudeSpawnLoop, patrolScheduler;
+
     void Awake()
     {
         Instance = this;
@@ -156,7 +158,7 @@ public class CrowdManager : MonoBehaviour
 		{
             if (GameSystemScript.Instance.daysPassed >= GameSystemScript.Instance.delaiJoursAvantGardes)
             {
-                StartCoroutine(PatrolScheduler());
+                patrolScheduler = StartCoroutine(PatrolScheduler());
             }
 		}
 		else
@@ -169,7 +171,8 @@ public class CrowdManager : MonoBehaviour
             else
             {
                 patrolCount = 0;
-                StopCoroutine(PatrolScheduler());
+                if (patrolScheduler != null)
+                    StopCoroutine(patrolScheduler);
 
                 foreach (Garde g in GetActiveGardes())
                 {
@@ -224,7 +227,7 @@ public class CrowdManager : MonoBehaviour
                         CallDealer();
                     }
 
-                    StartCoroutine(DudeSpawnLoop());
+                    dudeSpawnLoop = StartCoroutine(DudeSpawnLoop());
 
                 }
             }
@@ -247,7 +250,7 @@ public class CrowdManager : MonoBehaviour
                         CallDealer();
                     }
 
-                    StartCoroutine(DudeSpawnLoop());
+                    dudeSpawnLoop = StartCoroutine(DudeSpawnLoop());
                 }
             }
         }
@@ -258,7 +261,8 @@ public class CrowdManager : MonoBehaviour
         if(GameSystemScript.Instance.nightTime)
         {
             Curfew();
-            StopCoroutine(DudeSpawnLoop());
+            if (dudeSpawnLoop != null)
+                StopCoroutine(dudeSpawnLoop);
             dudeCount = 0;
             traderPassed = false;
         }
@@ -301,11 +305,11 @@ public class CrowdManager : MonoBehaviour
             {
                 CreateFreeWanderDude();
             }
-            StartCoroutine(DudeSpawnLoop());
+            dudeSpawnLoop = StartCoroutine(DudeSpawnLoop());
         }
         else if(GameSystemScript.Instance.isTutorial)
         {
-            StartCoroutine(DudeSpawnLoop());
+            dudeSpawnLoop = StartCoroutine(DudeSpawnLoop());
         }
     }
 
@@ -385,12 +389,12 @@ public class CrowdManager : MonoBehaviour
             if (patrolCount < maxPatrolsPerNight)
             {
                 //Loop Back
-                StartCoroutine(PatrolScheduler());
+                patrolScheduler = StartCoroutine(PatrolScheduler());
             }
         }
         else if(GameSystemScript.Instance.isTutorial)
         {
-            StartCoroutine(PatrolScheduler());
+            patrolScheduler = StartCoroutine(PatrolScheduler());
         }
     }
 
@@ -421,7 +425,8 @@ public class CrowdManager : MonoBehaviour
         print("Ending the night patrols...");
         
 
-        StopCoroutine(PatrolScheduler());
+        if (patrolScheduler != null)
+            StopCoroutine(patrolScheduler);
         List<Garde> allGardes = GetActiveGardes();
 
         foreach (Garde g in allGardes)
