@@ -22,7 +22,7 @@ public class AutoDestroy : SpawnableObject
     {
         timer = 0;
         transform.localScale = baseScale;
-        goingUp = false;
+        goingUp = true;
     }
 
     private void OnEnable()

@@ -70,7 +70,7 @@ public class NPCDatabase : MonoBehaviour
             tmpWeight += GardeInfosBank[i].probWeight;
         }
 
-        return null;
+        return GardeInfosBank[GardeInfosBank.Length - 1];
     }
 
     public DudeInfo FindRandomDudeInfo()
