@@ -53,7 +53,7 @@ public class JobGenerator
         var craftable = new Dictionary<string, bool>();
         foreach (var item in allItems)
         {
-            if (graph.TryGetValue(item.Key.ToLower(), out var node))
+            if (graph.TryGetValue(item.Key.Replace(" ", string.Empty).ToLower(), out var node) && node.childs != null)
             {
                 foreach (var child in node.childs)
                 {
@@ -86,8 +86,8 @@ public class JobGenerator
 
     public Job GenerateNewJob(int bonusPercent = 0)
     {
-        var nombreObjectifs = UnityEngine.Random.Range(1, Math.Min(CraftValue.Count + 1, 3));
-        var nombreRecompenses = UnityEngine.Random.Range(1, Math.Min(RecompensePotentielle.Count + 1, 4));
+        var nombreObjectifs = UnityEngine.Random.Range(Math.Min(CraftValue.Count, 1), Math.Min(CraftValue.Count + 1, 3));
+        var nombreRecompenses = UnityEngine.Random.Range(Math.Min(RecompensePotentielle.Count, 1), Math.Min(RecompensePotentielle.Count + 1, 4));
 
         var objs = GetRandom(nombreObjectifs, CraftValue.Keys);
         var recs = GetRandom(nombreRecompenses, RecompensePotentielle.Keys);

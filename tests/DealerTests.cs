@@ -184,6 +184,15 @@ namespace Tests
             Assert.Contains("[gift] opened Skillpoint", o);
             Assert.Equal(1, Count("Skillpoint"));
             Assert.DoesNotContain("[exception]", tier + o);
+
+            // A new sandbox game with the Erotic Letter pack: only paper is unlocked, so nothing the dealer buys can be made yet;
+            // its jobs ask for nothing, and their hints show.
+            using var letter = Enter(new string[0], d => (d.GameMode, d.StarterPack) = ("Sandbox,1,SkipTutorial,0", new StarterPack { Name = "Erotic Letter" }));
+            var none = letter.Do("grab DealerHand", "drop", "click nav-Jobs", "point Needs#1", "look RightHint/Parent/TextSolo");
+            Assert.Equal(3, Db.ActualJobs.Count);
+            Assert.All(Db.ActualJobs, j => Assert.Empty(j.Objectifs));
+            Assert.Contains("wants: \"", none);
+            Assert.DoesNotContain("[exception]", none);
         }
 
         [Fact]

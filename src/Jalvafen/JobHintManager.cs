@@ -79,7 +79,8 @@ namespace Jalvafen
                 }
             }
 
-            gatherer = gatherer.Remove(gatherer.Length - 2);
+            if (gatherer.Length > 0)
+                gatherer = gatherer.Remove(gatherer.Length - 2);
 
             object[] args = isReward ? new object[] { gatherer } : new object[] { win.jobDudeName, gatherer };
             textToDisplay = GameTextManager.Instance.GetHint(isReward ? 14 : 6, args);
