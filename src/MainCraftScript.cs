@@ -135,11 +135,18 @@ public class MainCraftScript : MonoBehaviour
 
     //each physics frame runs the active checkers, then clears the collision flags
     //so that they are set again by the collision callbacks
+    //once a checker completes its step (SetCraftable), the old recipe's other checkers no longer run
     private void FixedUpdate()
     {
         if (craftingUpdate != null)
         {
-            craftingUpdate();
+            CraftingUpdate checkers = craftingUpdate;
+            foreach (CraftingUpdate checker in checkers.GetInvocationList())
+            {
+                if (!ReferenceEquals(craftingUpdate, checkers))
+                    break;
+                checker();
+            }
         }
         if (EnableCol)
         {
@@ -544,6 +551,10 @@ public class MainCraftScript : MonoBehaviour
         {
             otherHand = GameSystemScript.Instance.leftHand;
         }
+        if (otherHand == null)
+        {
+            return;
+        }
 
             PadValue = obj.AttachedHand.SecondaryButtonAxis;
             Vector2 PadChange = PadValue - PrevPadValue;
@@ -844,6 +855,7 @@ public class MainCraftScript : MonoBehaviour
             ColInfos[2].r.ChangeCapacity(-1);
             SetCraftable(NextStepScrub);
         }
+        feedbackStep++;
     }
 
     private void OnCollisionStay(Collision col)

@@ -63,6 +63,15 @@ namespace Tests
             Assert.Equal("Moonshine", sugar.Type);
             Assert.Equal("Moonshine", sugar.GetComponent<Ressource>().Type);
             Assert.DoesNotContain("[exception]", o);
+
+            // Sugar held in the stream, the spoon brought to it half a second later: both its steps end in the same physics
+            // step, and the spoon's, checked first, is the one made (the stream's step no longer runs on the new form).
+            using var again = Enter("Sugar,Sugar,0.7,0.1,0.6,0,0,0,0,1,0", "Spoon,Spoon,0.85,0.1,0.6,0,0,0,0");
+            Night(again);
+            var both = again.Do("wait 0.07", "grab TapHandle", "turn right 0 90 0", "drop", "grab Spoon(Clone) left", "grab Sugar(Clone)",
+                "move Sugar(Clone) Water", "wait 0.47", "move Spoon(Clone) Sugar(Clone)", "wait 1");
+            Assert.Equal("SugarMix", TypeOf(again, "Sugar(Clone)"));
+            Assert.DoesNotContain("[exception]", both);
         }
     
         [Fact]
