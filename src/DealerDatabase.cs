@@ -93,16 +93,15 @@ public class DealerDatabase : MonoBehaviour
                         }
                     }
                 }
+            }
 
-                if (actualTier < Tiers.Length)
-                {
-                    RepToReach = Tiers[actualTier].repRequired;
-                }
-                else
-                {
-                    RepToReach = Tiers[Tiers.Length - 1].repRequired * (actualTier - Tiers.Length + 1);
-                }
-
+            if (actualTier < Tiers.Length)
+            {
+                RepToReach = Tiers[actualTier].repRequired;
+            }
+            else
+            {
+                RepToReach = Tiers[Tiers.Length - 1].repRequired * (actualTier - Tiers.Length + 1);
             }
 
             SetItemsAvailable();
@@ -190,6 +189,7 @@ public class DealerDatabase : MonoBehaviour
         foreach (SubJob element in ActualJobs[jobID].Objectifs)
         {
             element.CurrentNumber = 0;
+            element.objectifCanComplete = false;
         }
 
         SpawnableObject[] tempClusterList = PoolingManager.Pool.GetActiveObjectClusterToArray(Clusters.Object);
@@ -318,8 +318,8 @@ public class DealerDatabase : MonoBehaviour
             }
         }
 
-        //REP
-        if (RepLvl >= RepToReach)
+        //REP (a regular game has no tier after its last one)
+        if (RepLvl >= RepToReach && (GameSystemScript.Instance.SandboxMode || actualTier < maxTier))
         {
             RepLvl -= RepToReach;
             actualTier++;
