@@ -42,6 +42,7 @@ public class BoxScript : MonoBehaviour
 
     private BoxMatChange randomTextureSprite;
     private bool active = true;
+    private Coroutine unactive;
 
     /// <summary>
     /// Countdown to the next poured item: it starts at 1 second, is 0.3 between drops while
@@ -219,10 +220,11 @@ public class BoxScript : MonoBehaviour
                 myobj = PoolingManager.Create(ObjectDatabase.Instance.FindRessource(TypeToStock), transform.position + transform.up * 0.3f, transform.rotation, Clusters.Object, false);
                 myobj.GetComponent<Ressource>().OverrideCapacity(objectsCapacity[objectsCapacity.Count - 1]);
             }
-            StopCoroutine(Unactive());
+            if (unactive != null)
+                StopCoroutine(unactive);
             // For half a second ObjectManagement refuses items, so the item just spawned inside
             // the trigger area is not pulled straight back in.
-            StartCoroutine(Unactive());
+            unactive = StartCoroutine(Unactive());
 
             TotalCapacity -= objectsCapacity[objectsCapacity.Count - 1];
             objectsCapacity.RemoveAt(objectsCapacity.Count - 1);
@@ -256,8 +258,8 @@ public class BoxScript : MonoBehaviour
                 TypeToStock = truc.Type;
                 setBox(TypeToStock);
                 capacity = 1;
-                refreshNumber();
                 MaxCapacity = truc.boxCapacity;
+                refreshNumber();
                 objectsCapacity.Add(truc.capacity);
                 TotalCapacity = truc.capacity;
                 PoolingManager.Delete(truc.gameObject, Clusters.Object);

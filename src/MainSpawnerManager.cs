@@ -169,6 +169,10 @@ public class MainSpawnerManager : MonoBehaviour
         for (int i = 0; i < meubleToSpawn.Length; i++)
         {
             int MaxCapacity = (int)TabReader.Instance.GetProperty(meubleToSpawn[i].name, 3);
+            if (MaxCapacity < 1)
+            {
+                MaxCapacity = 1;
+            }
             while (meubleToSpawn[i].amount > 0)
             {
                 int value = meubleToSpawn[i].amount > MaxCapacity ? MaxCapacity : meubleToSpawn[i].amount;

@@ -165,6 +165,10 @@ public class Ressource : SpawnableObject
             {
                 timer += Time.deltaTime;
             }
+            else
+            {
+                timer = 0f;
+            }
 
             if (timer > 3f)
             {

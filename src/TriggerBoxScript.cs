@@ -9,7 +9,7 @@ public class TriggerBoxScript : MonoBehaviour
 		this.Obj = base.GetComponent<NVRInteractableItem>();
 		this.rb = base.GetComponent<Rigidbody>();
 		this.boxCollider = base.GetComponent<BoxCollider>();
-		this.rb.centerOfMass = base.transform.position + this.boxCollider.center;
+		this.rb.centerOfMass = this.boxCollider.center;
 		this.hl.highlight = base.transform.Find("Highlight").gameObject;
 	}
 
