@@ -73,9 +73,10 @@ public class ButtonAnimator : MonoBehaviour
         }
 
         // ColorPiece is looked up in every mode, because an action tints its particle from this
-        // image even when colour feedback is off.
-        Transform aTr = transform.GetChild(0).Find("ColorPiece");
-        colorImage = aTr.GetComponent<Image>();
+        // image even when colour feedback is off. A button without one uses its own image, as
+        // ButtonScript does.
+        Transform aTr = transform.childCount > 0 ? transform.GetChild(0).Find("ColorPiece") : null;
+        colorImage = aTr != null ? aTr.GetComponent<Image>() : GetComponent<Image>();
 
     }
 

@@ -71,6 +71,7 @@ public class PlatformInitializer : MonoBehaviour
             {
                 dataInput = "none,auto,1,1";
             }
+            client.Dispose();
 
 			writer.Write(dataInput);
 			platformData = dataInput.Split(',');

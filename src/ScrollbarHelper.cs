@@ -154,12 +154,13 @@ public class ScrollbarHelper : MonoBehaviour
             }
             else
             {
-                stoppers[stoppers.Count - 1] = headerStopper;
+                if (stoppers.Count > 0)
+                    stoppers[stoppers.Count - 1] = headerStopper;
                 headerIndex++;
             }
         }
 
-        if (headerIndex < headersStopper.Count)
+        if (headerIndex < headersStopper.Count && stoppers.Count > 0)
         {
             stoppers[stoppers.Count - 1] = headersStopper[headersStopper.Count - 1];
         }
@@ -175,10 +176,13 @@ public class ScrollbarHelper : MonoBehaviour
         float ViewportTopPosition = stoppers[0] - objectHeight;
         float ViewportBottomTop = ViewportTopPosition + viewportHeight;
 
-        while (stoppers[0] < ViewportBottomTop)
+        while (stoppers.Count > 0 && stoppers[0] < ViewportBottomTop)
         {
             stoppers.RemoveAt(0);
         }
+
+        if (stoppers.Count == 0)
+            return stoppers;
 
         float heightOfScrollingArea = stoppers[stoppers.Count - 1] - ViewportBottomTop;
 

@@ -38,7 +38,7 @@ public class ScrollingBar : MonoBehaviour
     {
         relativePosition = s.scrollingTransform.localPosition + s.readAnchor.localPosition + s.clampMinButton.transform.localPosition;
 
-        ratio = relativePosition.x / distanceReal;
+        ratio = distanceReal != 0 ? relativePosition.x / distanceReal : 0;
         theBar.localPosition = new Vector3(Mathf.Clamp((clampMin.localPosition.x - ratio * distanceClamp), clampMin.localPosition.x, clampMax.localPosition.x), theBar.localPosition.y, theBar.localPosition.z);
 
         if (previousPosition.x > theBar.localPosition.x && Mathf.Abs(previousPosition.x - theBar.localPosition.x) > 0.01f)

@@ -65,7 +65,7 @@ public class ScrollingSnapScript : MonoBehaviour {
 	}
 
 	private void LateUpdate () {
-		if (isDragging) {
+		if (isDragging && theHand != null) {
 			previousHandPosition = theHand.transform.position;
 		}
 	}
@@ -115,8 +115,8 @@ public class ScrollingSnapScript : MonoBehaviour {
 
 		int bttnNb = bttns.Length;
 		distances = new float[bttnNb];
-		float xMax = -100f;
-		float xMin = 100f;
+		float xMax = float.NegativeInfinity;
+		float xMin = float.PositiveInfinity;
 
 		for (int i = 0; i < bttns.Length; i++) {
 			if (bttns [i] != null) {

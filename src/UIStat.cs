@@ -200,7 +200,7 @@ public class UIStatTablet : MonoBehaviour
                     this.stats[limit].UpdateState(okCount, limit++);
                 if (this.additionalStat.score)
                 {
-                    int score = (this.values[0] + this.values[3] * 20) / this.values[1] - this.values[2];
+                    int score = (this.values[0] + this.values[3] * 20) / Mathf.Max(this.values[1], 1) - this.values[2];
                     this.stats[limit++].UpdateState(score * 100, 0);
                 }
             }

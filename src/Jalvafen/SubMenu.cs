@@ -42,7 +42,7 @@ namespace Jalvafen
             {
                 bool tmp = buttons[i].interactable;
                 buttons[i].interactable = wantInteraction ? oldButtonState[i] : false;
-                oldButtonState[i] = tmp;
+                if (!wantInteraction) oldButtonState[i] = tmp;
             }
         }
 
