@@ -110,7 +110,7 @@ public class BigHammerScript : MonoBehaviour
     {
         for(int i= 0; i < 20; i++)
         {
-            GameSystemScript.Player.transform.position = basePos + new Vector3(Random.Range(-1, 1), Random.Range(-1, 1), Random.Range(-1, 1)) * 0.01f;
+            GameSystemScript.Player.transform.position = basePos + new Vector3(Random.Range(-1, 2), Random.Range(-1, 2), Random.Range(-1, 2)) * 0.01f;
             yield return 0;
         }
         GameSystemScript.Player.transform.position = basePos;

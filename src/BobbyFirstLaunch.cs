@@ -50,6 +50,10 @@ public class BobbyFirstLaunch : MonoBehaviour
                 ResetPos();
             }
         }
+        else
+        {
+            respawnTime = 0f;
+        }
     }
 
     void FixedUpdate()
@@ -98,7 +102,7 @@ public class BobbyFirstLaunch : MonoBehaviour
                 }
 
                 time -= Time.deltaTime;
-                Vector3 random = new Vector3(Random.Range(-1, 1), Random.Range(-1, 1), Random.Range(-1, 1));
+                Vector3 random = new Vector3(Random.Range(-1, 2), Random.Range(-1, 2), Random.Range(-1, 2));
                 sp.transform.localPosition = random * ((timeToShake - time) * 0.01f);
 
                 if (time <= 0)

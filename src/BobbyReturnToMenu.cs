@@ -26,10 +26,11 @@ public class BobbyReturnToMenu : MonoBehaviour
     void Update()
     {
         if (!Loading && obj.IsAttached) {
+            respawnTime = 0;
             if(obj.AttachedHand.SecondaryButtonPressed) {
                 obj.AttachedHand.InputDevice.TriggerHapticPulse(200, NVRButtons.Touchpad);
                 time -= Time.deltaTime;
-                Vector3 move = new Vector3(Random.Range(-1, 1), Random.Range(-1, 1), Random.Range(-1, 1));
+                Vector3 move = new Vector3(Random.Range(-1, 2), Random.Range(-1, 2), Random.Range(-1, 2));
                 sp.transform.localPosition = move * ((timeToShake - time) * 0.01f);
                 if (time <= 0) {
                     Loading = true;
@@ -55,6 +56,8 @@ public class BobbyReturnToMenu : MonoBehaviour
                 if(respawnTime > 2) {
                     ResetPos();
                 }
+            } else {
+                respawnTime = 0;
             }
         }
     }

@@ -48,6 +48,10 @@ public class MenuObject : MonoBehaviour
                 ResetPos();
             }
         }
+        else
+        {
+            _timer = 0;
+        }
     }
 
     public void Override(Transform targetTransform) {
@@ -89,6 +93,7 @@ public class MenuObject : MonoBehaviour
         }
 
         _particulePool[0].transform.position = transform.position;
+        _particulePool[1].transform.position = transform.parent != null ? transform.parent.TransformPoint(targetPosition) : targetPosition;
         _particulePool[0].Play();
         _particulePool[1].Play();
     }

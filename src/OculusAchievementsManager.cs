@@ -57,6 +57,8 @@ public class OculusAchievementsManager : AchievementsManager
         Achievements.GetAllProgress().OnComplete(delegate (
           Message<AchievementProgressList> msg)
         {
+            if (msg.IsError)
+                return;
             foreach (AchievementProgress achievement in msg.Data)
             {
                 if (achievement.Name != "PRISON_BOSS" && !achievement.IsUnlocked)

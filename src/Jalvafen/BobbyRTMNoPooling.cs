@@ -33,7 +33,7 @@ namespace Jalvafen
                 {
                     obj.AttachedHand.InputDevice.TriggerHapticPulse(200, NVRButtons.Touchpad);
                     time -= Time.deltaTime;
-                    Vector3 move = new Vector3(Random.Range(-1, 1), Random.Range(-1, 1), Random.Range(-1, 1));
+                    Vector3 move = new Vector3(Random.Range(-1, 2), Random.Range(-1, 2), Random.Range(-1, 2));
                     sp.transform.localPosition = move * ((timeToShake - time) * 0.01f);
                     if (time <= 0)
                     {
