@@ -49,6 +49,7 @@ public class SandboxCardboardBox : MonoBehaviour
             {
                 // Bouton enabled
                 startButton.interactable = true;
+                startButton.onClick.RemoveListener(StartSandBoxGame); // déjà ajouté si un slot change alors que les 3 sont remplis
                 startButton.onClick.AddListener(StartSandBoxGame);
 
                 // Animation
@@ -71,7 +72,7 @@ public class SandboxCardboardBox : MonoBehaviour
             Debug.LogFormat("Could not get prison id from the object {0}", Prison.name);
 
         // State du depart
-        Ressource CR = StartingRessource.GetComponent<Ressource>();
+        Ressource CR = StartingRessource != null ? StartingRessource.GetComponent<Ressource>() : null;
         if(CR == null)  // Si aucune CR utiliser une random
         {
             var Ressources = FindObjectsOfType<Ressource>();

@@ -91,7 +91,8 @@ namespace Tests
         {
             using var play = InScene("Sandbox", 3);                            // the menu opens the sandbox from prison 3 on
             string shown = play.Do("grab Rope", "move Rope CardboardBox", "grab Prison3", "move Prison3 CardboardBox",
-                "grab Clock20", "move Clock20 CardboardBox", "look Board", "click StartButton", "wait 5");
+                "grab Clock5", "move Clock5 CardboardBox", "grab Clock20", "move Clock20 CardboardBox", "look Board", "click StartButton", "wait 5");
+            Assert.Single(Regex.Matches(shown, "Starting sandbox mode"));      // the clock swapped with the box full: one click, one game
             Assert.Contains("Rope: \"Rope\"", shown);
             Assert.Contains("Days: \"20\"", shown);
             Assert.Contains("Starting sandbox mode in prison 3 with starting items Rope and duration 20.", shown);
