@@ -34,6 +34,9 @@ public class StaticHint : MonoBehaviour {
 	}
 	
 	void Update () {
+        if (!this.active)
+            return;
+
         if (!this.linkedObj.gameObject.activeSelf)
         {
             this.setActive(false);
