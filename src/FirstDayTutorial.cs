@@ -10,6 +10,7 @@ public class FirstDayTutorial : MonoBehaviour
 		if (!GameSystemScript.Instance.FirstDay)
 		{
 			Destroy(gameObject);
+			return;
 		}
 		GuidanceSpawner.Instance.targetFaery = target;
 		GameSystemScript.Instance.OnFirstDay.AddListener(GuidanceSpawner.Instance.startFaeryHelper);

@@ -49,7 +49,7 @@ public class TutorialLoader : Ressource
 		if (this.obj.IsAttached && this.obj.AttachedHand.SecondaryButtonPressed && !GameSystemScript.Instance.nightTime)
 		{
 			this.time -= Time.deltaTime;
-			Vector3 shakeOffset = new Vector3((float)UnityEngine.Random.Range(-1, 1), (float)UnityEngine.Random.Range(-1, 1), (float)UnityEngine.Random.Range(-1, 1));
+			Vector3 shakeOffset = new Vector3((float)UnityEngine.Random.Range(-1, 2), (float)UnityEngine.Random.Range(-1, 2), (float)UnityEngine.Random.Range(-1, 2));
 			this.sp.transform.localPosition = this.BaseSpPos + shakeOffset * ((this.timeToShake - this.time) * 0.008f);
 			if (this.time <= 0f)
 			{

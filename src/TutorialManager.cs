@@ -240,7 +240,7 @@ public class TutorialManager : MonoBehaviour
 
     public void SkipTutorial()
     {
-        if (!tutorialLoading)
+        if (!tutorialLoading && ActualTutorials != null)
         {
             StartCoroutine(SkipTutorial_Coroutine());
         }
@@ -384,6 +384,7 @@ public class TutorialManager : MonoBehaviour
             VideosRemove();
             yield return new WaitForSeconds(2f);
             VideoPauseAll();
+            resetButton.SetActive(false); // StopAllCoroutines arrête aussi SkipTutorial_Coroutine avant son delayUnactive
 
             StopAllCoroutines();
         }
@@ -554,7 +555,7 @@ public class TutorialManager : MonoBehaviour
         Video video = name.Length == 0 ? videoPlaying : VideoFind(name);
         video.Unpause();
 
-        if (videoPlaying != null)
+        if (videoPlaying != null && videoPlaying != video)
         {
             videoPlaying.Pause();
         }
