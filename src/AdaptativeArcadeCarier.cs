@@ -121,6 +121,11 @@ public class AdaptativeArcadeCarier : MonoBehaviour
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
     void OnSceneLoaded(Scene scene, LoadSceneMode loadMode)
     {
         if (scene.buildIndex < 3) { Init(); }
@@ -128,8 +133,9 @@ public class AdaptativeArcadeCarier : MonoBehaviour
 
     void Init()
     {
+        string[] alreadyAdded = availableItems ?? new string[0]; // sous-banques déjà ajoutées par un Init précédent
         availableItems = GuidanceManager.Instance.TutorialsDone.Split(',');
-        foreach (string item in availableItems) { AddSubBank(item); }
+        foreach (string item in availableItems) { if (System.Array.IndexOf(alreadyAdded, item) < 0) AddSubBank(item); }
         AddTools();
     }
 
