@@ -134,6 +134,10 @@ namespace Tests
             Assert.True(tobacco.activeSelf);
             Assert.True(tobacco.transform.position.y > at.y + 1f);  // pushed back out, not bought
             Assert.Equal(320, Game.arcadeScore);
+
+            Stock(play, sold[0]);                                  // the first sales' puffs are back in the pool by now
+            var again = play.Do("grab " + sold[0] + "(Clone)", "move " + sold[0] + "(Clone) ArcadeSellingBox", "drop", "wait 0.5", "look");
+            Assert.Contains("FloatingScore", again);               // a reused puff shows its score for its second, as a new one does
         }
 
         [Fact]

@@ -111,17 +111,15 @@ namespace Host
             var names = new[] { "SpawnParticle", "RefuseParticle", "SellParticle", "DeleteParticle", "DetectParticle",
                 "MoneyParticle", "CraftParticle", "StepParticle", "BobbyPoof", "TierParticle" };
             foreach (var n in names)
-            {
-                var p = Pooled(ctx, n);
-                p.AddComponent<ParticleSystem>();
-                p.AddComponent<AutoDestroy>();
-            }
+                Pooled(ctx, n);
         }
 
+        // A pooled particle: its AutoDestroy is the SpawnableObject the pool resets on each reuse.
         static GameObject Pooled(PrisonContext ctx, string name)
         {
             var p = Prefab(name);
-            p.AddComponent<SpawnableObject>().ID = name;
+            p.AddComponent<ParticleSystem>();
+            p.AddComponent<AutoDestroy>().ID = name;
             ctx.Prefabs[name] = p;
             return p;
         }

@@ -10,11 +10,8 @@ namespace Host
         {
             var hammer = ctx.Prefab("BigHammer").AddComponent<BigHammerScript>();
             hammer.loadingData = CourierPrefab();
-            foreach (var p in new[] { hammer.particle = Pooled(ctx, "HitParticle"), hammer.particleEnd = Pooled(ctx, "SmashParticle") })
-            {
-                p.AddComponent<ParticleSystem>();
-                p.AddComponent<AutoDestroy>();
-            }
+            hammer.particle = Pooled(ctx, "HitParticle");
+            hammer.particleEnd = Pooled(ctx, "SmashParticle");
             hammer.MinimumVelocity = 2f;
             hammer.BaseLevel = new[] { BaseLevel(1), BaseLevel(2), BaseLevel(3), BaseLevel(4) };   // [n]: after prison n
             Obj("Door", new Vector3(1f, 1f, -1.5f), ctx.Cell, "Door").AddComponent<BoxCollider>().size = new Vector3(0.8f, 2f, 0.1f);
