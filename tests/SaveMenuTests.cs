@@ -94,7 +94,7 @@ namespace Tests
         {
             using var play = InScene("Sandbox", 3);                            // the menu opens the sandbox from prison 3 on
             string shown = play.Do("grab Rope", "move Rope CardboardBox", "grab Prison3", "move Prison3 CardboardBox",
-                "grab Clock5", "move Clock5 CardboardBox", "grab Clock20", "move Clock20 CardboardBox", "look Board", "click StartButton", "wait 5");
+                "grab Clock5", "move Clock5 CardboardBox", "grab Clock20", "move Clock20 CardboardBox", "look Board", "wait 1", "click StartButton", "wait 5");   // the button flashes, then stays
             Assert.Single(Regex.Matches(shown, "Starting sandbox mode"));      // the clock swapped with the box full: one click, one game
             Assert.Contains("Rope: \"Rope\"", shown);
             Assert.Contains("Days: \"20\"", shown);

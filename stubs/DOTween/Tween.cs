@@ -263,7 +263,7 @@ namespace DG.Tweening
         }
 
         // A triangle wave going start->end->start... `flashes` times; an odd count ends on the end value, an even one on
-        // the start. period in [-1,1] damps the flashing towards the end (>0) or the start (<0) as time goes on.
+        // the start. A period other than 0 (in [-1,1]) damps the flashing towards that last value as time goes on.
         private static float Flash(float t, float flashes, float period)
         {
             int count = Math.Max(1, (int)Math.Round(flashes));
@@ -273,7 +273,7 @@ namespace DG.Tweening
             float wave = (n & 1) == 0 ? f : 1f - f;
             if (period == 0f) return wave;
             float w = Math.Clamp(t * Math.Abs(period), 0f, 1f);
-            return wave * (1f - w) + (period > 0f ? w : 0f);
+            return wave * (1f - w) + ((count & 1) == 1 ? w : 0f);
         }
     }
 }
