@@ -63,10 +63,10 @@ public class BitPacker<First, Second, Output>
     {
         uint p = BitUnion.From(pack);
 
-        uint secondUi = p & mask;
-        uint firstUi = p >> bitForFirst;
+        uint firstUi = p & mask;
+        uint secondUi = p >> bitForFirst;
 
-        first = BitUnion.ToF(secondUi);
-        second = BitUnion.ToS(firstUi);
+        first = BitUnion.ToF(firstUi);
+        second = BitUnion.ToS(secondUi);
     }
 }
