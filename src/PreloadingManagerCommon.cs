@@ -85,15 +85,14 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
 				using(Stream reader = GetReadStream(file))
 				{
 					if(reader.Length>0){
-						object data;
+						SaveDataV2 sd;
 						try{
-							data = (SaveDataV2)formatter.Deserialize(reader);
+							sd = (SaveDataV2)formatter.Deserialize(reader);
 						}
 						catch{
 							Debug.LogError("Error: PreloadingManagerCommon.InstantiatePhysicalFiles.A");
 						continue;
 						}
-						var sd = (SaveDataV2)data;
 
 						pos += Vector3.up * 0.1f;
 						GameObject newFile = Instantiate(physicalFilePrefab, pos, Quaternion.Euler(0, 90, 0));
@@ -125,8 +124,7 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
     }
 
 	public static int GetPrisonId(string prisonIdString){
-		int result = int.Parse(prisonIdString);
-		return result;
+		return int.Parse(prisonIdString);
 	}
 
 	public static bool IsSandboxFromGameMode(string gamemode){
@@ -222,16 +220,16 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
         {
             if (Exists(file))
             {
-                Stream LoadFile = GetReadStream(file); 
+                Stream stream = GetReadStream(file); 
 
                 SaveDataV2 loadData;
                 try
                 {
-                    loadData = (SaveDataV2)formatter.Deserialize(LoadFile);
+                    loadData = (SaveDataV2)formatter.Deserialize(stream);
                 }
                 catch
                 {
-                    LoadFile.Close();
+                    stream.Close();
                     continue;
                 }
 
@@ -243,7 +241,7 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
                     result = true;
                 }
 
-                LoadFile.Close();
+                stream.Close();
             }
             else
             {
@@ -393,27 +391,27 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
         {
             if (Exists(file))
             {
-                Stream LoadFile = GetReadStream(file);
+                Stream stream = GetReadStream(file);
                 
                 SaveDataV2 data;
                 try
                 {
-                    data = (SaveDataV2)formatter.Deserialize(LoadFile);
+                    data = (SaveDataV2)formatter.Deserialize(stream);
                 }
                 catch
                 {
-                    LoadFile.Close();
+                    stream.Close();
                     continue;
                 }
 
                 if (data.metaData.saveID == saveID)
                 {
-                    LoadFile.Close();
+                    stream.Close();
                         Delete(file);
 					FetchSaveFiles();
                     return;
                 }
-                LoadFile.Close();
+                stream.Close();
             }
             else
             {
@@ -433,18 +431,18 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
         {
             if (Exists(file))
             {
-				Stream LoadFile = GetReadStream(file);
+				Stream stream = GetReadStream(file);
                 SaveDataV2 data;
                 try
                 {
-                    data = (SaveDataV2)formatter.Deserialize(LoadFile);
+                    data = (SaveDataV2)formatter.Deserialize(stream);
                 }
                 catch
                 {
-                    LoadFile.Close();
+                    stream.Close();
                     continue;
                 }
-                LoadFile.Close();
+                stream.Close();
                 if (data.metaData.saveID == id)
                 {
                     return true;
@@ -466,6 +464,6 @@ public abstract class PreloadingManagerCommon : MonoBehaviour
     }
 
 
-    #endregion Actions
+    #endregion utilitaire
     #endregion Actions
 }
