@@ -30,9 +30,9 @@ public class GuidanceManager : MonoBehaviour
             BinaryFormatter bf = new BinaryFormatter { Binder = new SaveBinder() };
             FileStream file = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);
             GlobalProgressionDataV2 data;
-            object temp;
+            object loaded;
             if (file.Length > 0)
-                temp = bf.Deserialize(file);
+                loaded = bf.Deserialize(file);
             else
             {
                 file.Close();
@@ -40,14 +40,14 @@ public class GuidanceManager : MonoBehaviour
                 Init();
                 return;
             }
-            if (temp.ToString() == "GlobalProgressionData")
+            if (loaded.ToString() == "GlobalProgressionData")
             {
                 fileUpgraded = true;
-                data = UpgradeGlobalData((GlobalProgressionData)temp);
+                data = UpgradeGlobalData((GlobalProgressionData)loaded);
             }
             else
             {
-                data = (GlobalProgressionDataV2)temp;
+                data = (GlobalProgressionDataV2)loaded;
             }
             FirstLoad = data.FirstLoad;
             TutorialsDone = data.tutorialsDone;
