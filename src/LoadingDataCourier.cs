@@ -143,13 +143,13 @@ public class LoadingDataCourier : MonoBehaviour
 
             GameObject actualObj = PoolingManager.Create(ObjectDatabase.Instance.findSelledObject(nom), pos, rot, Clusters.Meuble, true);
 
-            Meuble actualOBJ = actualObj.GetComponent<Meuble>();
+            Meuble meuble = actualObj.GetComponent<Meuble>();
 
-            actualOBJ.ID = uint.Parse(actualLigne[8]);
+            meuble.ID = uint.Parse(actualLigne[8]);
             if (actualLigne.Length > 9 )
             {
-                actualOBJ.loadSeed(uint.Parse(actualLigne[9]));
-                actualOBJ.LoadColor(uint.Parse(actualLigne[9]));
+                meuble.loadSeed(uint.Parse(actualLigne[9]));
+                meuble.LoadColor(uint.Parse(actualLigne[9]));
                 int AmountOfObjectCarried = (actualLigne.Length - 10) / 6;
                 Vector3[] posA = new Vector3[AmountOfObjectCarried];
                 Vector3[] rotA = new Vector3[AmountOfObjectCarried];
@@ -164,18 +164,18 @@ public class LoadingDataCourier : MonoBehaviour
                                          float.Parse(actualLigne[15 + (a * 6)]));
                 }
 
-                actualOBJ.OveridedJoinedObjectPosition = posA;
-                actualOBJ.OveridedJoinedObjectRotation = rotA;
+                meuble.OveridedJoinedObjectPosition = posA;
+                meuble.OveridedJoinedObjectRotation = rotA;
                 
             }
             
-            PoolingManager.AddID(actualOBJ.ID);
+            PoolingManager.AddID(meuble.ID);
 
-            spawnedMeubles.Add(actualOBJ);
+            spawnedMeubles.Add(meuble);
 
-            actualOBJ.MeubleAtStart = type == "Meuble";
+            meuble.MeubleAtStart = type == "Meuble";
 
-            actualOBJ.checkSetting();
+            meuble.checkSetting();
         }
 
         CraftRigidbody = new Rigidbody[data.Craft.Length];
@@ -297,9 +297,9 @@ public class LoadingDataCourier : MonoBehaviour
         else
         {
             FogManager.Fog = false;
-            foreach (var VARIABLE in GameSystemScript.Contours)
+            foreach (var contour in GameSystemScript.Contours)
             {
-                VARIABLE.fallOffDepth = 100;
+                contour.fallOffDepth = 100;
             }
         }
 
