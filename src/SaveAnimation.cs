@@ -55,30 +55,30 @@ public class SaveAnimation : MonoBehaviour
 
     private void GenerateText()
     {
-        char[] gaga = GameTextManager.Instance.GetText("HeadDisplay", 5).ToCharArray();
+        char[] characters = GameTextManager.Instance.GetText("HeadDisplay", 5).ToCharArray();
         char[] points = { '.', '.', '.' };
         float offset = offsets[(int)GameTextManager.Instance.currentLanguage];
-        int lenth = gaga.Length;
-        System.Array.Resize<char>(ref gaga, gaga.Length + points.Length);
-        System.Array.Copy(points, 0, gaga, lenth, points.Length);
-        float lenthFull = (gaga.Length - 3) * offset + 0.08f;
-        Vector3 dicPos = Vector3.left * lenthFull * 0.5f;
-        letters = new TextMeshProUGUI[gaga.Length];
-        for (int i = 0; i < gaga.Length; i++)
+        int textLength = characters.Length;
+        System.Array.Resize<char>(ref characters, characters.Length + points.Length);
+        System.Array.Copy(points, 0, characters, textLength, points.Length);
+        float textWidth = (characters.Length - points.Length) * offset + 0.08f;
+        Vector3 letterPosition = Vector3.left * textWidth * 0.5f;
+        letters = new TextMeshProUGUI[characters.Length];
+        for (int i = 0; i < characters.Length; i++)
         {
-            if (i < gaga.Length - 3)
+            if (i < characters.Length - points.Length)
             {
                 GameObject g = Instantiate(Char, transform);
-                g.GetComponent<TextMeshProUGUI>().text = gaga[i].ToString();
-                g.transform.localPosition = dicPos;
-                dicPos += Vector3.right * offset;
+                g.GetComponent<TextMeshProUGUI>().text = characters[i].ToString();
+                g.transform.localPosition = letterPosition;
+                letterPosition += Vector3.right * offset;
                 letters[i] = g.GetComponent<TextMeshProUGUI>();
             } else
             {
                 GameObject g = Instantiate(Char, transform);
-                g.GetComponent<TextMeshProUGUI>().text = gaga[i].ToString();
-                g.transform.localPosition = dicPos;
-                dicPos += Vector3.right * 0.04f;
+                g.GetComponent<TextMeshProUGUI>().text = characters[i].ToString();
+                g.transform.localPosition = letterPosition;
+                letterPosition += Vector3.right * 0.04f;
                 letters[i] = g.GetComponent<TextMeshProUGUI>();
             }
         }
