@@ -10,22 +10,22 @@ public class ObjectDatabase : MonoBehaviour
 
 	public Sprite findTexture(string name)
 	{
-		IconAndObject[] array = this.ressourceBank;
-		for (int i = 0; i < array.Length; i++)
+		IconAndObject[] bank = this.ressourceBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject = array[i];
+			IconAndObject iconAndObject = bank[i];
 			if (iconAndObject.Name == name)
 			{
 				return iconAndObject.Texture;
 			}
 		}
-		array = this.completedBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.completedBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject2 = array[i];
-			if (iconAndObject2.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject2.Texture;
+				return iconAndObject.Texture;
 			}
 		}
 		return null;
@@ -33,22 +33,22 @@ public class ObjectDatabase : MonoBehaviour
 
 	public Sprite findTextureMeuble(string name)
 	{
-		IconAndObject[] array = this.meubleBank;
-		for (int i = 0; i < array.Length; i++)
+		IconAndObject[] bank = this.meubleBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject = array[i];
+			IconAndObject iconAndObject = bank[i];
 			if (iconAndObject.Name == name)
 			{
 				return iconAndObject.Texture;
 			}
 		}
-		array = this.toolBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.toolBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject2 = array[i];
-			if (iconAndObject2.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject2.Texture;
+				return iconAndObject.Texture;
 			}
 		}
 		return null;
@@ -56,49 +56,49 @@ public class ObjectDatabase : MonoBehaviour
 
 	public Sprite findSprite(string name)
 	{
-		IconAndObject[] array = this.ressourceBank;
-		for (int i = 0; i < array.Length; i++)
+		IconAndObject[] bank = this.ressourceBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject = array[i];
+			IconAndObject iconAndObject = bank[i];
 			if (iconAndObject.Name == name)
 			{
 				return iconAndObject.Icon;
 			}
 		}
-		array = this.completedBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.completedBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject2 = array[i];
-			if (iconAndObject2.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject2.Icon;
+				return iconAndObject.Icon;
 			}
 		}
-		array = this.toolBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.toolBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject3 = array[i];
-			if (iconAndObject3.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject3.Icon;
+				return iconAndObject.Icon;
 			}
 		}
-		array = this.meubleBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.meubleBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject4 = array[i];
-			if (iconAndObject4.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject4.Icon;
+				return iconAndObject.Icon;
 			}
 		}
-		array = this.specialBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.specialBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject5 = array[i];
-			if (iconAndObject5.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject5.Icon;
+				return iconAndObject.Icon;
 			}
 		}
 		return null;
@@ -130,31 +130,31 @@ public class ObjectDatabase : MonoBehaviour
 
 	public GameObject findSelledObject(string name)
 	{
-		IconAndObject[] array = this.meubleBank;
-		for (int i = 0; i < array.Length; i++)
+		IconAndObject[] bank = this.meubleBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject = array[i];
+			IconAndObject iconAndObject = bank[i];
 			if (iconAndObject.Name == name)
 			{
 				return iconAndObject.Object;
 			}
 		}
-		array = this.toolBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.toolBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject2 = array[i];
-			if (iconAndObject2.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject2.Object;
+				return iconAndObject.Object;
 			}
 		}
-		array = this.ressourceBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.ressourceBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject3 = array[i];
-			if (iconAndObject3.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject3.Object;
+				return iconAndObject.Object;
 			}
 		}
 		Debug.LogError(name + " not found");
@@ -163,10 +163,10 @@ public class ObjectDatabase : MonoBehaviour
 
 	public GameObject findCompleted(string name)
 	{
-		IconAndObject[] array = this.completedBank;
-		for (int i = 0; i < array.Length; i++)
+		IconAndObject[] bank = this.completedBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject = array[i];
+			IconAndObject iconAndObject = bank[i];
 			if (iconAndObject.Name == name)
 			{
 				return iconAndObject.Object;
@@ -177,10 +177,10 @@ public class ObjectDatabase : MonoBehaviour
 
 	public GameObject findRecipe(string name)
 	{
-		IconAndObject[] array = this.specialBank;
-		for (int i = 0; i < array.Length; i++)
+		IconAndObject[] bank = this.specialBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject = array[i];
+			IconAndObject iconAndObject = bank[i];
 			if (iconAndObject.Name == name)
 			{
 				return iconAndObject.Object;
@@ -191,49 +191,49 @@ public class ObjectDatabase : MonoBehaviour
 
 	public GameObject FindRessource(string name)
 	{
-		IconAndObject[] array = this.ressourceBank;
-		for (int i = 0; i < array.Length; i++)
+		IconAndObject[] bank = this.ressourceBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject = array[i];
+			IconAndObject iconAndObject = bank[i];
 			if (iconAndObject.Name == name)
 			{
 				return iconAndObject.Object;
 			}
 		}
-		array = this.CraftingBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.CraftingBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject2 = array[i];
-			if (iconAndObject2.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject2.Object;
+				return iconAndObject.Object;
 			}
 		}
-		array = this.completedBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.completedBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject3 = array[i];
-			if (iconAndObject3.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject3.Object;
+				return iconAndObject.Object;
 			}
 		}
-		array = this.toolBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.toolBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject4 = array[i];
-			if (iconAndObject4.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject4.Object;
+				return iconAndObject.Object;
 			}
 		}
-		array = this.meubleBank;
-		for (int i = 0; i < array.Length; i++)
+		bank = this.meubleBank;
+		for (int i = 0; i < bank.Length; i++)
 		{
-			IconAndObject iconAndObject5 = array[i];
-			if (iconAndObject5.Name == name)
+			IconAndObject iconAndObject = bank[i];
+			if (iconAndObject.Name == name)
 			{
-				return iconAndObject5.Object;
+				return iconAndObject.Object;
 			}
 		}
 		Debug.LogError("can't find " + name + " in Database");
@@ -242,12 +242,12 @@ public class ObjectDatabase : MonoBehaviour
 
 	public GameObject[] GetCompletedsObj()
 	{
-		GameObject[] array = new GameObject[this.completedBank.Length];
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] objects = new GameObject[this.completedBank.Length];
+		for (int i = 0; i < objects.Length; i++)
 		{
-			array[i] = this.completedBank[i].Object;
+			objects[i] = this.completedBank[i].Object;
 		}
-		return array;
+		return objects;
 	}
 
 	public static ObjectDatabase Instance;
