@@ -72,8 +72,7 @@ public class LoadSaveFromAnywhere
             yield return loadingmanager.FadeNLoad("_MainMenu", stayFaded: true);
         }
 
-        var id = saveId;
-        if (id < 0 || id > 5)
+        if (saveId < 0 || saveId > 5)
         {
             Debug.LogWarningFormat("BREAKING NEWWSSSS to load save {0}", saveId);
             loadingmanager.Unfade();
@@ -88,8 +87,8 @@ public class LoadSaveFromAnywhere
         }
         else
         {
-            Debug.LogFormat("Loading the file {0}", id);
-            var success = preload.LoadFile(id);
+            Debug.LogFormat("Loading the file {0}", saveId);
+            var success = preload.LoadFile(saveId);
             if(!success)
                 loadingmanager.Unfade();
         }
