@@ -426,7 +426,7 @@ public abstract class SaveManagerCommon : MonoBehaviour
 
     private SaveDataV2 WriteFinalData()
     {
-        SaveDataV2 final = new SaveDataV2
+        return new SaveDataV2
         {
             version = "1.5.11.0",
             metaData = metaDataToSave,
@@ -437,7 +437,5 @@ public abstract class SaveManagerCommon : MonoBehaviour
             MeublesToSave = meublesToSave,
             ContainersToSave = containersToSave
         };
-
-        return final;
     }
 }
