@@ -147,11 +147,11 @@ public class MenuManager : MonoBehaviour
 
     public void FirstLoad()
     {
-        GameObject courier = Instantiate(LoadingDataPrefab, Vector3.zero, Quaternion.identity);
-        LoadingDataCourier _courier = courier.GetComponent<LoadingDataCourier>();
-        _courier.data = BaseLevel[1];
-        _courier.data.saveID = "0";
-        _courier.data.version = "1.5.11.0";
+        GameObject courierObject = Instantiate(LoadingDataPrefab, Vector3.zero, Quaternion.identity);
+        LoadingDataCourier courier = courierObject.GetComponent<LoadingDataCourier>();
+        courier.data = BaseLevel[1];
+        courier.data.saveID = "0";
+        courier.data.version = "1.5.11.0";
         LoadingManager.Instance.ChangeScene("prison1");
     }
 
@@ -159,9 +159,9 @@ public class MenuManager : MonoBehaviour
     {
         if (loading == false)
         {
-            GameObject courier = Instantiate(LoadingDataPrefab, Vector3.zero, Quaternion.identity);
-            LoadingDataCourier _courier = courier.GetComponent<LoadingDataCourier>();
-            _courier.data = datapkg;
+            GameObject courierObject = Instantiate(LoadingDataPrefab, Vector3.zero, Quaternion.identity);
+            LoadingDataCourier courier = courierObject.GetComponent<LoadingDataCourier>();
+            courier.data = datapkg;
             loading = true;
             string[] parameters = datapkg.GameMode.Split(',');
             int prisonId = int.Parse(parameters[1]);
