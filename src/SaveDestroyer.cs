@@ -76,9 +76,9 @@ public class SaveDestroyer : NVRInteractable
             }
 
             //Trembler le sprite du sac à destruction
-            Vector3 tmp = new Vector3(Random.Range(-1, 2), Random.Range(-1, 2), Random.Range(-1, 2));
-            sprite.transform.localPosition = tmp * MovementRange;
-            sprite.transform.localEulerAngles = tmp * AngleRange;
+            Vector3 shake = new Vector3(Random.Range(-1, 2), Random.Range(-1, 2), Random.Range(-1, 2));
+            sprite.transform.localPosition = shake * MovementRange;
+            sprite.transform.localEulerAngles = shake * AngleRange;
 
             //Tuer la sauvegarde une fois le temps dépassé
             timer += Time.fixedDeltaTime;
