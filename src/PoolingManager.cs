@@ -45,7 +45,7 @@ public class PoolingManager : MonoBehaviour
         }
         
         GameObject go = Instantiate(obj, position, rotation);
-        SpawnableObject spawnableChecker = go.GetComponent<SpawnableObject>();
+        SpawnableObject spawnable = go.GetComponent<SpawnableObject>();
 
         switch (cluster)
         {
@@ -65,12 +65,12 @@ public class PoolingManager : MonoBehaviour
                 break;
         }
 
-        if (spawnableChecker.ID == string.Empty)
+        if (spawnable.ID == string.Empty)
         {
-            spawnableChecker.ID = obj.name;
+            spawnable.ID = obj.name;
         }
 
-        _pool.AddActiveObject(spawnableChecker, cluster);
+        _pool.AddActiveObject(spawnable, cluster);
 
         return go;
     }
