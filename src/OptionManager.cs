@@ -127,13 +127,13 @@ public class OptionManager : MonoBehaviour {
         return color;
     }
 
-    public void ChangeLangage(int icr) {
+    public void ChangeLangage(int increment) {
         if (LanguageCount == 0)
             LanguageCount = Enum.GetNames(typeof(Languages)).Length;
 
         int i = (int)option.language;
         do {
-            i += icr + LanguageCount;
+            i += increment + LanguageCount;
             i %= LanguageCount;
         } while (!GameTextManager.IsSupportedByPlatform((Languages)i));
 
@@ -143,9 +143,9 @@ public class OptionManager : MonoBehaviour {
         ChangeStanding(0);
     }
 
-    public void ChangeStanding(int icr) {
+    public void ChangeStanding(int increment) {
         int i = (int)option.standing;
-        i += icr + 3;
+        i += increment + 3;
         i %= 3;
 
         option.DefaultStanding = false;
