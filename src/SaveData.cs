@@ -162,12 +162,12 @@ public class SerializableDictionnary<Key, Value> : Dictionary<Key,Value>, ISeria
 
 	public SerializableDictionnary(SerializationInfo info, StreamingContext context)
 	{
-		var key = ((Key[])info.GetValue("keys", typeof(Key[])));
-		var value = ((Value[])info.GetValue("values", typeof(Value[])));
+		var keys = (Key[])info.GetValue("keys", typeof(Key[]));
+		var values = (Value[])info.GetValue("values", typeof(Value[]));
 
-		for(int i = 0;i<key.Length; i++)
+		for(int i = 0;i<keys.Length; i++)
 		{
-			Add(key[i],value[i]);
+			Add(keys[i],values[i]);
 		}
 	}
 
@@ -269,13 +269,12 @@ public class GlobalScoreData
 	{
 		int res = 0;
 		var refStat = new int[0];
-		var Stat = stats;
 		if(StatGoal!=null)
 		{
 			if(StatGoal.TryGetValue(key, out refStat))
             {
-				for(int i = 0;i<refStat.Length && i<Stat.Length;i++)
-					res += (Stat[i]>=0 && Math.Sign(refStat[i])*Stat[i]>=refStat[i])?1:0;
+				for(int i = 0;i<refStat.Length && i<stats.Length;i++)
+					res += (stats[i]>=0 && Math.Sign(refStat[i])*stats[i]>=refStat[i])?1:0;
 			}
         }
 		return res;
