@@ -350,27 +350,27 @@ public class LoadingDataCourier : MonoBehaviour
 
     public void LoadProgression()
     {
-        DealerDatabase _dealerDatabase = FindObjectOfType<DealerDatabase>();
+        DealerDatabase dealerDatabase = FindObjectOfType<DealerDatabase>();
         JobReader jobReader = FindObjectOfType<JobReader>();
 
         GameSystemScript.Instance.newGame = data.newSave;
 
         if (data.newSave)
         {
-            _dealerDatabase.actualTier = 0;
+            dealerDatabase.actualTier = 0;
             return;
         }
 
         GameSystemScript.Instance.ressourcesOffreDemande = data.ressourcesOffreDemande;
 
-        _dealerDatabase.RepLvl = data.repLevel;
+        dealerDatabase.RepLvl = data.repLevel;
 
-        _dealerDatabase.actualTier = data.actualTier;
+        dealerDatabase.actualTier = data.actualTier;
 
         if (!GameSystemScript.Instance.SandboxMode)
         {
-            _dealerDatabase.ActualJobs = jobReader.LoadJobsFromID(data.actualJobsID, oldLevel);
-            _dealerDatabase.Jobs = jobReader.LoadJobsFromID(data.jobsID, oldLevel);
+            dealerDatabase.ActualJobs = jobReader.LoadJobsFromID(data.actualJobsID, oldLevel);
+            dealerDatabase.Jobs = jobReader.LoadJobsFromID(data.jobsID, oldLevel);
         }
         else
         {
@@ -379,8 +379,8 @@ public class LoadingDataCourier : MonoBehaviour
             using (MemoryStream ms = new MemoryStream(bytes.ToArray()))
             {
                 BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
-                _dealerDatabase.maxTier = (int) formatter.Deserialize(ms);
-                _dealerDatabase.ActualJobs = ((Job[]) formatter.Deserialize(ms)).ToList();
+                dealerDatabase.maxTier = (int) formatter.Deserialize(ms);
+                dealerDatabase.ActualJobs = ((Job[]) formatter.Deserialize(ms)).ToList();
                 int pack = (int) formatter.Deserialize(ms);
                 GameSystemScript.Instance.GeneralStore = (int)formatter.Deserialize(ms);
                 if (pack >= 0)
