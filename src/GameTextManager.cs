@@ -69,10 +69,7 @@ public class GameTextManager : MonoBehaviour
 		}
 		else
 		{
-			Debug.LogWarningFormat("Language string {0} is not valid.", new object[]
-			{
-				input
-			});
+			Debug.LogWarningFormat("Language string {0} is not valid.", input);
 			output = Languages.English;
 			return false;
 		}
@@ -108,26 +105,16 @@ public class GameTextManager : MonoBehaviour
 
 	public Dictionary<string, Dictionary<string, string>> LoadLanguageTab(Languages language)
 	{
-		string[] lines = this.LanguageTabs[(int)language].text.Split(new char[]
-		{
-			'\n'
-		});
+		string[] lines = this.LanguageTabs[(int)language].text.Split('\n');
 		Dictionary<string, Dictionary<string, string>> dictionary = new Dictionary<string, Dictionary<string, string>>();
 		for (int i = 1; i < lines.Length; i++)
 		{
-			string[] fields = lines[i].Split(new char[]
-			{
-				';'
-			});
+			string[] fields = lines[i].Split(';');
 			if (fields.Length < 3)
 			{
 				if (lines[i].Length > 0)
 				{
-					Debug.LogWarningFormat("Missing element in language {0}\n{1}", new object[]
-					{
-						language,
-						lines[i]
-					});
+					Debug.LogWarningFormat("Missing element in language {0}\n{1}", language, lines[i]);
 				}
 			}
 			else
@@ -300,10 +287,7 @@ public class GameTextManager : MonoBehaviour
 		List<string> lastNameList = new List<string>();
 		foreach (KeyValuePair<string, string> keyValuePair in this.loadedTab["Name"])
 		{
-			string[] keyParts = keyValuePair.Key.Split(new char[]
-			{
-				'_'
-			});
+			string[] keyParts = keyValuePair.Key.Split('_');
 			switch (keyParts[0])
 			{
 			case "1":
