@@ -121,35 +121,35 @@ public class CrowdManager : MonoBehaviour
 
     List<Garde> GetActiveGardes()
     {
-        List<Garde> gardule = new List<Garde>(activeGardes.Count);
+        List<Garde> gardes = new List<Garde>(activeGardes.Count);
 
         foreach (Garde g in activeGardes)
         {
-            gardule.Add(g);
+            gardes.Add(g);
         }
-        return gardule;  
+        return gardes;  
     }
 
     List<Dude> GetActiveDudes()
     {
-        List<Dude> gardEnfant = new List<Dude>(activeDudes.Count);
+        List<Dude> dudes = new List<Dude>(activeDudes.Count);
 
-        foreach (Dude g in activeDudes)
+        foreach (Dude d in activeDudes)
         {
-            gardEnfant.Add(g);
+            dudes.Add(d);
         }
-        return gardEnfant;
+        return dudes;
     }
 
     List<Announcer> GetActiveAnnouncers()
     {
-        List<Announcer> gardule = new List<Announcer>(activeAnnouncers.Count);
+        List<Announcer> announcers = new List<Announcer>(activeAnnouncers.Count);
 
-        foreach (Announcer g in activeAnnouncers)
+        foreach (Announcer a in activeAnnouncers)
         {
-            gardule.Add(g);
+            announcers.Add(a);
         }
-        return gardule;  
+        return announcers;  
     }
 
 	void UpdateGardes()
@@ -271,15 +271,15 @@ public class CrowdManager : MonoBehaviour
     //Calling The Dealer Event
     public void CallDealer()
     {
-        Dealer dealr = NPCSpawnerManager.Instance.SpawnDealer();
-        dealr.GoToJailCell();
+        Dealer dealer = NPCSpawnerManager.Instance.SpawnDealer();
+        dealer.GoToJailCell();
     }
 
     // Calling the Announcer Events
     public void CallAnnouncer(AnnouncerType announcerType, Queue<string> announcements, GameObject[] visuals = null)
     {
-        Announcer ancr = NPCSpawnerManager.Instance.SpawnAnnouncer(announcerType, announcements, visuals);
-        ancr.GoToJailCell();
+        Announcer announcer = NPCSpawnerManager.Instance.SpawnAnnouncer(announcerType, announcements, visuals);
+        announcer.GoToJailCell();
     }
 
     IEnumerator LockTheDudes()
