@@ -208,7 +208,7 @@ public class NPC : SpawnableObject
     public virtual string GetAudioCue(TalkStatus sayingWhat)
     {
         string eventID = string.Empty;
-        int velocity = 1000;
+        int seconds = 1000;
 
         if (sayingWhat == TalkStatus.Coughing)
         {
@@ -252,17 +252,17 @@ public class NPC : SpawnableObject
                     switch (sayingWhat)
                     {
                         case TalkStatus.Mad:
-                            velocity = Random.Range(1, 3);
+                            seconds = Random.Range(1, 3);
 
-                            eventID = "Play_VO_" + eventIDModifier + "_Mad_" + velocity.ToString() + "sec";
-                            currentAudioCueLength = velocity;
+                            eventID = "Play_VO_" + eventIDModifier + "_Mad_" + seconds.ToString() + "sec";
+                            currentAudioCueLength = seconds;
 
                             return eventID;
                         case TalkStatus.Mumbling:
-                            velocity = Random.Range(1, 3);
+                            seconds = Random.Range(1, 3);
 
-                            eventID = "Play_VO_" + eventIDModifier + "_Mumble_" + velocity.ToString() + "sec";
-                            currentAudioCueLength = velocity;
+                            eventID = "Play_VO_" + eventIDModifier + "_Mumble_" + seconds.ToString() + "sec";
+                            currentAudioCueLength = seconds;
 
                             return eventID;
                         case TalkStatus.Surprise:
@@ -319,10 +319,10 @@ public class NPC : SpawnableObject
 
                             return eventID;
                         case TalkStatus.Mumbling:
-                            velocity = Random.Range(2, 4);
+                            seconds = Random.Range(2, 4);
 
-                            eventID = "Play_VO_" + eventIDModifier + "_Mumble_" + velocity.ToString() + "sec";
-                            currentAudioCueLength = velocity;
+                            eventID = "Play_VO_" + eventIDModifier + "_Mumble_" + seconds.ToString() + "sec";
+                            currentAudioCueLength = seconds;
 
                             return eventID;
                         case TalkStatus.Surprise:
@@ -379,10 +379,10 @@ public class NPC : SpawnableObject
 
                             return eventID;
                         case TalkStatus.Mumbling:
-                            velocity = Random.Range(1, 3);
+                            seconds = Random.Range(1, 3);
 
-                            eventID = "Play_VO_" + eventIDModifier + "_Mumble_" + velocity.ToString() + "sec";
-                            currentAudioCueLength = velocity;
+                            eventID = "Play_VO_" + eventIDModifier + "_Mumble_" + seconds.ToString() + "sec";
+                            currentAudioCueLength = seconds;
 
                             return eventID;
                         case TalkStatus.Surprise:
@@ -405,17 +405,17 @@ public class NPC : SpawnableObject
                     switch (sayingWhat)
                     {
                         case TalkStatus.Welcome:
-                            velocity = Random.Range(1, 3);
+                            seconds = Random.Range(1, 3);
 
-                            eventID = "Play_VO_" + eventIDModifier + "_Salutation_" + velocity.ToString() + "sec";
-                            currentAudioCueLength = velocity;
+                            eventID = "Play_VO_" + eventIDModifier + "_Salutation_" + seconds.ToString() + "sec";
+                            currentAudioCueLength = seconds;
 
                             return eventID;
                         case TalkStatus.Mumbling:
-                            velocity = Random.Range(2, 4);
+                            seconds = Random.Range(2, 4);
 
-                            eventID = "Play_VO_" + eventIDModifier + "_Mumble_" + velocity.ToString() + "sec";
-                            currentAudioCueLength = velocity;
+                            eventID = "Play_VO_" + eventIDModifier + "_Mumble_" + seconds.ToString() + "sec";
+                            currentAudioCueLength = seconds;
 
                             return eventID;
                         case TalkStatus.Surprise:
