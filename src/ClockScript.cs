@@ -153,7 +153,7 @@ public class ClockScript : NVRInteractable
             {
                 // In arcade mode the big hand turns 12 times and the small hand once over the
                 // whole night, both scaled by facteurMultiplicateurAiguilles.
-                Quaternion RotationX = Quaternion.Euler((float)GameSystemScript.Instance.ratioAvancementNuit * 360 * 12 * GameSystemScript.Instance.facteurMultiplicateurAiguilles, 0, 0);
+                Quaternion RotationX = Quaternion.Euler(GameSystemScript.Instance.ratioAvancementNuit * 360 * 12 * GameSystemScript.Instance.facteurMultiplicateurAiguilles, 0, 0);
                 grandeAig.localRotation = RotationX;
                 RotationX = Quaternion.Euler(GameSystemScript.Instance.ratioAvancementNuit * 360 * GameSystemScript.Instance.facteurMultiplicateurAiguilles, 0, 0);
                 petiteAig.localRotation = RotationX;
@@ -173,9 +173,9 @@ public class ClockScript : NVRInteractable
             // By day the big hand also turns 6 times, and the small hand runs from 180 to 360
             // degrees, so day and night together make one full turn. Example: with a day ratio of
             // 0.5 and a factor of 1, the big hand is at 1080 degrees and the small hand at 270.
-            Quaternion RotationX = Quaternion.Euler((float)GameSystemScript.Instance.ratioAvancementJour * 360 * 6 * GameSystemScript.Instance.facteurMultiplicateurAiguilles, 0, 0);
+            Quaternion RotationX = Quaternion.Euler(GameSystemScript.Instance.ratioAvancementJour * 360 * 6 * GameSystemScript.Instance.facteurMultiplicateurAiguilles, 0, 0);
             grandeAig.localRotation = RotationX;
-            RotationX = Quaternion.Euler(180 + (float)GameSystemScript.Instance.ratioAvancementJour * 180 * GameSystemScript.Instance.facteurMultiplicateurAiguilles, 0, 0);
+            RotationX = Quaternion.Euler(180 + GameSystemScript.Instance.ratioAvancementJour * 180 * GameSystemScript.Instance.facteurMultiplicateurAiguilles, 0, 0);
             petiteAig.localRotation = RotationX;
         }
         

@@ -378,7 +378,7 @@ public class GameSystemScript : MonoBehaviour
 	{
 		if (rightHand == null || leftHand == null)
 		{
-			bothHand = FindObjectsOfType<NewtonVR.NVRHand>() as NewtonVR.NVRHand[];
+			bothHand = FindObjectsOfType<NewtonVR.NVRHand>();
 			foreach (var hand in bothHand)
 				hand.getHandReference();
 		}
