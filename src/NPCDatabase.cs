@@ -55,7 +55,6 @@ public class NPCDatabase : MonoBehaviour
 
     public GardeInfo FindRandomGardeInfo()
     {
-        GardeInfo gard = new GardeInfo();
         float totalWeight = GetGardesTotalWeight();
         float randValue = Random.value * totalWeight;
         float tmpWeight = 0;
@@ -64,8 +63,7 @@ public class NPCDatabase : MonoBehaviour
         {
             if (randValue < tmpWeight + GardeInfosBank[i].probWeight)
             {
-                gard = GardeInfosBank[i];
-                return gard;
+                return GardeInfosBank[i];
             }
             tmpWeight += GardeInfosBank[i].probWeight;
         }

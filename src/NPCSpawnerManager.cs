@@ -25,8 +25,7 @@ public class NPCSpawnerManager : MonoBehaviour
     /// <param name="model"> GameObject containing MeshFilter, MeshRenderer, Animator and other components related to an NPC model </param>
     public GameObject SpawnModel(GameObject model)
     {
-        GameObject go = PoolingManager.Create(model, transform.position, Quaternion.identity, Clusters.NPCModels);
-        return go;
+        return PoolingManager.Create(model, transform.position, Quaternion.identity, Clusters.NPCModels);
     }
 
     public Dealer SpawnDealer()

@@ -89,8 +89,7 @@ public class PathNode : MonoBehaviour
                 {
                     secondaryNode.gameObject.SetActive(true);
 
-                    float tmp = Random.value;
-                    if (tmp < CrowdManager.Instance.pauseProb)
+                    if (Random.value < CrowdManager.Instance.pauseProb)
                     {
                         StartCoroutine(myNPC.GetComponent<Garde>().Pause(secondaryNode));
                     }
