@@ -163,9 +163,9 @@ public class CharacterAnimator : MonoBehaviour
 
     void SetEyesLook(){
         if(!lookOverride){
-            float val = Mathf.PerlinNoise(Time.time * 0.5f, 1) - 0.5f;
-            float val2 = Mathf.PerlinNoise(Time.time * 0.5f, 10) - 0.5f;
-            _modifiedDefaultDir = new Vector3(defaultLookDir.position.x + val * 5, defaultLookDir.position.y + val2, defaultLookDir.position.z);
+            float noiseX = Mathf.PerlinNoise(Time.time * 0.5f, 1) - 0.5f;
+            float noiseY = Mathf.PerlinNoise(Time.time * 0.5f, 10) - 0.5f;
+            _modifiedDefaultDir = new Vector3(defaultLookDir.position.x + noiseX * 5, defaultLookDir.position.y + noiseY, defaultLookDir.position.z);
             lookTarget = _modifiedDefaultDir;
             if((playerHead.position-eyes[0].position).magnitude <= 2)
                 lookTarget = playerHead.position;

@@ -44,7 +44,7 @@ public class PathsManager : MonoBehaviour
     // Iterates through the scene [PathNode]s to map [Type]s to arrays of [Transform]s for quicker lookup.
     private void CacheNodes()
     {
-        Dictionary<PathNode.NodeType, List<Transform>> tessst = new Dictionary<PathNode.NodeType, List<Transform>>();
+        Dictionary<PathNode.NodeType, List<Transform>> nodesByType = new Dictionary<PathNode.NodeType, List<Transform>>();
 
         // make an array out of PathNode Type
         PathNode[] allNodes = FindObjectsOfType<PathNode>();
@@ -54,7 +54,7 @@ public class PathsManager : MonoBehaviour
         {
             // sort by type
             List<Transform> nodeOfType;
-            if(tessst.TryGetValue(node.currentNodeType, out nodeOfType))
+            if(nodesByType.TryGetValue(node.currentNodeType, out nodeOfType))
             {
                 nodeOfType.Add(node.transform);
             }
@@ -62,7 +62,7 @@ public class PathsManager : MonoBehaviour
             {
                 nodeOfType = new List<Transform>();
                 nodeOfType.Add(node.transform);
-                tessst.Add(node.currentNodeType, nodeOfType);
+                nodesByType.Add(node.currentNodeType, nodeOfType);
             }
         }
 
@@ -75,9 +75,9 @@ public class PathsManager : MonoBehaviour
             this.nodeCache.Clear();
         }
 
-        foreach (var item in tessst.Keys)
+        foreach (var item in nodesByType.Keys)
         {
-            this.nodeCache.Add(item, tessst[item].ToArray());
+            this.nodeCache.Add(item, nodesByType[item].ToArray());
         }       
     }
 
