@@ -5,8 +5,8 @@ public class RandomTextureSprite : SpawnableObject
 	public void setSprite()
 	{
 		this._renderer = base.transform.Find("Sprite").GetComponent<Renderer>();
-		Ressource component = base.transform.parent.GetComponent<Ressource>();
-		this._renderer.materials[1].mainTexture = this.mats[(int)(component.seed % (uint)this.mats.Length)];
+		Ressource ressource = base.transform.parent.GetComponent<Ressource>();
+		this._renderer.materials[1].mainTexture = this.mats[(int)(ressource.seed % (uint)this.mats.Length)];
 	}
 
 	public override void Reset()

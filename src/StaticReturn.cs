@@ -4,11 +4,11 @@ public class StaticReturn : MonoBehaviour
 {
     private static int count;
 
-    private static ReturnTesting aa;
+    private static ReturnTesting returnTesting;
 
     void Awake()
     {
-        aa = GetComponent<ReturnTesting>();
+        returnTesting = GetComponent<ReturnTesting>();
     }
     
     public static string DoThing(string s)
@@ -16,7 +16,7 @@ public class StaticReturn : MonoBehaviour
         if(count == 0)
         {
             count++;
-            aa.DoDoThing();
+            returnTesting.DoDoThing();
         }
 
         return s;

@@ -6,8 +6,8 @@ public class TheAbsoluteDestroyer : MonoBehaviour
 {
 	private void OnTriggerEnter(Collider col)
 	{
-		Ressource component = col.GetComponent<Ressource>();
-		if (component != null)
+		Ressource ressource = col.GetComponent<Ressource>();
+		if (ressource != null)
 		{
 			this.gameObjectsToDestroyList.Add(new GameobjectsToDestroy
 			{
@@ -19,8 +19,8 @@ public class TheAbsoluteDestroyer : MonoBehaviour
 
 	private void OnTriggerExit(Collider col)
 	{
-		Ressource component = col.GetComponent<Ressource>();
-		if (component != null)
+		Ressource ressource = col.GetComponent<Ressource>();
+		if (ressource != null)
 		{
 			for (int i = this.gameObjectsToDestroyList.Count - 1; i > -1; i--)
 			{
