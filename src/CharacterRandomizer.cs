@@ -17,7 +17,7 @@ public class CharacterRandomizer : MonoBehaviour
     public void RandomizeAppearance(GardeInfo info)
     {
         SetFlashlight(true);
-        if(info.gender == 0){
+        if(info.gender == Gender.Male){
             SetMustaches();
             SetSkin(NPCDatabase.Instance.CopsMaleTextures);
         }

@@ -1,4 +1,4 @@
-// CharacterRandomizer tests gender == 0 for the male textures; NPC says Man where Dude and Garde say Male.
+// CharacterRandomizer tests Gender.Male for the male textures; NPC says Man where Dude and Garde say Male.
 public enum Gender
 {
     Male,
