@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GameobjectsToDestroy
 {
-	public GameObject ObjectstoDestroy;
+	public GameObject ObjectToDestroy;
 
 	public float timeLeft;
 }

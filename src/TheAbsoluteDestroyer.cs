@@ -11,7 +11,7 @@ public class TheAbsoluteDestroyer : MonoBehaviour
 		{
 			this.gameObjectsToDestroyList.Add(new GameobjectsToDestroy
 			{
-				ObjectstoDestroy = col.gameObject,
+				ObjectToDestroy = col.gameObject,
 				timeLeft = this.destroyTime
 			});
 		}
@@ -24,7 +24,7 @@ public class TheAbsoluteDestroyer : MonoBehaviour
 		{
 			for (int i = this.gameObjectsToDestroyList.Count - 1; i > -1; i--)
 			{
-				if (this.gameObjectsToDestroyList[i].ObjectstoDestroy == col.gameObject)
+				if (this.gameObjectsToDestroyList[i].ObjectToDestroy == col.gameObject)
 				{
 					this.gameObjectsToDestroyList.RemoveAt(i);
 				}
@@ -39,8 +39,8 @@ public class TheAbsoluteDestroyer : MonoBehaviour
 			this.gameObjectsToDestroyList[i].timeLeft -= Time.deltaTime;
 			if (this.gameObjectsToDestroyList[i].timeLeft <= 0f)
 			{
-				PoolingManager.Create(GameSystemScript.Instance.MainParticule[3], this.gameObjectsToDestroyList[i].ObjectstoDestroy.transform.position, Quaternion.identity, Clusters.Particle, false);
-				PoolingManager.Delete(this.gameObjectsToDestroyList[i].ObjectstoDestroy, Clusters.Object);
+				PoolingManager.Create(GameSystemScript.Instance.MainParticule[3], this.gameObjectsToDestroyList[i].ObjectToDestroy.transform.position, Quaternion.identity, Clusters.Particle, false);
+				PoolingManager.Delete(this.gameObjectsToDestroyList[i].ObjectToDestroy, Clusters.Object);
 				this.gameObjectsToDestroyList.RemoveAt(i);
 			}
 		}
