@@ -781,22 +781,22 @@ public class GameSystemScript : MonoBehaviour
 		if (!ArcadeMode)
 		{
 			var queue = new Queue<string>();
-			for (int endResult = 0; endResult < objectsLost.Count; ++endResult)
+			for (int lostId = 0; lostId < objectsLost.Count; ++lostId)
 			{
 				var containInTable = false;
 				for (int stockId = 0; stockId < objectsToShow.Count; ++stockId)
 				{
-					if (objectsToShow[stockId] == objectsLost[endResult])
+					if (objectsToShow[stockId] == objectsLost[lostId])
 					{
-						objectsNb[stockId] += objectsLostCapacity[endResult];
+						objectsNb[stockId] += objectsLostCapacity[lostId];
 						containInTable = true;
 						stockId = objectsToShow.Count;
 					}
 				}
 				if (!containInTable)
 				{
-					objectsToShow.Add(objectsLost[endResult]);
-					objectsNb.Add(objectsLostCapacity[endResult]);
+					objectsToShow.Add(objectsLost[lostId]);
+					objectsNb.Add(objectsLostCapacity[lostId]);
 				}
 			}
 			for (int i = 0; i < objectsToShow.Count; ++i)
@@ -976,10 +976,10 @@ public class GameSystemScript : MonoBehaviour
 		name = UnifyStringID(name);
 		var crafts = TabReader.Instance.ressources;
 		var returnValue = 0;
-		foreach (var i in crafts)
+		foreach (var row in crafts)
 		{
-			var otherName = UnifyStringID(i[0]);
-			if (i[15] != "Craft" && i[15] != "Craft\r")
+			var otherName = UnifyStringID(row[0]);
+			if (row[15] != "Craft" && row[15] != "Craft\r")
 				continue;
 			if (otherName == name)
 				return returnValue;
