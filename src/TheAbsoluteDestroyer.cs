@@ -6,12 +6,12 @@ public class TheAbsoluteDestroyer : MonoBehaviour
 {
 	private void OnTriggerEnter(Collider col)
 	{
-		Ressource component = col.GetComponent<Ressource>();
-		if (component != null)
+		Ressource ressource = col.GetComponent<Ressource>();
+		if (ressource != null)
 		{
 			this.gameObjectsToDestroyList.Add(new GameobjectsToDestroy
 			{
-				ObjectstoDestroy = col.gameObject,
+				ObjectToDestroy = col.gameObject,
 				timeLeft = this.destroyTime
 			});
 		}
@@ -19,12 +19,12 @@ public class TheAbsoluteDestroyer : MonoBehaviour
 
 	private void OnTriggerExit(Collider col)
 	{
-		Ressource component = col.GetComponent<Ressource>();
-		if (component != null)
+		Ressource ressource = col.GetComponent<Ressource>();
+		if (ressource != null)
 		{
 			for (int i = this.gameObjectsToDestroyList.Count - 1; i > -1; i--)
 			{
-				if (this.gameObjectsToDestroyList[i].ObjectstoDestroy == col.gameObject)
+				if (this.gameObjectsToDestroyList[i].ObjectToDestroy == col.gameObject)
 				{
 					this.gameObjectsToDestroyList.RemoveAt(i);
 				}
@@ -39,8 +39,8 @@ public class TheAbsoluteDestroyer : MonoBehaviour
 			this.gameObjectsToDestroyList[i].timeLeft -= Time.deltaTime;
 			if (this.gameObjectsToDestroyList[i].timeLeft <= 0f)
 			{
-				PoolingManager.Create(GameSystemScript.Instance.MainParticule[3], this.gameObjectsToDestroyList[i].ObjectstoDestroy.transform.position, Quaternion.identity, Clusters.Particle, false);
-				PoolingManager.Delete(this.gameObjectsToDestroyList[i].ObjectstoDestroy, Clusters.Object);
+				PoolingManager.Create(GameSystemScript.Instance.MainParticule[3], this.gameObjectsToDestroyList[i].ObjectToDestroy.transform.position, Quaternion.identity, Clusters.Particle, false);
+				PoolingManager.Delete(this.gameObjectsToDestroyList[i].ObjectToDestroy, Clusters.Object);
 				this.gameObjectsToDestroyList.RemoveAt(i);
 			}
 		}
