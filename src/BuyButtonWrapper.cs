@@ -93,8 +93,8 @@ public class BuyButtonWrapper : SpawnableObject
 
         else
         {
-            textDisplay.text = GameTextManager.Instance.GetObjectName(int.Parse(reader.GetString(ressourceScript.Type, 13)));
-            textDescriptionDisplay.text = GameTextManager.Instance.GetObjectDescription(int.Parse(reader.GetString(ressourceScript.Type, 13)));
+            textDisplay.text = GameTextManager.Instance.GetObjectName(int.Parse(reader.GetString(ressourceScript.Type, TabReader.Property.textId)));
+            textDescriptionDisplay.text = GameTextManager.Instance.GetObjectDescription(int.Parse(reader.GetString(ressourceScript.Type, TabReader.Property.textId)));
 
         }
 

@@ -467,7 +467,7 @@ public class DealerDatabase : MonoBehaviour
             if (int.Parse(element[4]) == tier)
             {
                 TierUnlocks.Add(element[0]);
-                isNewItemList.Add(element[objectivesTargetMultiplier] == "Craft\r");
+                isNewItemList.Add(element[15] == "Craft\r");
             }
         }
 
@@ -521,7 +521,7 @@ public class DealerDatabase : MonoBehaviour
 
         for (int i = 0; i < reader.ressources.Length; i++)
         {
-            if (reader.ressources[i][objectivesTargetMultiplier].IndexOf("Craft") == 0)
+            if (reader.ressources[i][15].IndexOf("Craft") == 0)
             {
                 BuyingData tempData = new BuyingData();
                 tempData.name = reader.ressources[i][0];
@@ -544,7 +544,7 @@ public class DealerDatabase : MonoBehaviour
                 }
                 tempData.iconToDisplay = ObjectDatabase.Instance.findSprite(reader.ressources[i][0]);
                 tempData.dealObject = ObjectDatabase.Instance.findSelledObject(reader.ressources[i][0]);
-                tempData.type = (MarcketType)Enum.Parse(typeof(MarcketType), reader.ressources[i][objectivesTargetMultiplier]);
+                tempData.type = (MarcketType)Enum.Parse(typeof(MarcketType), reader.ressources[i][15]);
                 tempData.id = (tempResult.Count);
                 tempResult.Add(tempData);
                 

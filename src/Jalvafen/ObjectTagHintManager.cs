@@ -67,7 +67,7 @@ namespace Jalvafen
                 HintID = 37;
             }
 
-            int id = (int)TabReader.Instance.GetProperty(objTag.data.dealObject.GetComponent<Ressource>().Type, 13);
+            int id = (int)TabReader.Instance.GetProperty(objTag.data.dealObject.GetComponent<Ressource>().Type, TabReader.Property.textId);
             textToDisplay = GameTextManager.Instance.GetHint(HintID, GameTextManager.Instance.GetObjectName(id));
         }
 
