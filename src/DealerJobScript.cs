@@ -98,23 +98,23 @@ public class DealerJobScript : MonoBehaviour
 
 	private void TakeJobObjectsFromPlayer(int jobID)
 	{
-		GameSystemScript instance = GameSystemScript.Instance;
+		GameSystemScript game = GameSystemScript.Instance;
 		foreach (SubJob subJob in DealerDatabase.Instance.ActualJobs[jobID].Objectifs)
 		{
 			BuyingData data = new BuyingData
 			{
 				name = subJob.Object
 			};
-			instance.StatistiqueData.nbItemsGivenToJobs += subJob.Number;
-			instance.StatistiqueData.ItemsGivenToJobsValue += subJob.Number * FindItemValue(subJob.Object);
+			game.StatistiqueData.nbItemsGivenToJobs += subJob.Number;
+			game.StatistiqueData.ItemsGivenToJobsValue += subJob.Number * FindItemValue(subJob.Object);
 			tablet.AddPlayerStuff(data, -subJob.Number);
 		}
 	}
 
 	private int FindItemValue(string name)
 	{
-		BuyingData buyingData = DealerDatabase.Instance.itemsAchetesAuJoueur.FirstOrDefault((BuyingData item) => item.name == name);
-		if (buyingData == null)
+		BuyingData item = DealerDatabase.Instance.itemsAchetesAuJoueur.FirstOrDefault((BuyingData data) => data.name == name);
+		if (item == null)
 		{
 			UnityEngine.Debug.LogErrorFormat("Could not find the item {0} in the dealer database.", new object[]
 			{
@@ -122,7 +122,7 @@ public class DealerJobScript : MonoBehaviour
 			});
 			return 0;
 		}
-		return buyingData.value;
+		return item.value;
 	}
 
 	public void EndLevel(int jobID)
@@ -189,61 +189,61 @@ public class DealerJobScript : MonoBehaviour
 		BuyingData[] tierBonus = DealerDatabase.Instance.GetTierBonus(DealerDatabase.Instance.actualTier, false);
 		bool[] newItems;
 		string[] tierUnlocks = DealerDatabase.Instance.GetTierUnlocks(DealerDatabase.Instance.actualTier, out newItems);
-		int num = 0;
+		int giftsSpawned = 0;
 		for (int i = 0; i < tierBonus.Length; i++)
 		{
-			GameObject gameObject = PoolingManager.Create(repRewardTemplate, repRewardAnchors[num].position, repRewardAnchors[i].rotation, Clusters.Particle, false);
-			HaloScript component = PoolingManager.Create(Halo, repRewardAnchors[num].position, repRewardAnchors[i].rotation, Clusters.Particle, false).GetComponent<HaloScript>();
-			GiftBehavior component2 = gameObject.GetComponent<GiftBehavior>();
-			component.Init(gameObject.GetComponent<Rigidbody>());
+			GameObject gift = PoolingManager.Create(repRewardTemplate, repRewardAnchors[giftsSpawned].position, repRewardAnchors[i].rotation, Clusters.Particle, false);
+			HaloScript halo = PoolingManager.Create(Halo, repRewardAnchors[giftsSpawned].position, repRewardAnchors[i].rotation, Clusters.Particle, false).GetComponent<HaloScript>();
+			GiftBehavior giftBehavior = gift.GetComponent<GiftBehavior>();
+			halo.Init(gift.GetComponent<Rigidbody>());
 			string name = tierBonus[i].name;
-			component2.jobScript = this;
-			component2.data = tierBonus[i];
-			component2.img = ObjectDatabase.Instance.findSprite(name);
-			component2.newItem = false;
+			giftBehavior.jobScript = this;
+			giftBehavior.data = tierBonus[i];
+			giftBehavior.img = ObjectDatabase.Instance.findSprite(name);
+			giftBehavior.newItem = false;
 			name = GameTextManager.Instance.GetObjectName((int)TabReader.Instance.GetProperty(name, TabReader.Property.textId));
 			if (tierBonus[i].name == "Skillpoint")
 			{
-				component2.text = GameTextManager.Instance.GetText("Menu", 23, new object[]
+				giftBehavior.text = GameTextManager.Instance.GetText("Menu", 23, new object[]
 				{
 					tierBonus[i].amount
 				});
 			}
 			else
 			{
-				component2.text = GameTextManager.Instance.GetText("Menu", 12, new object[]
+				giftBehavior.text = GameTextManager.Instance.GetText("Menu", 12, new object[]
 				{
 					name
 				});
 			}
-			num++;
+			giftsSpawned++;
 		}
 		for (int j = 0; j < tierUnlocks.Length; j++)
 		{
-			GameObject gameObject2 = PoolingManager.Create(repRewardTemplate, repRewardAnchors[num].position, repRewardAnchors[num].rotation, Clusters.Particle, false);
-			HaloScript component3 = PoolingManager.Create(Halo, repRewardAnchors[num].position, repRewardAnchors[num].rotation, Clusters.Particle, false).GetComponent<HaloScript>();
-			GiftBehavior component4 = gameObject2.GetComponent<GiftBehavior>();
-			component3.Init(gameObject2.GetComponent<Rigidbody>());
-			string text = tierUnlocks[j];
+			GameObject unlockGift = PoolingManager.Create(repRewardTemplate, repRewardAnchors[giftsSpawned].position, repRewardAnchors[giftsSpawned].rotation, Clusters.Particle, false);
+			HaloScript unlockHalo = PoolingManager.Create(Halo, repRewardAnchors[giftsSpawned].position, repRewardAnchors[giftsSpawned].rotation, Clusters.Particle, false).GetComponent<HaloScript>();
+			GiftBehavior unlockBehavior = unlockGift.GetComponent<GiftBehavior>();
+			unlockHalo.Init(unlockGift.GetComponent<Rigidbody>());
+			string unlockName = tierUnlocks[j];
 			if (newItems[j])
 			{
-				component4.newItem = true;
+				unlockBehavior.newItem = true;
 			}
 			else
 			{
-				component4.newItem = false;
+				unlockBehavior.newItem = false;
 			}
-			component4.jobScript = this;
-			component4.unlockName = tierUnlocks[j];
-			component4.img = ObjectDatabase.Instance.findSprite(text);
-			text = GameTextManager.Instance.GetObjectName((int)TabReader.Instance.GetProperty(text, TabReader.Property.textId));
-			component4.text = GameTextManager.Instance.GetText("Menu", 13, new object[]
+			unlockBehavior.jobScript = this;
+			unlockBehavior.unlockName = tierUnlocks[j];
+			unlockBehavior.img = ObjectDatabase.Instance.findSprite(unlockName);
+			unlockName = GameTextManager.Instance.GetObjectName((int)TabReader.Instance.GetProperty(unlockName, TabReader.Property.textId));
+			unlockBehavior.text = GameTextManager.Instance.GetText("Menu", 13, new object[]
 			{
-				text
+				unlockName
 			});
-			num++;
+			giftsSpawned++;
 		}
-		GiftCount = num;
+		GiftCount = giftsSpawned;
 		if (GiftCount == 0)
 		{
 			StartCoroutine(WaitNClose());
@@ -285,27 +285,27 @@ public class DealerJobScript : MonoBehaviour
 		int[] statThreshold = StatistiqueData.GetStatThreshold((!GameSystemScript.Instance.SandboxMode) ? ("prison" + GameSystemScript.Instance.prisonID) : "sandbox");
 		if (ItemCrafted != null)
 		{
-			string text = (GameSystemScript.Statistique.ItemsGivenToJobsValue + GameSystemScript.Statistique.ItemsSoldValue).ToString();
+			string itemsValue = (GameSystemScript.Statistique.ItemsGivenToJobsValue + GameSystemScript.Statistique.ItemsSoldValue).ToString();
 			if (!GameSystemScript.Instance.SandboxMode)
 			{
-				text = text + "/" + statThreshold[0];
+				itemsValue = itemsValue + "/" + statThreshold[0];
 			}
-			ItemCrafted.text = text;
+			ItemCrafted.text = itemsValue;
 		}
 		if (TimeCaught != null)
 		{
-			string text2 = GameSystemScript.Statistique.nbTimeCaught.ToString();
+			string timesCaught = GameSystemScript.Statistique.nbTimeCaught.ToString();
 			if (!GameSystemScript.Instance.SandboxMode)
 			{
-				text2 = text2 + "/" + statThreshold[2];
+				timesCaught = timesCaught + "/" + statThreshold[2];
 			}
-			TimeCaught.text = text2;
+			TimeCaught.text = timesCaught;
 		}
 		if (DayPassed != null)
 		{
-			string text3 = GameSystemScript.Statistique.nbDayInThisPrison.ToString();
-			text3 += ((!GameSystemScript.Instance.SandboxMode) ? ("/" + statThreshold[1]) : ("/" + GameSystemScript.Instance.dayMax));
-			DayPassed.text = text3;
+			string daysPassed = GameSystemScript.Statistique.nbDayInThisPrison.ToString();
+			daysPassed += ((!GameSystemScript.Instance.SandboxMode) ? ("/" + statThreshold[1]) : ("/" + GameSystemScript.Instance.dayMax));
+			DayPassed.text = daysPassed;
 		}
 	}
 
