@@ -56,13 +56,13 @@ public class DealerTradeScript : MonoBehaviour
 		MainSpawnerManager.Instance.OnFinishedMassSpawning += SavePostDeal;
 		if (!GameSystemScript.Instance.SandboxMode)
 		{
-			((Component)skillBalanceText.transform.parent).gameObject.SetActive(false);
+			skillBalanceText.transform.parent.gameObject.SetActive(false);
 		}
 	}
 
 	private void Update()
 	{
-		int num = playerStuff.totalValue - basket.totalValue;
+		int balance = playerStuff.totalValue - basket.totalValue;
 		int skillpoint = playerStuff.Skillpoint;
 		if (skillpoint != lastSkillBalance)
 		{
@@ -72,13 +72,13 @@ public class DealerTradeScript : MonoBehaviour
 			skillBalanceText.text = skillpoint.ToString();
 			lastSkillBalance = skillpoint;
 		}
-		if (lastBalance != num)
+		if (lastBalance != balance)
 		{
 			TweenExtensions.Kill(tween, false);
 			balanceText.transform.localScale = Vector3.one;
 			tween.Append(balanceText.transform.DOScale(1.3f, 0.1f).SetEase(Ease.Flash, 2f, 0f));
 			tween.Join(equalText.transform.DOScale(1.3f, 0.1f).SetEase(Ease.Flash, 2f, 0f));
-			if (num == 0)
+			if (balance == 0)
 			{
 				equalText.enabled = true;
 				balanceText.enabled = false;
@@ -88,10 +88,10 @@ public class DealerTradeScript : MonoBehaviour
 			{
 				equalText.enabled = false;
 				balanceText.enabled = true;
-				balanceText.text = ((num <= 0) ? (string.Empty + num) : ("+" + num));
-				balanceBg.color = ((num <= 0) ? new Color(0.7f, 0f, 0f, 1f) : new Color(0f, 0.7f, 0f, 1f));
+				balanceText.text = ((balance <= 0) ? (string.Empty + balance) : ("+" + balance));
+				balanceBg.color = ((balance <= 0) ? new Color(0.7f, 0f, 0f, 1f) : new Color(0f, 0.7f, 0f, 1f));
 			}
-			lastBalance = num;
+			lastBalance = balance;
 		}
 	}
 
@@ -144,14 +144,14 @@ public class DealerTradeScript : MonoBehaviour
 
 	public void BalanceTheDeal()
 	{
-		int num = playerStuff.totalValue - basket.totalValue;
-		if (num >= 0)
+		int balance = playerStuff.totalValue - basket.totalValue;
+		if (balance >= 0)
 		{
 			AkSoundEngine._PostEvent("Play_Sfx_Merch_Buy", base.gameObject);
 			DealerDatabase.Instance.valueTraded = playerStuff.totalValue;
 			BalanceAchievements();
 			dealerNPC.PonctualAction(TalkStatus.Buying, 5f);
-			BoughtStuff(false, num);
+			BoughtStuff(false, balance);
 		}
 		else
 		{
@@ -202,14 +202,14 @@ public class DealerTradeScript : MonoBehaviour
 
 	public void CancelBuy(bool dealclosed = false)
 	{
-		BuyingData[] array = tablet.playerStuff.ToArray();
-		BuyingData[] array2 = (from d in array
+		BuyingData[] stuff = tablet.playerStuff.ToArray();
+		BuyingData[] furniture = (from d in stuff
 		where d.type == MarcketType.Furniture
 		select d).ToArray<BuyingData>();
-		BuyingData[] array3 = (from d in array
+		BuyingData[] objects = (from d in stuff
 		where d.type != MarcketType.Furniture
 		select d).ToArray<BuyingData>();
-		MainSpawnerManager.Instance.Spawn(array2, array3, 0);
+		MainSpawnerManager.Instance.Spawn(furniture, objects, 0);
 		basket.Clear();
 		playerStuff.ClearPlayerStuff();
 	}
@@ -217,7 +217,7 @@ public class DealerTradeScript : MonoBehaviour
 	public void BoughtStuff(bool dealclosed = false, int balance = 0)
 	{
 		List<BuyingData> giveToPlayerList = new List<BuyingData>();
-		List<BuyingData> list = new List<BuyingData>();
+		List<BuyingData> furnitureList = new List<BuyingData>();
 		dealerNPC.chanim.SetAnimState(Status.happy, true, 3f, false, Status.idle);
 		foreach (ObjectTag objectTag in basket.tags)
 		{
@@ -225,7 +225,7 @@ public class DealerTradeScript : MonoBehaviour
 			{
 				if (objectTag.data.dealObject.GetComponent<Meuble>() != null)
 				{
-					list.Add(objectTag.data);
+					furnitureList.Add(objectTag.data);
 				}
 				else
 				{
@@ -234,18 +234,18 @@ public class DealerTradeScript : MonoBehaviour
 			}
 		}
 		int skillpoint = playerStuff.Skillpoint;
-		GameSystemScript instance = GameSystemScript.Instance;
-		foreach (ObjectTag objectTag2 in playerStuff.tags)
+		GameSystemScript game = GameSystemScript.Instance;
+		foreach (ObjectTag stuffTag in playerStuff.tags)
 		{
-			if (objectTag2.data.type == MarcketType.None && objectTag2.data.name != "Money" && objectTag2.data.name != "Skillpoint")
+			if (stuffTag.data.type == MarcketType.None && stuffTag.data.name != "Money" && stuffTag.data.name != "Skillpoint")
 			{
-				instance.StatistiqueData.nbItemsSold += objectTag2.data.amount;
-				instance.StatistiqueData.ItemsSoldValue += objectTag2.data.amount * objectTag2.data.value;
+				game.StatistiqueData.nbItemsSold += stuffTag.data.amount;
+				game.StatistiqueData.ItemsSoldValue += stuffTag.data.amount * stuffTag.data.value;
 			}
 		}
 		basket.Clear();
 		playerStuff.ClearPlayerStuff();
-		MainSpawnerManager.Instance.Spawn(list.ToArray(), giveToPlayerList.ToArray(), balance);
+		MainSpawnerManager.Instance.Spawn(furnitureList.ToArray(), giveToPlayerList.ToArray(), balance);
 		MainSpawnerManager.Instance.SpawnSkillpoint(skillpoint);
 	}
 
