@@ -36,7 +36,7 @@ public class DealerDatabase : MonoBehaviour
     {
         Instance = this;
 
-        JR = FindObjectOfType<JobReader>() as JobReader;
+        JR = FindObjectOfType<JobReader>();
 
         // OLD TAB USED
 
@@ -130,27 +130,27 @@ public class DealerDatabase : MonoBehaviour
 
     public void InitJob(int tier)
     {
-        Job[] tempArray = Jobs.ToArray();
-        int[] tempRecover = new int[] { -1, -1, -1 };
+        Job[] jobs = Jobs.ToArray();
+        int[] chosenIndexes = new int[] { -1, -1, -1 };
         int i = 0, randomIndex, checkInterrupt = 0;
         while (i < 3 && checkInterrupt < 10000)
         {
-            bool c = true;
+            bool notChosenYet = true;
             checkInterrupt++;
-            randomIndex = UnityEngine.Random.Range(0, tempArray.Length);
-            foreach (int element in tempRecover)
+            randomIndex = UnityEngine.Random.Range(0, jobs.Length);
+            foreach (int element in chosenIndexes)
             {
                 if (randomIndex == element)
                 {
-                    c = false;
+                    notChosenYet = false;
                 }
             }
-            if (c && tempArray[randomIndex].Tier <= tier)
+            if (notChosenYet && jobs[randomIndex].Tier <= tier)
             {
-                ActualJobs.Add(tempArray[randomIndex]);
-                tempRecover[i] = randomIndex;
+                ActualJobs.Add(jobs[randomIndex]);
+                chosenIndexes[i] = randomIndex;
                 i++;
-                Jobs.Remove(tempArray[randomIndex]);
+                Jobs.Remove(jobs[randomIndex]);
             }
         }
     }
@@ -192,16 +192,16 @@ public class DealerDatabase : MonoBehaviour
             element.objectifCanComplete = false;
         }
 
-        SpawnableObject[] tempClusterList = PoolingManager.Pool.GetActiveObjectClusterToArray(Clusters.Object);
+        SpawnableObject[] activeObjects = PoolingManager.Pool.GetActiveObjectClusterToArray(Clusters.Object);
 
         //Added to check the furnitures as well
-        SpawnableObject[] tempClusterList2 = PoolingManager.Pool.GetActiveObjectClusterToArray(Clusters.Meuble);
-        int previousTableLength = tempClusterList.Length;
+        SpawnableObject[] activeMeubles = PoolingManager.Pool.GetActiveObjectClusterToArray(Clusters.Meuble);
+        int previousTableLength = activeObjects.Length;
 
-        Array.Resize<SpawnableObject>(ref tempClusterList, tempClusterList.Length + tempClusterList2.Length);
-        System.Array.Copy(tempClusterList2, 0, tempClusterList, previousTableLength, tempClusterList2.Length);
+        Array.Resize<SpawnableObject>(ref activeObjects, activeObjects.Length + activeMeubles.Length);
+        System.Array.Copy(activeMeubles, 0, activeObjects, previousTableLength, activeMeubles.Length);
 
-        foreach (SpawnableObject element in tempClusterList)
+        foreach (SpawnableObject element in activeObjects)
         {
             BoxScript boxScriptElement = element.GetComponent<BoxScript>();
             Ressource RessourceElement = element.GetComponent<Ressource>();
@@ -282,16 +282,16 @@ public class DealerDatabase : MonoBehaviour
                 return;
             }
 
-            int choosed = GetGoldenBobbyJobId(validJobs);
+            int chosen = GetGoldenBobbyJobId(validJobs);
 
-            if (choosed == -1) // If Golden Bobby job not found, we search another random quest
+            if (chosen == -1) // If Golden Bobby job not found, we search another random quest
             {
-                choosed = UnityEngine.Random.Range(0, validJobs.Length);
+                chosen = UnityEngine.Random.Range(0, validJobs.Length);
             }
 
-            ActualJobs[jobID] = validJobs[choosed];
+            ActualJobs[jobID] = validJobs[chosen];
 
-            Jobs.Remove(validJobs[choosed]);
+            Jobs.Remove(validJobs[chosen]);
 
         }
         else
@@ -342,8 +342,8 @@ public class DealerDatabase : MonoBehaviour
         }
 
         //Reward
-        List<BuyingData> temp = new List<BuyingData>();
-        List<BuyingData> temp2 = new List<BuyingData>();
+        List<BuyingData> rewardObjects = new List<BuyingData>();
+        List<BuyingData> rewardMeubles = new List<BuyingData>();
         foreach (SubJob rewardElement in job.Rewards)
         {
             BuyingData tempData = new BuyingData();
@@ -352,11 +352,11 @@ public class DealerDatabase : MonoBehaviour
             tempData.amount = rewardElement.Number;
             if (tempData.dealObject.GetComponent<Meuble>())
             {
-                temp2.Add(tempData);
+                rewardMeubles.Add(tempData);
             }
             else
             {
-                temp.Add(tempData);
+                rewardObjects.Add(tempData);
             }
             for (int i = 0; i < rewardElement.Number; i++)
             {
@@ -389,7 +389,7 @@ public class DealerDatabase : MonoBehaviour
             }
         }
 
-        MainSpawnerManager.Instance.Spawn(temp2.ToArray(), temp.ToArray(), 0);
+        MainSpawnerManager.Instance.Spawn(rewardMeubles.ToArray(), rewardObjects.ToArray(), 0);
     }
 
     public BuyingData[] GetTierBonus(int tier, bool applyBonuses = false)
@@ -397,8 +397,8 @@ public class DealerDatabase : MonoBehaviour
         if (GameSystemScript.Instance.SandboxMode)
         {
 
-            int reward_tier = tier >= Tiers.Length ? Tiers.Length - 1 : tier;
-            SubJob reward = Tiers[reward_tier].Reward[0];
+            int rewardTier = tier >= Tiers.Length ? Tiers.Length - 1 : tier;
+            SubJob reward = Tiers[rewardTier].Reward[0];
           
             BuyingData tempData = new BuyingData();
             tempData.name = reward.Object;
@@ -418,15 +418,15 @@ public class DealerDatabase : MonoBehaviour
 
             foreach (SubJob element in Tiers[tier].Reward)
             {
-                foreach (BuyingData tier_item in itemsVendusAuJoueur)
+                foreach (BuyingData tierItem in itemsVendusAuJoueur)
                 {
-                    if (tier_item.name == element.Object)
+                    if (tierItem.name == element.Object)
                     {
                         if (applyBonuses)
                         {
-                            tier_item.amountBonus += element.Number;
+                            tierItem.amountBonus += element.Number;
                         }
-                        tempTierRewards.Add(tier_item);
+                        tempTierRewards.Add(tierItem);
                     }
                 }
             }
