@@ -14,8 +14,8 @@ public class BoxMatChange : SpawnableObject {
 	public void setSprite()
     {
         _renderer = transform.Find("Sprite").GetComponent<Renderer>();
-        Ressource tmpRessource = transform.parent.GetComponent<Ressource>();
-        _renderer.materials[0].mainTexture = mats[tmpRessource.seed % mats.Length];
+        Ressource ressource = transform.parent.GetComponent<Ressource>();
+        _renderer.materials[0].mainTexture = mats[ressource.seed % mats.Length];
     }
 
     public override void Reset()

@@ -75,18 +75,18 @@ public class BoxScript : MonoBehaviour
     {
         // Physics.OverlapBox takes half extents, so sizeOverlap is half the box size on each axis.
         // The box is centred on Trigger and turned with the crate.
-        var Contact = Physics.OverlapBox(trigger.position, sizeOverlap, transform.rotation);
+        var contacts = Physics.OverlapBox(trigger.position, sizeOverlap, transform.rotation);
         var handFound = false;
         // check if one of those object is a newtonVR hand
-        foreach (var system in Contact)
+        foreach (var contact in contacts)
         {
-            if (system.transform.tag == "Hand")
+            if (contact.transform.tag == "Hand")
             {
-                hand = system.GetComponent<NVRHand>();
+                hand = contact.GetComponent<NVRHand>();
                 handFound = true;
             }
             else {
-                ObjectManagement(system);
+                ObjectManagement(contact);
             }
         }
         // The highlight is switched only when the hand's presence changes, not on every step.
@@ -161,12 +161,12 @@ public class BoxScript : MonoBehaviour
         }
         // When a sprite is found, the images show it tinted opaque dark grey. When findTexture
         // returns null, the images keep their old sprite but become fully transparent.
-        Sprite DaSprite = ObjectDatabase.Instance.findTexture(NewType);
-        if (DaSprite != null)
+        Sprite sprite = ObjectDatabase.Instance.findTexture(NewType);
+        if (sprite != null)
         {
             foreach (var img in imgs)
             {
-                img.sprite = DaSprite;
+                img.sprite = sprite;
                 img.color = new Color(0.24f, 0.24f, 0.24f, 1);
             }
         }
@@ -198,27 +198,27 @@ public class BoxScript : MonoBehaviour
 
     public void spawnObject(bool AttachToHand)
     {
-        GameObject myobj = null;
+        GameObject spawned = null;
         if (capacity > 0)
         {
             if (AttachToHand)
             {
-                myobj = PoolingManager.Create(ObjectDatabase.Instance.FindRessource(TypeToStock), hand.transform.position, hand.transform.rotation, Clusters.Object, false);
+                spawned = PoolingManager.Create(ObjectDatabase.Instance.FindRessource(TypeToStock), hand.transform.position, hand.transform.rotation, Clusters.Object, false);
                 // The spawned item gets back the capacity it had when stored, read from the last
                 // list entry.
-                myobj.GetComponent<Ressource>().OverrideCapacity(objectsCapacity[objectsCapacity.Count - 1]);
+                spawned.GetComponent<Ressource>().OverrideCapacity(objectsCapacity[objectsCapacity.Count - 1]);
                 // The hand drops the crate, its physical controller is turned off, and then it
                 // begins holding the new item in the crate's place.
                 hand.EndInteraction(obj);
                 hand.PhysicalController.Off();
-                hand.BeginInteraction(myobj.GetComponent<NVRInteractable>());
+                hand.BeginInteraction(spawned.GetComponent<NVRInteractable>());
             }
             else
             {
                 // Poured items appear 0.3 units along the crate's up axis, which points downward
                 // while the crate is tipped.
-                myobj = PoolingManager.Create(ObjectDatabase.Instance.FindRessource(TypeToStock), transform.position + transform.up * 0.3f, transform.rotation, Clusters.Object, false);
-                myobj.GetComponent<Ressource>().OverrideCapacity(objectsCapacity[objectsCapacity.Count - 1]);
+                spawned = PoolingManager.Create(ObjectDatabase.Instance.FindRessource(TypeToStock), transform.position + transform.up * 0.3f, transform.rotation, Clusters.Object, false);
+                spawned.GetComponent<Ressource>().OverrideCapacity(objectsCapacity[objectsCapacity.Count - 1]);
             }
             if (unactive != null)
                 StopCoroutine(unactive);
@@ -247,33 +247,33 @@ public class BoxScript : MonoBehaviour
     public void ObjectManagement(Collider col)
     {
 
-        Ressource truc = col.gameObject.GetComponent<Ressource>();
-        if (truc != null && active == true)
+        Ressource ressource = col.gameObject.GetComponent<Ressource>();
+        if (ressource != null && active == true)
         {
             // An empty crate accepts only a Ressource whose Type is not "null", whose contreband
             // flag is set and whose boxCapacity is positive. That item fixes the crate's type and
             // MaxCapacity.
-            if (TypeToStock == String.Empty && truc.Type != "null" && truc.contreband && truc.boxCapacity > 0)
+            if (TypeToStock == String.Empty && ressource.Type != "null" && ressource.contreband && ressource.boxCapacity > 0)
             {
-                TypeToStock = truc.Type;
+                TypeToStock = ressource.Type;
                 setBox(TypeToStock);
                 capacity = 1;
-                MaxCapacity = truc.boxCapacity;
+                MaxCapacity = ressource.boxCapacity;
                 refreshNumber();
-                objectsCapacity.Add(truc.capacity);
-                TotalCapacity = truc.capacity;
-                PoolingManager.Delete(truc.gameObject, Clusters.Object);
+                objectsCapacity.Add(ressource.capacity);
+                TotalCapacity = ressource.capacity;
+                PoolingManager.Delete(ressource.gameObject, Clusters.Object);
             }
 
-            else if (truc.Type == TypeToStock && capacity < MaxCapacity)
+            else if (ressource.Type == TypeToStock && capacity < MaxCapacity)
             {
                 // Reached only for an item of the stored type while the crate is below
                 // MaxCapacity. The item is counted and then returned to the pool.
                 capacity++;
                 refreshNumber();
-                objectsCapacity.Add(truc.capacity);
-                TotalCapacity += truc.capacity;
-                PoolingManager.Delete(truc.gameObject, Clusters.Object);
+                objectsCapacity.Add(ressource.capacity);
+                TotalCapacity += ressource.capacity;
+                PoolingManager.Delete(ressource.gameObject, Clusters.Object);
             }
         }
 
