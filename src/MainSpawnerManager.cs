@@ -68,7 +68,7 @@ public class MainSpawnerManager : MonoBehaviour
     {
         for (int i = 0; i < objectsToDelete.Length; i++)
         {
-            GameObject particules = PoolingManager.Create(GameSystemScript.Instance.MainParticule[3],
+            PoolingManager.Create(GameSystemScript.Instance.MainParticule[3],
                 objectsToDelete[i].transform.position, Quaternion.identity, Clusters.Particle);
             PoolingManager.Delete(objectsToDelete[i], cluster);
         }
@@ -78,7 +78,7 @@ public class MainSpawnerManager : MonoBehaviour
     {
         for (int i = 0; i < objectsToDelete.Length; i++)
         {
-            GameObject particules = PoolingManager.Create(GameSystemScript.Instance.MainParticule[3],
+            PoolingManager.Create(GameSystemScript.Instance.MainParticule[3],
                 objectsToDelete[i].transform.position, Quaternion.identity, Clusters.Particle);
             PoolingManager.Delete(objectsToDelete[i], cluster);
         }
@@ -88,7 +88,7 @@ public class MainSpawnerManager : MonoBehaviour
     {
         foreach (T spawnableObject in objectsToDelete)
         {
-            GameObject particules = PoolingManager.Create(GameSystemScript.Instance.MainParticule[3],
+            PoolingManager.Create(GameSystemScript.Instance.MainParticule[3],
                 spawnableObject.transform.position, Quaternion.identity, Clusters.Particle);
             PoolingManager.Delete(spawnableObject, cluster);
         }
@@ -329,14 +329,14 @@ public class MainSpawnerManager : MonoBehaviour
     
     private void FakeDeleteSequence(GameObject objectToDelete)
     {
-        GameObject particules = PoolingManager.Create(GameSystemScript.Instance.MainParticule[3],
+        PoolingManager.Create(GameSystemScript.Instance.MainParticule[3],
             objectToDelete.transform.position, Quaternion.identity, Clusters.Particle);
         objectToDelete.SetActive(false);
     }
 
     private void SpawnBaseParticules()
     {
-        GameObject particules = PoolingManager.Create(GameSystemScript.Instance.MainParticule[0],
+        PoolingManager.Create(GameSystemScript.Instance.MainParticule[0],
             MainSpawner.Anchor.position, Quaternion.identity, Clusters.Particle);
     }
 }
