@@ -48,9 +48,9 @@ namespace Jalvafen
                     if (win.rewards[i].gameObject.activeInHierarchy)
                     {
 
-                        int toAdd = (int)TabReader.Instance.GetProperty(win.rewards[i].objectGiven, (int)ObjectDatabaseColumn.ID_Obj);
-                        if (toAdd != -1)
-                            gatherer += GameTextManager.Instance.GetObjectName(toAdd);
+                        int nameId = (int)TabReader.Instance.GetProperty(win.rewards[i].objectGiven, (int)ObjectDatabaseColumn.ID_Obj);
+                        if (nameId != -1)
+                            gatherer += GameTextManager.Instance.GetObjectName(nameId);
                         else
                             gatherer += GameTextManager.Instance.GetText("TabletMenu", 17);
 
@@ -65,11 +65,11 @@ namespace Jalvafen
 
                     if (win.needs[i].gameObject.activeInHierarchy)
                     {
-                        int toAdd = (int)TabReader.Instance.GetProperty(win.needs[i].objectGiven, (int)ObjectDatabaseColumn.ID_Obj);
+                        int nameId = (int)TabReader.Instance.GetProperty(win.needs[i].objectGiven, (int)ObjectDatabaseColumn.ID_Obj);
 
-                        if (toAdd != -1)
+                        if (nameId != -1)
                         {
-                            gatherer += GameTextManager.Instance.GetObjectName(toAdd);
+                            gatherer += GameTextManager.Instance.GetObjectName(nameId);
                         }
                         else
                             gatherer += GameTextManager.Instance.GetText("TabletMenu", 17);

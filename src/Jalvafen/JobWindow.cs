@@ -137,29 +137,29 @@ namespace Jalvafen
 
             for (int j = 0; j < job.Objectifs.Length; j++)
             {
-                bool stop = false;
+                bool found = false;
                 for (int i = 0; i < datas.Length; i++)
                 {
                     if (job.Objectifs[j].Object == datas[i].name)
                     {
                         job.Objectifs[j].CurrentNumber = datas[i].amount;
-                        stop = true;
+                        found = true;
                     }
                 }
 
-                job.Objectifs[j].CurrentNumber = stop ? job.Objectifs[j].CurrentNumber : 0;
+                job.Objectifs[j].CurrentNumber = found ? job.Objectifs[j].CurrentNumber : 0;
             }
 
-            int have = 0;
+            int met = 0;
             for (int i = 0; i < job.Objectifs.Length; i++)
             {
                 needs[i].Refresh();
-                have += needs[i].state.value? 1 : 0;
+                met += needs[i].state.value? 1 : 0;
             }
 
-            bool completed = have >= job.Objectifs.Length;
-            globalState.interactable = completed;
-            globalStateTag.SetState(completed);
+            bool canComplete = met >= job.Objectifs.Length;
+            globalState.interactable = canComplete;
+            globalStateTag.SetState(canComplete);
         }
     }
 }

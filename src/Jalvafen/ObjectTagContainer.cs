@@ -59,18 +59,18 @@ namespace Jalvafen
 
         public virtual void AddData(BuyingData newData, int amountOverride)
         {
-            bool conatainit = false;
+            bool found = false;
             foreach (ObjectTag tag in tags)
             {
                 if (tag.data.name == newData.name)
                 {
                     tag.data.amount += amountOverride;
                     tag.RefreshValue();
-                    conatainit = true;
+                    found = true;
                     break;
                 }
             }
-            if (!conatainit)
+            if (!found)
             {
                 ObjectTag tag = Instantiate(objectTag, content.transform).GetComponent<ObjectTag>();
                 BuyingData dataCopy = new BuyingData(newData);

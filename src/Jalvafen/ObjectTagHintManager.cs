@@ -96,8 +96,8 @@ namespace Jalvafen
                 return;
             }
 
-            GameObject particlegobject = PoolingManager.Create(GameSystemScript.Instance.MainParticule[(int)SpawnMainParticuleType.ButtonActive], transform.position, Quaternion.identity, Clusters.Particle);
-            var main = particlegobject.transform.GetChild(0).GetComponent<ParticleSystem>().main;
+            GameObject particle = PoolingManager.Create(GameSystemScript.Instance.MainParticule[(int)SpawnMainParticuleType.ButtonActive], transform.position, Quaternion.identity, Clusters.Particle);
+            var main = particle.transform.GetChild(0).GetComponent<ParticleSystem>().main;
             main.startColor = button.colors.normalColor;
         }
 

@@ -111,22 +111,22 @@ namespace Jalvafen
 
         public void ReturnToPlayer()
         {
-            List<BuyingData> bdm = new List<BuyingData>();
-            List<BuyingData> bdo = new List<BuyingData>();
+            List<BuyingData> meubles = new List<BuyingData>();
+            List<BuyingData> objects = new List<BuyingData>();
 
             foreach (BuyingData data in trader.playerStuff)
             {
                 if (data.dealObject.GetComponent<Meuble>())
                 {
-                    bdm.Add(new BuyingData(data));
+                    meubles.Add(new BuyingData(data));
                 }
                 else
                 {
-                    bdo.Add(new BuyingData(data));
+                    objects.Add(new BuyingData(data));
                 }
             }
 
-            MainSpawnerManager.Instance.Spawn(bdm.ToArray(), bdo.ToArray(), 0);
+            MainSpawnerManager.Instance.Spawn(meubles.ToArray(), objects.ToArray(), 0);
             ClearPlayerStuff();
         }
 
