@@ -220,8 +220,8 @@ public class BuyButtonWrapper : SpawnableObject
 	{
         if (!detailedWrapper)
         {
-            float tempoPrice = (reader.GetProperty(GetList(type)[dataRef].name, 1) * reader.GetProperty(GetList(type)[dataRef].name, 3) );
-            if (GetList(type)[dataRef].value >  tempoPrice)
+            float basePrice = (reader.GetProperty(GetList(type)[dataRef].name, 1) * reader.GetProperty(GetList(type)[dataRef].name, 3) );
+            if (GetList(type)[dataRef].value >  basePrice)
             {
                 if (priceAnim == null)
                 {
@@ -229,7 +229,7 @@ public class BuyButtonWrapper : SpawnableObject
                 }
                 AnimDelay("PositiveGo");
             }
-            else if (GetList(type)[dataRef].value < tempoPrice)
+            else if (GetList(type)[dataRef].value < basePrice)
             {
                 if (priceAnim == null)
                 {

@@ -92,25 +92,25 @@ public class JobBubbleWrapper : MonoBehaviour
 
     internal void SetRewards(SubJob[] rewards, SubJob[] specialRewards)
     {
-        GameObject wrapperRepObj = UISpawnerManager.Instance.Spawn(rewardWrapperTemplate, repPos.position, repPos.rotation);
-        JobRewardWrapper wrapperRepRep = wrapperRepObj.GetComponent<JobRewardWrapper>();
-        wrapperRepObj.transform.SetParent(repPos);
-        wrapperRepObj.transform.localPosition = Vector3.zero;
-        wrapperRepObj.transform.localScale = Vector3.one;
-        jobRewardList.Add(wrapperRepRep);
-        wrapperRepRep.objectName = specialRewards[0].Object;
-        wrapperRepRep.qty = specialRewards[0].Number;
+        GameObject repWrapperObj = UISpawnerManager.Instance.Spawn(rewardWrapperTemplate, repPos.position, repPos.rotation);
+        JobRewardWrapper repWrapper = repWrapperObj.GetComponent<JobRewardWrapper>();
+        repWrapperObj.transform.SetParent(repPos);
+        repWrapperObj.transform.localPosition = Vector3.zero;
+        repWrapperObj.transform.localScale = Vector3.one;
+        jobRewardList.Add(repWrapper);
+        repWrapper.objectName = specialRewards[0].Object;
+        repWrapper.qty = specialRewards[0].Number;
 
         if (DealerDatabase.Instance.actualTier == 5)
         {
-            wrapperRepRep.icon = wrapperRepRep.escapeIcon;
-            wrapperRepRep.SetReward();
+            repWrapper.icon = repWrapper.escapeIcon;
+            repWrapper.SetReward();
         }
         else
         {
-            wrapperRepRep.icon = wrapperRepRep.repIcon;
-            wrapperRepRep.SetReward();
-            wrapperRepRep.CalculateRepPlus();
+            repWrapper.icon = repWrapper.repIcon;
+            repWrapper.SetReward();
+            repWrapper.CalculateRepPlus();
         }
 
 
@@ -119,16 +119,16 @@ public class JobBubbleWrapper : MonoBehaviour
         for (int i = 0; i < rewards.Length; i++)
         {
             GameObject wrapperObj = UISpawnerManager.Instance.Spawn(rewardWrapperTemplate, rewardPos[i].position, rewardPos[i].rotation);
-            JobRewardWrapper wrapperRep = wrapperObj.GetComponent<JobRewardWrapper>();
+            JobRewardWrapper rewardWrapper = wrapperObj.GetComponent<JobRewardWrapper>();
             wrapperObj.transform.SetParent(rewardPos[i]);
             wrapperObj.transform.localPosition = Vector3.zero;
             wrapperObj.transform.localScale = Vector3.one;
-            jobRewardList.Add(wrapperRep);
-            wrapperRep.objectName = rewards[i].Object;
-            wrapperRep.qty = rewards[i].Number;
-            wrapperRep.icon = ObjectDatabase.Instance.findSprite(wrapperRep.objectName);
-            wrapperRep.SetReward();
-            wrapperRep.CalculateRewardPlus();
+            jobRewardList.Add(rewardWrapper);
+            rewardWrapper.objectName = rewards[i].Object;
+            rewardWrapper.qty = rewards[i].Number;
+            rewardWrapper.icon = ObjectDatabase.Instance.findSprite(rewardWrapper.objectName);
+            rewardWrapper.SetReward();
+            rewardWrapper.CalculateRewardPlus();
         }
     }
 

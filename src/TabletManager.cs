@@ -245,16 +245,16 @@ public class TabletManager : MonoBehaviour {
 
     public void DealRootWindow(bool firstload = false)
     {
-        bool best = false;
+        bool fromJobs = false;
         if (this.menuJobs.activeSelf)
-            best = true;
+            fromJobs = true;
         this.MenuUnactive(true, true);
         this.menuPrincipal.SetActive(true);
         this.menuPrincipal.anim.SetTrigger("canvasIn");
         this.texture.SetColor(ColorFor.RootWindow);
 
         this.menuGeneral.SetActive(true);
-        if (firstload || best)
+        if (firstload || fromJobs)
         {
             this.menuGeneral.anim.SetTrigger("canvasIn");
             this.texture.SetColor(ColorFor.SpecialWindow);
