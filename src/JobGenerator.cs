@@ -95,21 +95,20 @@ public class JobGenerator
         var objValue = objectiveValueTarget;
         var recValue = 0;
 
-        var j = new Job(0, GetQuestName(), string.Empty, objs.Select(obj => new SubJob(obj, CountForObject(objValue, nombreObjectifs, CraftValue[obj], ref recValue))).ToArray(),
+        return new Job(0, GetQuestName(), string.Empty, objs.Select(obj => new SubJob(obj, CountForObject(objValue, nombreObjectifs, CraftValue[obj], ref recValue))).ToArray(),
             recs.Select(rec => new SubJob(rec, CountForObject(Mathf.RoundToInt(recValue * RecompenseMultipler), nombreRecompenses + 1, RecompensePotentielle[rec]))).ToArray(),
             new[] { new SubJob("XP", CountForObject((int)(recValue * RecompenseMultipler), nombreRecompenses + 1, 2)) },
             0);
-        return j;
     }
 
     private int CountForObject(int totalValue, int objectiveCount, int objectiveValue)
     {
-        return Math.Max((int)Math.Round((double)totalValue / (double)objectiveCount / (double)objectiveValue), 1);
+        return Math.Max((int)Math.Round((double)totalValue / objectiveCount / objectiveValue), 1);
     }
 
     private int CountForObject(int totalValue, int objectiveCount, int objectiveValue, ref int finalValue)
     {
-        var count = Math.Max((int)Math.Round((double)totalValue / (double)objectiveCount / (double)objectiveValue), 1);
+        var count = Math.Max((int)Math.Round((double)totalValue / objectiveCount / objectiveValue), 1);
         finalValue += (int)Math.Round((double)objectiveValue * count);
         return count;
     }

@@ -63,7 +63,7 @@ public class JobRewardWrapper : SpawnableObject
     internal void CalculateRepPlus()
     {
         int nbPlus = 0;
-        float percent = (float)qty / (float)DealerDatabase.Instance.RepToReach;
+        float percent = (float)qty / DealerDatabase.Instance.RepToReach;
         foreach (GameObject objPlus in plusImages)
         {
             if (objPlus.activeInHierarchy)

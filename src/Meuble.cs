@@ -177,7 +177,7 @@ public class Meuble : MonoBehaviour
         yield return 0;
         setMeuble();
         // Example: ID 50 gives a scale of 1.005.
-        transform.localScale = Vector3.one * (1 + (float)ID * 0.0001f); // dirty hack pour la reduction de z-fighting
+        transform.localScale = Vector3.one * (1 + ID * 0.0001f); // dirty hack pour la reduction de z-fighting
     }
 
     void setMeuble()

@@ -43,11 +43,11 @@ public class RepBarWrapper : SpawnableObject
     private float GetRepValue()
     {
         repText.text = $"{DealerDatabase.Instance.RepLvl}/{DealerDatabase.Instance.RepToReach}";
-        return (float)DealerDatabase.Instance.RepLvl / (float)DealerDatabase.Instance.RepToReach;
+        return (float)DealerDatabase.Instance.RepLvl / DealerDatabase.Instance.RepToReach;
     }
 
     public void endParticle()
     {
-        parts.Stop();;
+        parts.Stop();
     }
 }

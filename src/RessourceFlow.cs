@@ -57,7 +57,7 @@ public class RessourceFlow : MonoBehaviour
 		}
 		else
 		{
-			if (this.Action == actionType.shake && (double)base.transform.up.y < -0.2 && (double)this.rb.velocity.magnitude > 0.5)
+			if (this.Action == actionType.shake && base.transform.up.y < -0.2 && this.rb.velocity.magnitude > 0.5)
 			{
 				this.shake();
 				return;
@@ -107,10 +107,10 @@ public class RessourceFlow : MonoBehaviour
 			this.particles.Play();
 			return;
 		}
-		Vector3 b = new Vector3(0f, -1f, 0f);
-		this.flow.transform.LookAt(this.flow.transform.position - b);
+		Vector3 down = new Vector3(0f, -1f, 0f);
+		this.flow.transform.LookAt(this.flow.transform.position - down);
 		RaycastHit raycastHit;
-		if (Physics.Raycast(this.flow.transform.position, b, out raycastHit, 0.15f, this.mask))
+		if (Physics.Raycast(this.flow.transform.position, down, out raycastHit, 0.15f, this.mask))
 		{
 			this.col.size = new Vector3(0.05f, 0.05f, raycastHit.distance);
 			this.col.center = new Vector3(0f, 0f, raycastHit.distance * -0.5f);
