@@ -375,20 +375,20 @@ public class MainCraftScript : MonoBehaviour
                     {
                         PoolingManager.Create(Particles[feedbackStep], transform.position, transform.rotation);
                     }
-                    NVRHand h1 = obj.AttachedHand;
+                    NVRHand holdingHand = obj.AttachedHand;
 
                     SetCraftable(NextStepSplit);
 
-                    GameObject h2 = PoolingManager.Create(ObjectDatabase.Instance.findUnCompletedObject(ObjToSpawnSplit),
+                    GameObject splitPart = PoolingManager.Create(ObjectDatabase.Instance.findUnCompletedObject(ObjToSpawnSplit),
                         transform.position, Quaternion.identity, Clusters.Object);
 
-                    h2.transform.position = transform.position;
-                    h2.transform.rotation = Quaternion.LookRotation(otherHand.transform.position - transform.position, transform.up);
+                    splitPart.transform.position = transform.position;
+                    splitPart.transform.rotation = Quaternion.LookRotation(otherHand.transform.position - transform.position, transform.up);
 
                     transform.position = transform.position + transform.forward * 0.1f;
-                    transform.rotation = Quaternion.LookRotation(transform.position - h2.transform.position, h2.transform.up);
-                    h1.BeginInteraction(obj);
-                    otherHand.BeginInteraction(h2.GetComponent<NVRInteractableItem>());
+                    transform.rotation = Quaternion.LookRotation(transform.position - splitPart.transform.position, splitPart.transform.up);
+                    holdingHand.BeginInteraction(obj);
+                    otherHand.BeginInteraction(splitPart.GetComponent<NVRInteractableItem>());
                 }
             }
         }
@@ -472,8 +472,8 @@ public class MainCraftScript : MonoBehaviour
             {
                 if (SoundPlaying)
                 {
-                    uint myID = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
-                    AkSoundEngine._ExecuteActionOnEvent(myID, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
+                    uint soundId = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
+                    AkSoundEngine._ExecuteActionOnEvent(soundId, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
                 }
                 Count = 0;
                 SetCraftable(NextStepAround);
@@ -644,8 +644,8 @@ public class MainCraftScript : MonoBehaviour
         }
         else if (!ColInfos[0].Colliding && SoundPlaying && !(timerCol == timeRequiredCol))
         {
-            uint myID = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
-            AkSoundEngine._ExecuteActionOnEvent(myID, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
+            uint soundId = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
+            AkSoundEngine._ExecuteActionOnEvent(soundId, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
             SoundPlaying = false;
         }
 
@@ -731,22 +731,22 @@ public class MainCraftScript : MonoBehaviour
         {
             anim.speed = 0;
             animPlayed = false;
-            uint myID = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
-            AkSoundEngine._ExecuteActionOnEvent(myID, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
+            uint soundId = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
+            AkSoundEngine._ExecuteActionOnEvent(soundId, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
         }
         if (timeRequiredWIT <= 0)
         {
             if (SoundFeedback[feedbackStep] != string.Empty && anim != null)
             {
-                uint myID = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
-                AkSoundEngine._ExecuteActionOnEvent(myID, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
+                uint soundId = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
+                AkSoundEngine._ExecuteActionOnEvent(soundId, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
             }
             if (Particles[feedbackStep] != null)
             {
-                GameObject Par = PoolingManager.Create(Particles[feedbackStep], transform.position, transform.rotation);
+                GameObject particle = PoolingManager.Create(Particles[feedbackStep], transform.position, transform.rotation);
                 if (Type == "UncookedCookie" || Type == "UncookedCake")
                 {
-                    Par.transform.parent = transform;
+                    particle.transform.parent = transform;
                 }
             }
             ColInfos[1].r.ChangeCapacity(-1);
@@ -777,7 +777,7 @@ public class MainCraftScript : MonoBehaviour
 
     private void Scrub()
     {
-        bool good = false;
+        bool scrubbing = false;
         if (ColInfos[2].Colliding && ColInfos[2].rb != null)
         {
             if (ColInfos[2].rb.velocity.magnitude > velocityRequired && ColInfos[2].colliderName == TargetTrigger && !ColInfos[2].IsColliding)
@@ -785,7 +785,7 @@ public class MainCraftScript : MonoBehaviour
                 if (GameSystemScript.Instance.canCraft)
                 {
                     timerScrub -= ColInfos[2].rb.velocity.magnitude;
-                    good = true;
+                    scrubbing = true;
                 }
                 else if (obj.IsAttached)
                 {
@@ -798,7 +798,7 @@ public class MainCraftScript : MonoBehaviour
             ColInfos[2].IsColliding = false;
         }
 
-        if (!SoundPlaying && good)
+        if (!SoundPlaying && scrubbing)
         {
             if (SoundFeedback[feedbackStep] != string.Empty)
             {
@@ -817,10 +817,10 @@ public class MainCraftScript : MonoBehaviour
                 SoundPlaying = true;
             }
         }
-        else if (!good && SoundPlaying && timeRequiredScrub > 1)
+        else if (!scrubbing && SoundPlaying && timeRequiredScrub > 1)
         {
-            uint myID = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
-            AkSoundEngine._ExecuteActionOnEvent(myID, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
+            uint soundId = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
+            AkSoundEngine._ExecuteActionOnEvent(soundId, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
             SoundPlaying = false;
         }
 
@@ -831,8 +831,8 @@ public class MainCraftScript : MonoBehaviour
             timerScrub = timeRequiredScrub;
             if(SoundPlaying && timeRequiredScrub > 1)
             {
-                uint myID = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
-                AkSoundEngine._ExecuteActionOnEvent(myID, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
+                uint soundId = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
+                AkSoundEngine._ExecuteActionOnEvent(soundId, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
             }
             if(Particles[feedbackStep] != null)
             {
@@ -845,8 +845,8 @@ public class MainCraftScript : MonoBehaviour
             ColInfos[2].IsColliding = false;
             if (SoundPlaying && timeRequiredScrub > 1)
             {
-                uint myID = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
-                AkSoundEngine._ExecuteActionOnEvent(myID, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
+                uint soundId = AkSoundEngine.GetIDFromString(SoundFeedback[feedbackStep]);
+                AkSoundEngine._ExecuteActionOnEvent(soundId, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
             }
             if (Particles[feedbackStep] != null)
             {
@@ -890,8 +890,8 @@ public class MainCraftScript : MonoBehaviour
                 }
             }
         }
-        NVRHand isHand = col.transform.GetComponent<NVRHand>();
-        if (isHand != null && !isHand.IsInteracting && obj.IsAttached)
+        NVRHand hand = col.transform.GetComponent<NVRHand>();
+        if (hand != null && !hand.IsInteracting && obj.IsAttached)
         {
             TwoHanded = true;
         }
