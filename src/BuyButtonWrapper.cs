@@ -257,9 +257,7 @@ public class BuyButtonWrapper : SpawnableObject
 
     public List<BuyingData> GetList(DealerListSignature t)
     {
-        List<BuyingData> GivenList = new List<BuyingData>(0);
-
-        return GivenList;
+        return new List<BuyingData>(0);
 
     }
 }

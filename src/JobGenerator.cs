@@ -68,10 +68,10 @@ public class JobGenerator
                 }
             }
         }
-        var Craftable = craftable.Where(kv => kv.Value).Select(kv => kv.Key).ToList();
+        var craftableNames = craftable.Where(kv => kv.Value).Select(kv => kv.Key).ToList();
 
         RecompensePotentielle = ExtractValue(itemVendu, MarcketType.Ressource);
-        CraftValue = ExtractValue(itemAchete.Where(b => Craftable.Contains(b.name.Replace(" ", string.Empty).ToLower())).ToList());
+        CraftValue = ExtractValue(itemAchete.Where(b => craftableNames.Contains(b.name.Replace(" ", string.Empty).ToLower())).ToList());
     }
 
     private Dictionary<string, int> ExtractValue(IEnumerable<BuyingData> buyableState, MarcketType? type = null)

@@ -46,9 +46,9 @@ public class StaticFurniture : MonoBehaviour
             for (int i = 0; i < JoinedObject.Length; i++)
             {
                 Vector3 pos = transform.position + transform.forward * JoinedObjectPosition[i].z + transform.right * JoinedObjectPosition[i].x + transform.up * JoinedObjectPosition[i].y;
-                NVRConstrainedItem JNewton = JoinedObject[i].GetComponent<NVRConstrainedItem>();
-                if(JNewton != null)
-                    JNewton.setJoint(pos, transform.rotation, JoinedObjectPosition[i]);
+                NVRConstrainedItem constraint = JoinedObject[i].GetComponent<NVRConstrainedItem>();
+                if(constraint != null)
+                    constraint.setJoint(pos, transform.rotation, JoinedObjectPosition[i]);
                 JoinedObject[i].transform.position = pos;
                 JoinedObject[i].transform.localRotation = JoinedObjectRotation[i];
                 JoinedObject[i].SetActive(true);
