@@ -93,8 +93,8 @@ public class BuyButtonWrapper : SpawnableObject
 
         else
         {
-            textDisplay.text = GameTextManager.Instance.GetObjectName(int.Parse(reader.GetString(ressourceScript.Type, 13)));
-            textDescriptionDisplay.text = GameTextManager.Instance.GetObjectDescription(int.Parse(reader.GetString(ressourceScript.Type, 13)));
+            textDisplay.text = GameTextManager.Instance.GetObjectName(int.Parse(reader.GetString(ressourceScript.Type, TabReader.Property.textId)));
+            textDescriptionDisplay.text = GameTextManager.Instance.GetObjectDescription(int.Parse(reader.GetString(ressourceScript.Type, TabReader.Property.textId)));
 
         }
 
@@ -220,8 +220,8 @@ public class BuyButtonWrapper : SpawnableObject
 	{
         if (!detailedWrapper)
         {
-            float tempoPrice = (reader.GetProperty(GetList(type)[dataRef].name, 1) * reader.GetProperty(GetList(type)[dataRef].name, 3) );
-            if (GetList(type)[dataRef].value >  tempoPrice)
+            float basePrice = (reader.GetProperty(GetList(type)[dataRef].name, 1) * reader.GetProperty(GetList(type)[dataRef].name, 3) );
+            if (GetList(type)[dataRef].value >  basePrice)
             {
                 if (priceAnim == null)
                 {
@@ -229,7 +229,7 @@ public class BuyButtonWrapper : SpawnableObject
                 }
                 AnimDelay("PositiveGo");
             }
-            else if (GetList(type)[dataRef].value < tempoPrice)
+            else if (GetList(type)[dataRef].value < basePrice)
             {
                 if (priceAnim == null)
                 {
@@ -257,9 +257,7 @@ public class BuyButtonWrapper : SpawnableObject
 
     public List<BuyingData> GetList(DealerListSignature t)
     {
-        List<BuyingData> GivenList = new List<BuyingData>(0);
-
-        return GivenList;
+        return new List<BuyingData>(0);
 
     }
 }
