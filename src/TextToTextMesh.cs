@@ -7,17 +7,17 @@ public class TextToTextMesh : MonoBehaviour
 {
 	public void changeTextInTextMesh()
 	{
-		Text[] array = UnityEngine.Object.FindObjectsOfType<Text>();
-		for (int i = 0; i < array.Length; i++)
+		Text[] texts = UnityEngine.Object.FindObjectsOfType<Text>();
+		for (int i = 0; i < texts.Length; i++)
 		{
-			string name = array[i].font.name;
-			GameObject gameObject = array[i].gameObject;
-			Color color = array[i].color;
-			string text = array[i].text;
-			Vector2 sizeDelta = array[i].rectTransform.sizeDelta;
-			UnityEngine.Object.DestroyImmediate(array[i]);
+			string fontName = texts[i].font.name;
+			GameObject textObject = texts[i].gameObject;
+			Color color = texts[i].color;
+			string text = texts[i].text;
+			Vector2 sizeDelta = texts[i].rectTransform.sizeDelta;
+			UnityEngine.Object.DestroyImmediate(texts[i]);
 			int fontIndex = 0;
-			switch (name)
+			switch (fontName)
 			{
 			case "CarterOne":
 				fontIndex = 0;
@@ -38,7 +38,7 @@ public class TextToTextMesh : MonoBehaviour
 				fontIndex = 5;
 				break;
 			}
-			TextMeshProUGUI textMeshProUGUI = gameObject.AddComponent<TextMeshProUGUI>();
+			TextMeshProUGUI textMeshProUGUI = textObject.AddComponent<TextMeshProUGUI>();
 			textMeshProUGUI.rectTransform.sizeDelta = sizeDelta;
 			textMeshProUGUI.color = new Color(color.r * this.brightness, color.g * this.brightness, color.b * this.brightness, color.a);
 			textMeshProUGUI.alignment = this.options;
@@ -50,19 +50,19 @@ public class TextToTextMesh : MonoBehaviour
 
 	public void changeTextMeshInTextMeshGUI()
 	{
-		TextMeshPro[] array = UnityEngine.Object.FindObjectsOfType<TextMeshPro>();
-		for (int i = 0; i < array.Length; i++)
+		TextMeshPro[] textMeshes = UnityEngine.Object.FindObjectsOfType<TextMeshPro>();
+		for (int i = 0; i < textMeshes.Length; i++)
 		{
-			TMP_FontAsset font = array[i].font;
-			float fontSize = array[i].fontSize;
-			TextAlignmentOptions alignment = array[i].alignment;
-			GameObject gameObject = array[i].gameObject;
-			Color color = array[i].color;
-			string text = array[i].text;
-			Vector2 sizeDelta = array[i].rectTransform.sizeDelta;
-			UnityEngine.Object.DestroyImmediate(array[i]);
-			UnityEngine.Object.DestroyImmediate(gameObject.GetComponent<MeshRenderer>());
-			TextMeshProUGUI textMeshProUGUI = gameObject.AddComponent<TextMeshProUGUI>();
+			TMP_FontAsset font = textMeshes[i].font;
+			float fontSize = textMeshes[i].fontSize;
+			TextAlignmentOptions alignment = textMeshes[i].alignment;
+			GameObject textObject = textMeshes[i].gameObject;
+			Color color = textMeshes[i].color;
+			string text = textMeshes[i].text;
+			Vector2 sizeDelta = textMeshes[i].rectTransform.sizeDelta;
+			UnityEngine.Object.DestroyImmediate(textMeshes[i]);
+			UnityEngine.Object.DestroyImmediate(textObject.GetComponent<MeshRenderer>());
+			TextMeshProUGUI textMeshProUGUI = textObject.AddComponent<TextMeshProUGUI>();
 			textMeshProUGUI.rectTransform.sizeDelta = sizeDelta;
 			textMeshProUGUI.color = new Color(color.r * this.brightness, color.g * this.brightness, color.b * this.brightness, color.a);
 			textMeshProUGUI.font = font;
