@@ -16,20 +16,17 @@ public class UISpawnerManager : MonoBehaviour
 
     public GameObject Spawn(GameObject element, Vector3 position, Quaternion rotation)
     {
-        GameObject go = PoolingManager.Create(element, position, rotation, Clusters.UIElements);
-        return go;
+        return PoolingManager.Create(element, position, rotation, Clusters.UIElements);
     }
 
     public GameObject Spawn(GameObject element, Vector3 position)
     {
-        GameObject go = PoolingManager.Create(element, position, Quaternion.identity, Clusters.UIElements);
-        return go;
+        return PoolingManager.Create(element, position, Quaternion.identity, Clusters.UIElements);
     }
 
     public GameObject Spawn(GameObject element)
     {
-        GameObject go = PoolingManager.Create(element, transform.position, Quaternion.identity, Clusters.UIElements);
-        return go;
+        return PoolingManager.Create(element, transform.position, Quaternion.identity, Clusters.UIElements);
     }
 
     public void Despawn(GameObject element)
