@@ -46,8 +46,8 @@ public class UIManager : MonoBehaviour
         {
             if (_hDInst == null)
             {
-                Transform a = Camera.main.transform;
-                _hDInst = Instantiate(headDisplayPrefab, a.position, Quaternion.identity, a);
+                Transform cam = Camera.main.transform;
+                _hDInst = Instantiate(headDisplayPrefab, cam.position, Quaternion.identity, cam);
                 // Rotated 180° about Y in camera space so it faces back toward the camera.
                 _hDInst.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
                 _cocorico = _hDInst.GetComponent<MorningDate>();
@@ -64,8 +64,8 @@ public class UIManager : MonoBehaviour
         {
             if (msdObj == null)
             {
-                Transform a = Camera.main.transform;
-                msdObj = Instantiate(morningSearchDisplay, a.position, Quaternion.identity, a);
+                Transform cam = Camera.main.transform;
+                msdObj = Instantiate(morningSearchDisplay, cam.position, Quaternion.identity, cam);
                 msdObj.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
                 msd = msdObj.GetComponent<MorningSearchDisplay>();
                 msd.Initialize();
