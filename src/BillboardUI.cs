@@ -31,8 +31,8 @@ public class BillboardUI : SpawnableObject
 
 	private void Update()
 	{
-		Vector3 from = base.transform.position - this._head.position;
-		base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.LookRotation(from, Vector3.up), Time.deltaTime * 10f);
+		Vector3 fromHead = base.transform.position - this._head.position;
+		base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.LookRotation(fromHead, Vector3.up), Time.deltaTime * 10f);
 	}
 
 	private Transform _head;
