@@ -48,15 +48,15 @@ public class StandingChoiceUI : MonoBehaviour
 
     public void ChangeStanding(int icr)
     {
-        int Icr = (int)option.standing;
+        int level = (int)option.standing;
         // Adding 3 keeps the operand non-negative for steps down to -3, since % in C# can return
         // negative values. Example: level 0 with step -1 gives 2, and level 2 with step +1 gives
         // 0.
-        Icr += icr + 3;
-        Icr %= 3;
+        level += icr + 3;
+        level %= 3;
 
         option.DefaultStanding = false;
-        option.standing = (StandingSystemLevel)Icr;
+        option.standing = (StandingSystemLevel)level;
         AccessibilityLabel.text = GameTextManager.Instance.GetText("Menu", 29 - (int)option.standing);
 
         GuidanceManager.Instance.confortChanged = true;
