@@ -8,7 +8,6 @@ public class SteamAchievementsManager : AchievementsManager
     private int stat_MASTERMIND;
     public override void Init()
     {
-        SteamPlatformManager platformManager = (SteamPlatformManager)PlatformManager.Instance;
         _steamClient = SteamPlatformManager.SteamClient;
         if (_steamClient == null)
             return;
@@ -65,20 +64,20 @@ public class SteamAchievementsManager : AchievementsManager
         if (_steamClient == null)
             return;
 
-        int index;
+        int bit;
         switch (field)
         {
             case "0001":
-                index = 1;
+                bit = 1;
                 break;
             case "0010":
-                index = 2;
+                bit = 2;
                 break;
             case "0100":
-                index = 4;
+                bit = 4;
                 break;
             case "1000":
-                index = 8;
+                bit = 8;
                 break;
             default:
                 return;
@@ -96,7 +95,7 @@ public class SteamAchievementsManager : AchievementsManager
             default:
                 return;
         }
-        int result = old | index;
+        int result = old | bit;
 
         if (result != old)
         {
@@ -104,7 +103,7 @@ public class SteamAchievementsManager : AchievementsManager
             {
                 TriggerAchievement("GOLDEN_BOBBY");
             }
-            _steamClient.Stats.Add(name, index);
+            _steamClient.Stats.Add(name, bit);
             switch (name)
             {
                 case "BOBBY_FOUND":
