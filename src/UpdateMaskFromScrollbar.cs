@@ -44,7 +44,6 @@ public class UpdateMaskFromScrollbar : MonoBehaviour
 
     void valueChange(float value)
     {
-        float se = bar.size;
         int dist_bot = (shadeHeight - 1);
         int dist_top = (shadeHeight - 1);
 
