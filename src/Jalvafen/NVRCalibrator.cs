@@ -11,7 +11,7 @@ namespace Jalvafen
         {
             get
             {
-                NVRPlayer player = (NVRPlayer.Instances.FirstOrDefault() as NVRPlayer);
+                NVRPlayer player = NVRPlayer.Instances.FirstOrDefault();
                 if(player != null)
                     return player.Head.transform;
 
