@@ -107,7 +107,7 @@ public class ButtonAnimator : MonoBehaviour
                 }
                 break;
             case Triggers.Action:
-                GameObject MyParticule = PoolingManager.Create(GameSystemScript.Instance.MainParticule[9], transform.position, Quaternion.identity, Clusters.Particle, false);
+                GameObject MyParticule = PoolingManager.Create(GameSystemScript.Instance.MainParticule[(int)SpawnMainParticuleType.ButtonActive], transform.position, Quaternion.identity, Clusters.Particle, false);
                 ParticleSystemRenderer colorChange = MyParticule.GetComponentInChildren<ParticleSystemRenderer>();
                 // The particle takes the image's colour at this moment, so mid-fade it gets the
                 // in-between colour.
