@@ -5,8 +5,6 @@
  * Result runs on every frame of the press.
  */
 using UnityEngine;
-
-using UnityEngine;
 using NewtonVR;
 using UnityEngine.SceneManagement;
 
