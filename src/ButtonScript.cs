@@ -126,8 +126,8 @@ public class ButtonScript : MonoBehaviour
     {
         if (col.gameObject.CompareTag("Hand"))
         {
-            bool test = buyButtonScript && (buyButtonScript.amountInStore == 0 && transform.name == "BuyArrow") || (buyButtonScript && buyButtonScript.amountWanted == 0 && transform.name == "SellArrow");
-            if (!test && leBoutonColoring.color != couleurHover)
+            bool emptyArrow = buyButtonScript && (buyButtonScript.amountInStore == 0 && transform.name == "BuyArrow") || (buyButtonScript && buyButtonScript.amountWanted == 0 && transform.name == "SellArrow");
+            if (!emptyArrow && leBoutonColoring.color != couleurHover)
             {
                 banim.SetAnimTrigger(Triggers.HandEnter);
                 AkSoundEngine._PostEvent(AudioOver, gameObject);
@@ -161,8 +161,8 @@ public class ButtonScript : MonoBehaviour
     {
         if (col.gameObject.CompareTag("Hand"))
         {
-            bool test = onButtonClick == OnButtonClick.AddOne || onButtonClick == OnButtonClick.RemoveOne;
-            if (!test && leBoutonColoring.color != couleurDeBase)
+            bool isArrow = onButtonClick == OnButtonClick.AddOne || onButtonClick == OnButtonClick.RemoveOne;
+            if (!isArrow && leBoutonColoring.color != couleurDeBase)
             {
                 banim.SetAnimTrigger(Triggers.HandExit);
             }
