@@ -21,14 +21,14 @@ public class ScrollingBar : MonoBehaviour
     [HideInInspector]
     public ScrollingSnapScript s;
 
-    public void Initialize(ScrollingSnapScript sup)
+    public void Initialize(ScrollingSnapScript snapScript)
     {
         clampMax = transform.Find("MaxPos");
         clampMin = transform.Find("MinPos");
         theBar = transform.Find("CurrentPos");
         anim = GetComponent<Animator>();
 
-        s = sup;
+        s = snapScript;
 
         distanceReal = s.clampMaxButton.localPosition.x - s.clampMinButton.localPosition.x;
         distanceClamp = clampMax.localPosition.x - clampMin.localPosition.x;
