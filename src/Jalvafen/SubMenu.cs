@@ -40,9 +40,9 @@ namespace Jalvafen
         {
             for (int i = 0; i < buttons.Length; i++)
             {
-                bool tmp = buttons[i].interactable;
+                bool wasInteractable = buttons[i].interactable;
                 buttons[i].interactable = wantInteraction ? oldButtonState[i] : false;
-                if (!wantInteraction) oldButtonState[i] = tmp;
+                if (!wantInteraction) oldButtonState[i] = wasInteractable;
             }
         }
 
