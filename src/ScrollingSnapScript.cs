@@ -113,8 +113,7 @@ public class ScrollingSnapScript : MonoBehaviour {
 			}
 		}
 
-		int bttnNb = bttns.Length;
-		distances = new float[bttnNb];
+		distances = new float[bttns.Length];
 		float xMax = float.NegativeInfinity;
 		float xMin = float.PositiveInfinity;
 
