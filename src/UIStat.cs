@@ -160,8 +160,8 @@ public class UIStatTablet : MonoBehaviour
     {
         LoadingDataCourier courier = FindObjectOfType<LoadingDataCourier>();
 
-        int difficulty;
-        if (courier != null && courier.LoadEndPrison(out this.values, out this.treshold, out difficulty))
+        int nextPrisonId;
+        if (courier != null && courier.LoadEndPrison(out this.values, out this.treshold, out nextPrisonId))
         {
             this.Sandbox = courier.data.GameMode.Contains("Sandbox");
             this.prevPrison = courier.data.DataForEndPrison.prevPrisonID;
