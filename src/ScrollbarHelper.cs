@@ -102,11 +102,11 @@ public class ScrollbarHelper : MonoBehaviour
 
         var objectsTransform = Viewport.GetChild(0).Cast<RectTransform>();
 
-        var r = ComputeStopperList(Viewport, objectsTransform, new RectTransform[] { });
+        var stoppers = ComputeStopperList(Viewport, objectsTransform, new RectTransform[] { });
 
         Debug.LogFormat("Time to compute stopper: {0}", Time.realtimeSinceStartup - startTime);
 
-        return r;
+        return stoppers;
     }
 
     public static List<float> ComputeStopperList(RectTransform Viewport, IEnumerable<RectTransform> objectsTransform, IEnumerable<RectTransform> headersTransform)
