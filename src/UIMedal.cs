@@ -26,9 +26,9 @@ public class UIMedal : MonoBehaviour {
             if (tablet != null && tablet.Sandbox == false)
             {
                 int prison = tablet.prevPrison - 1;
-                string hash = "000".Insert(prison,"1");
+                string field = "000".Insert(prison,"1");
                 AchievementsManager.Instance.TriggerAchievement("CLEAN_JOB");
-                AchievementsManager.Instance.AddOneToCollection("MASTERMIND", hash);
+                AchievementsManager.Instance.AddOneToCollection("MASTERMIND", field);
             }
         }
         value++;
