@@ -66,7 +66,7 @@ public class StandingChoiceUI : MonoBehaviour
     {
         StandingManager.Instance.level = option.standing;
         option.Save();
-        if ((int)option.standing == 0)
+        if (option.standing == StandingSystemLevel.None)
         {
             LoadingManager.Instance.ChangeScene(GuidanceManager.Instance.FirstLoad ? "_FirstMenu" : "_MainMenu");
         }
