@@ -139,7 +139,7 @@ public class TutoTextManager : MonoBehaviour
         ActivateSlate(Layouts.Title);
 
         // Index 1 is the Title slate; its first child holds the title text.
-        var TitleText = layoutTransforms[1].GetChild(0).GetComponent<TextMeshProUGUI>();
+        var TitleText = layoutTransforms[(int)Layouts.Title].GetChild(0).GetComponent<TextMeshProUGUI>();
         TitleText.text = currentTutorial.texts[0];
     }
 
@@ -164,7 +164,7 @@ public class TutoTextManager : MonoBehaviour
     public void ActivateCurrentContent()
     {
         ActivateSlate(Layouts.Steps);
-        var stepText = layoutTransforms[0].GetChild(0).GetComponent<TextMeshProUGUI>();
+        var stepText = layoutTransforms[(int)Layouts.Steps].GetChild(0).GetComponent<TextMeshProUGUI>();
         stepText.text = currentTutorial.texts[_intProgress];
 
         ScaleCanvasToContent(stepText.text);
@@ -176,7 +176,7 @@ public class TutoTextManager : MonoBehaviour
         // Increments before reading, so each call shows the next line; from progress 1 it shows
         // texts[2].
         _intProgress += 1;
-        var stepText = layoutTransforms[0].GetChild(0).GetComponent<TextMeshProUGUI>();
+        var stepText = layoutTransforms[(int)Layouts.Steps].GetChild(0).GetComponent<TextMeshProUGUI>();
         stepText.text = currentTutorial.texts[_intProgress];
 
         ScaleCanvasToContent(stepText.text);
@@ -225,21 +225,21 @@ public class TutoTextManager : MonoBehaviour
     /// </summary>
     private void SetStandardSlates()
     {
-        var trash = layoutTransforms[2].GetChild(0).GetComponent<TextMeshProUGUI>();
+        var trash = layoutTransforms[(int)Layouts.MainTitle].GetChild(0).GetComponent<TextMeshProUGUI>();
         trash.text = GameTextManager.Instance.GetTutorial(1, enter);
-        var end = layoutTransforms[2].GetChild(1).GetComponent<TextMeshProUGUI>();
+        var end = layoutTransforms[(int)Layouts.MainTitle].GetChild(1).GetComponent<TextMeshProUGUI>();
         end.text = GameTextManager.Instance.GetTutorial(2, enter);
 
-        var psaStart = layoutTransforms[3].GetChild(0).GetComponent<TextMeshProUGUI>();
+        var psaStart = layoutTransforms[(int)Layouts.PSA].GetChild(0).GetComponent<TextMeshProUGUI>();
         psaStart.text = GameTextManager.Instance.GetTutorial(3,enter);
-        var psaMid = layoutTransforms[3].GetChild(1).GetComponent<TextMeshProUGUI>();
+        var psaMid = layoutTransforms[(int)Layouts.PSA].GetChild(1).GetComponent<TextMeshProUGUI>();
         psaMid.text = GameTextManager.Instance.GetTutorial(4);
-        var psaEnd = layoutTransforms[3].GetChild(2).GetComponent<TextMeshProUGUI>();
+        var psaEnd = layoutTransforms[(int)Layouts.PSA].GetChild(2).GetComponent<TextMeshProUGUI>();
         psaEnd.text = GameTextManager.Instance.GetTutorial(5, enter);
 
-        var ending = layoutTransforms[4].GetChild(0).GetComponent<TextMeshProUGUI>();
+        var ending = layoutTransforms[(int)Layouts.End].GetChild(0).GetComponent<TextMeshProUGUI>();
         ending.text = GameTextManager.Instance.GetTutorial(11);
-        var endingB = layoutTransforms[4].GetChild(1).GetComponent<TextMeshProUGUI>();
+        var endingB = layoutTransforms[(int)Layouts.End].GetChild(1).GetComponent<TextMeshProUGUI>();
         endingB.text = GameTextManager.Instance.GetTutorial(12);
         
        
