@@ -23,33 +23,33 @@ public class TutorialLoader : Ressource
 		{
 			this.img = base.GetComponentInChildren<Image>();
 		}
-		if (object.ReferenceEquals(this.obj, null))
+		if (object.ReferenceEquals(this.item, null))
 		{
-			this.obj = base.GetComponent<NVRInteractableItem>();
+			this.item = base.GetComponent<NVRInteractableItem>();
 		}
 		this.refreshHint();
-		GameSystemScript.Instance.DayNightTrigger.AddListener(new UnityAction(this.refreshHint));
+		GameSystemScript.Instance.DayNightTrigger.AddListener(this.refreshHint);
 		this.img.sprite = ObjectDatabase.Instance.findTexture(tutorial);
 	}
 
 	public void refreshHint()
 	{
-		this.obj.setTutorialLoaderHint(this.tutorialToLoad);
+		this.item.setTutorialLoaderHint(this.tutorialToLoad);
 	}
 
 	public override void Reset()
 	{
 		base.Reset();
-		this.obj.Rigidbody.isKinematic = false;
+		this.item.Rigidbody.isKinematic = false;
 	}
 
 	protected override void Update()
 	{
 		base.Update();
-		if (this.obj.IsAttached && this.obj.AttachedHand.SecondaryButtonPressed && !GameSystemScript.Instance.nightTime)
+		if (this.item.IsAttached && this.item.AttachedHand.SecondaryButtonPressed && !GameSystemScript.Instance.nightTime)
 		{
 			this.time -= Time.deltaTime;
-			Vector3 shakeOffset = new Vector3((float)UnityEngine.Random.Range(-1, 2), (float)UnityEngine.Random.Range(-1, 2), (float)UnityEngine.Random.Range(-1, 2));
+			Vector3 shakeOffset = new Vector3(UnityEngine.Random.Range(-1, 2), UnityEngine.Random.Range(-1, 2), UnityEngine.Random.Range(-1, 2));
 			this.sp.transform.localPosition = this.BaseSpPos + shakeOffset * ((this.timeToShake - this.time) * 0.008f);
 			if (this.time <= 0f)
 			{
@@ -78,7 +78,7 @@ public class TutorialLoader : Ressource
 
 	private Vector3 BaseSpPos;
 
-	private NVRInteractableItem obj;
+	private NVRInteractableItem item;
 
 	private float time;
 
