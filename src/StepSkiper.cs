@@ -35,15 +35,15 @@ public class StepSkiper : MonoBehaviour
 
 	private void OnTriggerEnter(Collider col)
 	{
-		MainCraftScript component = col.GetComponent<MainCraftScript>();
-		if (component != null)
+		MainCraftScript craft = col.GetComponent<MainCraftScript>();
+		if (craft != null)
 		{
 			for (int i = 0; i < this.stepToChange.Length; i++)
 			{
-				if (component.Type == this.stepToChange[i])
+				if (craft.Type == this.stepToChange[i])
 				{
 					ObjectToTransform objectToTransform = new ObjectToTransform();
-					objectToTransform.mcs = component;
+					objectToTransform.mcs = craft;
 					objectToTransform.TargetStep = this.targetStep[i];
 					objectToTransform.timer = this.Timer;
 					this.objects.Add(objectToTransform);

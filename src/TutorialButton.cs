@@ -7,7 +7,7 @@ public class TutorialButton : MonoBehaviour
     Animator anim;
     GameObject hl;
     bool hovering;
-    TutorialManager AT;
+    TutorialManager tutorialManager;
     bool pressing;
     BoxCollider col;
     GameObject next, exit;
@@ -17,7 +17,7 @@ public class TutorialButton : MonoBehaviour
     {
         hl = transform.Find("Highlight").gameObject;
         anim = GetComponentInChildren<Animator>();
-        AT = FindObjectOfType<TutorialManager>();
+        tutorialManager = FindObjectOfType<TutorialManager>();
         col = GetComponent<BoxCollider>();
         next = transform.Find("Button").Find("Box008").Find("NextButton").gameObject;
         exit = transform.Find("Button").Find("Box008").Find("ExitButton").gameObject;
@@ -48,7 +48,7 @@ public class TutorialButton : MonoBehaviour
             anim.SetTrigger("Release");
             col.enabled = false;
             pressing = false;
-            AT.loadNextTutorial();
+            tutorialManager.loadNextTutorial();
             StartCoroutine(delayUnactive());
         }
         hovering = false;

@@ -130,16 +130,16 @@ public class TutorialManager : MonoBehaviour
             }
         }
 
-        bool Doesexist = false;
+        bool alreadyTracked = false;
         foreach (GameObject resource in trackedResources)
         {
             if (resource == go)
             {
-                Doesexist = true;
+                alreadyTracked = true;
             }
         }
 
-        if (!Doesexist)
+        if (!alreadyTracked)
         {
             trackedResources.Add(go);
         }
@@ -399,9 +399,9 @@ public class TutorialManager : MonoBehaviour
     public bool CheckTutorialDone(string tutorial, bool addMissing = true)
     {
 
-        string[] truc = GuidanceManager.Instance.TutorialsDone.Split(',');
+        string[] tutorialsDone = GuidanceManager.Instance.TutorialsDone.Split(',');
 
-        foreach (var item in truc)
+        foreach (var item in tutorialsDone)
         {
             if (item == tutorial)
             {

@@ -20,7 +20,7 @@ public class TutorialSelectionBox : MonoBehaviour
         if(rb != null)
         {
             var resso = rb.gameObject.GetComponent<Ressource>(); // Object ressource
-            if(resso != null && resso.contreband && AlreadyChoosen(resso.Type) && _count < maxObj)
+            if(resso != null && resso.contreband && NotYetChosen(resso.Type) && _count < maxObj)
             {
                 // spawn une particule
                 GameObject particleHolder = PoolingManager.Create(particle, transform.position, transform.rotation, Clusters.Particle, false);
@@ -43,7 +43,7 @@ public class TutorialSelectionBox : MonoBehaviour
         }
     }
 
-    bool AlreadyChoosen(string obj) // methode pour vérifier qu'il n'est pas deja choisis
+    bool NotYetChosen(string obj) // methode pour vérifier qu'il n'est pas deja choisis
     {
         foreach (var item in _objectChoosen)
         {

@@ -40,7 +40,6 @@ public class TutorialSelectionCarier : MonoBehaviour
 
     public void Load()
     {
-        string n = "prison1";
-        LoadingManager.Instance.ChangeScene(n);
+        LoadingManager.Instance.ChangeScene("prison1");
     }
 }

@@ -7,7 +7,7 @@ public class TutorialSelectionItemManager : MonoBehaviour
     void Start()     
     {
         // split la liste des tutos
-        string[] tmp = GuidanceManager.Instance.TutorialsDone.Split(',');
+        string[] tutorialsDone = GuidanceManager.Instance.TutorialsDone.Split(',');
 
         // recupere les ressources de l'object et de ses enfants
         Ressource[] ressources = GetComponentsInChildren<Ressource>();
@@ -21,7 +21,7 @@ public class TutorialSelectionItemManager : MonoBehaviour
             // Count
             bool cont = false; // Suis dans la liste ?
 
-            foreach (var val in tmp) // Sous-tableau avec la valeur
+            foreach (var val in tutorialsDone) // Sous-tableau avec la valeur
             {
                 if(obj.Type == val)
                 {
