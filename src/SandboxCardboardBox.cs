@@ -9,7 +9,7 @@ public class SandboxCardboardBox : MonoBehaviour
     public Transform[] positions;
     public Transform pool;
     public Button startButton;
-    int lastCollider = 0;
+    int lastTriggerFrame = 0;
     Rigidbody StartingRessource, Prison, GameDuration;
     
     void Start()
@@ -65,10 +65,10 @@ public class SandboxCardboardBox : MonoBehaviour
         var courier = Instantiate(LoadingDataPrefab, Vector3.zero, Quaternion.identity).GetComponent<LoadingDataCourier>();
 
         // State prison
-        int tmp;
+        int prisonId;
         if(Prison == null)
-            tmp = Random.Range(1, 5);          // Inclusive 1, exclu 5 donc seulement 1 - 4
-        else if(!int.TryParse(Prison.name.Substring(6), out tmp))
+            prisonId = Random.Range(1, 5);          // Inclusive 1, exclu 5 donc seulement 1 - 4
+        else if(!int.TryParse(Prison.name.Substring(6), out prisonId))
             Debug.LogFormat("Could not get prison id from the object {0}", Prison.name);
 
         // State du depart
@@ -102,38 +102,38 @@ public class SandboxCardboardBox : MonoBehaviour
         }
 
         // State Day sur int.Parse
-        int temp = 0;
+        int dayCount = 0;
         if(GameDuration != null)
-            temp = int.Parse(GameDuration.name.Substring(5));  // Retire Clock du nom pour obtenir le nombre de jours
+            dayCount = int.Parse(GameDuration.name.Substring(5));  // Retire Clock du nom pour obtenir le nombre de jours
             
         // Lancement de la partie
         {
             var data = courier.data;
             data.saveID = PreloadingManagerCommon.Instance.ReturnUnusedSaveID().ToString();
-            data.version = "1.5.11.0";
+            data.version = PlatformManager.version;
             data.newSave = true; // fresh save
             data.FirstDay = true; // Force premier jour
-            data.Meubles = (tmp == 4) ? new string[1] {"Shelf Drawer,Meuble,0.5,0.2,1,0,180,0,1"} : new string[1] {"Shelf Drawer,Meuble,0.6,0.2,1,0,180,0,1"}; //Shelf Drawer, as default object
-            data.GameMode = "Sandbox," + tmp + ",SkipTutorial,0"; // Fresh data
+            data.Meubles = (prisonId == 4) ? new string[1] {"Shelf Drawer,Meuble,0.5,0.2,1,0,180,0,1"} : new string[1] {"Shelf Drawer,Meuble,0.6,0.2,1,0,180,0,1"}; //Shelf Drawer, as default object
+            data.GameMode = "Sandbox," + prisonId + ",SkipTutorial,0"; // Fresh data
             data.StarterPack = SP;
-            data.dayMax = temp;
-            Debug.LogFormat("Starting sandbox mode in prison {0} with starting items {1} and duration {2}.",tmp, CR.Type, temp);
-            LoadingManager.Instance.ChangeScene("prison" + tmp);
+            data.dayMax = dayCount;
+            Debug.LogFormat("Starting sandbox mode in prison {0} with starting items {1} and duration {2}.",prisonId, CR.Type, dayCount);
+            LoadingManager.Instance.ChangeScene("prison" + prisonId);
         }
     }
 
     bool CheckDelay()
     {
-        int lc = lastCollider; // lastCollider
-        lastCollider = Time.frameCount;
-        return lastCollider == lc;
+        int previousFrame = lastTriggerFrame;
+        lastTriggerFrame = Time.frameCount;
+        return lastTriggerFrame == previousFrame;
     }
 
     bool TriggerRessource(Rigidbody rb)
     {
         // find ressource
-        Ressource R = rb.GetComponent<Ressource>();
-        if(R == null) return false;
+        Ressource ressource = rb.GetComponent<Ressource>();
+        if(ressource == null) return false;
 
         // update la valeur de la reference (des starting ressource) et de la la position
         TriggerGeneric(rb, pool ,ref StartingRessource);
@@ -165,7 +165,7 @@ public class SandboxCardboardBox : MonoBehaviour
             // activation de la bonne ligne
             for (int i = 0; i < pos.childCount; i++)
             {
-                if((bool)pos.GetChild(i).GetComponent<Image>())
+                if(pos.GetChild(i).GetComponent<Image>())
                     pos.GetChild(i).gameObject.SetActive(i == index);
             }
         }
@@ -173,7 +173,7 @@ public class SandboxCardboardBox : MonoBehaviour
         {
             for (int i = 0; i < pos.childCount; i++)
             {
-                if((bool)pos.GetChild(i).GetComponent<Image>())
+                if(pos.GetChild(i).GetComponent<Image>())
                     pos.GetChild(i).gameObject.SetActive(i == 0);
             }
         }
@@ -194,18 +194,18 @@ public class SandboxCardboardBox : MonoBehaviour
         if(Prison != null)
         {
             // Met en surbrillance la prison voulue
-            int tmp = int.Parse(Prison.name.Substring(6));
+            int prisonId = int.Parse(Prison.name.Substring(6));
             for (int i = 0; i < pos.childCount; i++)
             {
-                if((bool)pos.GetChild(i).GetComponent<Image>())
-                    pos.GetChild(i).gameObject.SetActive(i == tmp);
+                if(pos.GetChild(i).GetComponent<Image>())
+                    pos.GetChild(i).gameObject.SetActive(i == prisonId);
             }
         }
         else
         {
             for (int i = 0; i < pos.childCount; i++)
             {
-                if((bool)pos.GetChild(i).GetComponent<Image>())
+                if(pos.GetChild(i).GetComponent<Image>())
                     pos.GetChild(i).gameObject.SetActive(i == 0);
             }
         }
@@ -249,21 +249,21 @@ public class SandboxCardboardBox : MonoBehaviour
     static void TriggerGeneric(Rigidbody new_choice, Transform position, ref Rigidbody reference)
     {
         // Check si la reference est differente de new_choice
-        bool a = reference != new_choice;
+        bool changed = reference != new_choice;
 
         // Check si a la reference y'a qqc
-        bool b = reference != null;
+        bool hadReference = reference != null;
 
         // Vu qu'il faut supprimer l'ancienne valeur pour ajouter une nouvelle, il faut faire le test en premier
-        if(b)
+        if(hadReference)
         {
-            MenuObject _MO = reference.GetComponent<MenuObject>();
-            if(_MO != null)
+            MenuObject menuObject = reference.GetComponent<MenuObject>();
+            if(menuObject != null)
             {
-                _MO.ResetOverride(); // Retire l'override
-                _MO.ResetPos(); // Reprend sa position de base
+                menuObject.ResetOverride(); // Retire l'override
+                menuObject.ResetPos(); // Reprend sa position de base
 
-                _MO.gameObject.SetActive(true); // active l'object précédent comme il était actif de base
+                menuObject.gameObject.SetActive(true); // active l'object précédent comme il était actif de base
 
                 reference = null; // reset
             }
@@ -274,15 +274,15 @@ public class SandboxCardboardBox : MonoBehaviour
         }
 
         // Detect le nouvel object
-        if(a)
+        if(changed)
         {
-            MenuObject _MO = new_choice.GetComponent<MenuObject>();
-            if(_MO != null)
+            MenuObject menuObject = new_choice.GetComponent<MenuObject>();
+            if(menuObject != null)
             {
-                _MO.Override(position); // active l'override
-                _MO.ResetPos(); // Reprend sa position de base
+                menuObject.Override(position); // active l'override
+                menuObject.ResetPos(); // Reprend sa position de base
 
-                _MO.gameObject.SetActive(false); // désactive l'object comme il était inactif de base
+                menuObject.gameObject.SetActive(false); // désactive l'object comme il était inactif de base
 
                 reference = new_choice; // reset
             }
