@@ -31,8 +31,7 @@ public class GuidanceSpawner : MonoBehaviour
     
     public BillboardUI SpawnArrowHelper(Vector3 pos)
     {
-        BillboardUI arrow = PoolingManager.Create(arrowFeedback, pos, Quaternion.identity, Clusters.Particle).GetComponent<BillboardUI>();
-        return arrow;
+        return PoolingManager.Create(arrowFeedback, pos, Quaternion.identity, Clusters.Particle).GetComponent<BillboardUI>();
     }
 
     public void spawnFaeryHelper(GameObject Target)

@@ -26,7 +26,7 @@ public class HintGenerator : MonoBehaviour
 
     public float lerpMovement;
     
-    Color matColorlCache;
+    Color matColorCache;
 
     public GameObject prefabTexte;
 
@@ -168,7 +168,7 @@ public class HintGenerator : MonoBehaviour
                     StopCoroutine(blinking);
                     for (int j = 0; j < meshs.Length; j++)
                     {
-                        meshs[j].material.color = matColorlCache;
+                        meshs[j].material.color = matColorCache;
                     }
 
                     blinking = null;
@@ -196,7 +196,7 @@ public class HintGenerator : MonoBehaviour
                     meshs[0] = transform.GetChild(3).Find("button").GetComponent<MeshRenderer>();
                 }
 
-                matColorlCache = meshs[0].material.color;
+                matColorCache = meshs[0].material.color;
 
                 blinking = StartCoroutine(MaterialBlink());
 
@@ -250,7 +250,7 @@ public class HintGenerator : MonoBehaviour
             StopCoroutine(blinking);
             for (int j = 0; j < meshs.Length; j++)
             {
-                meshs[j].material.color = matColorlCache;
+                meshs[j].material.color = matColorCache;
             }
             blinking = null;
         }
