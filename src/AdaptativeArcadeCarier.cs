@@ -26,7 +26,7 @@ public class ToolNeeded
         if (tools.oven) { this.oven = true; }
     }
 
-    public int MeublerNumber()
+    public int MeubleNumber()
     {
         int compteur = 0;
         if (tap) { compteur += 1; }
@@ -37,7 +37,7 @@ public class ToolNeeded
 
     public string[] GetMeubledata()
     {
-        string[] returnRange = new string[MeublerNumber()];
+        string[] returnRange = new string[MeubleNumber()];
         int index = 0;
 
         if (tap)
@@ -54,7 +54,7 @@ public class ToolNeeded
         return returnRange;
     }
 
-    public int CraftrNumber()
+    public int CraftNumber()
     {
         int compteur = 0;
         if (pen) { compteur += 1; }
@@ -65,7 +65,7 @@ public class ToolNeeded
 
     public string[] GetCraftdata()
     {
-        string[] returnRange = new string[CraftrNumber()];
+        string[] returnRange = new string[CraftNumber()];
         int index = 0;
 
         if (pen)
@@ -159,9 +159,9 @@ public class AdaptativeArcadeCarier : MonoBehaviour
 
         arcadeData.Craft = requiredTools.GetCraftdata();
         // on resize le tableau des meubles pour lui ajouter la place nécessaire
-        System.Array.Resize(ref arcadeData.Meubles, arcadeData.Meubles.Length + requiredTools.MeublerNumber());
+        System.Array.Resize(ref arcadeData.Meubles, arcadeData.Meubles.Length + requiredTools.MeubleNumber());
         // on additionne les 2 tableaux de meubles, on commence à l'index 2
-        System.Array.Copy(requiredTools.GetMeubledata(),0, arcadeData.Meubles, 2, requiredTools.MeublerNumber());
+        System.Array.Copy(requiredTools.GetMeubledata(),0, arcadeData.Meubles, 2, requiredTools.MeubleNumber());
     }
 
     void AddSubBank(string subBankName)

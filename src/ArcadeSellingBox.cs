@@ -9,13 +9,13 @@ public class ArcadeSellingBox : MonoBehaviour
 
 	private void Start() 
 	{
-		GameObject[] gObject = ObjectDatabase.Instance.GetCompletedsObj();
-		typeObjetsCompletes = new string[gObject.Length];
-		for (int i = 0; i < gObject.Length; i++) 
+		GameObject[] completedObjects = ObjectDatabase.Instance.GetCompletedsObj();
+		typeObjetsCompletes = new string[completedObjects.Length];
+		for (int i = 0; i < completedObjects.Length; i++) 
 		{
-			if (gObject[i] != null) 
+			if (completedObjects[i] != null) 
 			{
-				typeObjetsCompletes[i] = gObject[i].GetComponent<Ressource>().Type;
+				typeObjetsCompletes[i] = completedObjects[i].GetComponent<Ressource>().Type;
 			}
 		}
 
