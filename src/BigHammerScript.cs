@@ -76,7 +76,7 @@ public class BigHammerScript : MonoBehaviour
             ld.data.mois = GameSystemScript.Instance.mois;
             ld.data.leMoisCommenceUn = GameSystemScript.Instance.leMoisCommenceUn;
             ld.data.secondesJouées = 0;
-            ld.data.version = "1.5.11.0";
+            ld.data.version = PlatformManager.version;
 
             ld.data.DataForEndPrison = new DataToLoadEndPrison
             {

@@ -73,7 +73,7 @@ public class GuidanceManager : MonoBehaviour
     private GlobalProgressionDataV2 UpgradeGlobalData(GlobalProgressionData GPD)
     {
         GlobalProgressionDataV2 newGPD = new GlobalProgressionDataV2();
-        newGPD.version = "1.5.11.0";
+        newGPD.version = PlatformManager.version;
         newGPD.arcadeHighScore = GPD.arcadeHighScore;
         newGPD.FirstLoad = GPD.FirstLoad;
         newGPD.lastPrisonUnlockedID = GPD.lastPrisonUnlockedID;

@@ -130,7 +130,7 @@ public class MenuManager : MonoBehaviour
             LoadingDataCourier courier = Instantiate(LoadingDataPrefab, Vector3.zero, Quaternion.identity).GetComponent<LoadingDataCourier>();
             courier.data = AdaptativeArcadeCarier.Instance.arcadeData;
             courier.data.saveID = PreloadingManagerCommon.Instance.ReturnUnusedSaveID() + "";
-            courier.data.version = "1.5.11.0";
+            courier.data.version = PlatformManager.version;
             loading = true;
             string sceneToLoad;
             if (JailWallManager.roomSizeWithHeight.x > 2.5f && JailWallManager.roomSizeWithHeight.z > 2.5f)
@@ -151,7 +151,7 @@ public class MenuManager : MonoBehaviour
         LoadingDataCourier courier = courierObject.GetComponent<LoadingDataCourier>();
         courier.data = BaseLevel[1];
         courier.data.saveID = "0";
-        courier.data.version = "1.5.11.0";
+        courier.data.version = PlatformManager.version;
         LoadingManager.Instance.ChangeScene("prison1");
     }
 

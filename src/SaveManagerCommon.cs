@@ -75,7 +75,7 @@ public abstract class SaveManagerCommon : MonoBehaviour
 
         GlobalProgressionDataV2 currentData = new GlobalProgressionDataV2()
         {
-            version = "1.5.11.0",
+            version = PlatformManager.version,
             tutorialsDone = GuidanceManager.Instance.TutorialsDone,
             FirstLoad = false,
             hadFirstSearch = GuidanceManager.Instance.HadSearchTutorial,
@@ -428,7 +428,7 @@ public abstract class SaveManagerCommon : MonoBehaviour
     {
         return new SaveDataV2
         {
-            version = "1.5.11.0",
+            version = PlatformManager.version,
             metaData = metaDataToSave,
             gameModeData = gameModeDataToSave,
             gameSystemData = gameSystemDataToSave,
